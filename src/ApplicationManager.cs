@@ -11,17 +11,11 @@ namespace Cymevio.Database.Main
     using DevComponents.DotNetBar;
     using DevComponents.DotNetBar.Rendering;
 
-    using Cymevio.Common.Framework.Dialogs;
     using Cymevio.Common.Gui;
     using Cymevio.Common.Reflection;
-    using Cymevio.Common.Settings;
-    using Cymevio.Framework.Core;
     using Cymevio.Framework.Data;
-    using Cymevio.Framework.Dialogs;
     using Cymevio.Framework.Query;
     using Cymevio.Framework.Services;
-    using Cymevio.Framework.Shared;
-    using Cymevio.Framework.Utility;
     using Cymevio.Database.Main.Data.Settings;
     using Cymevio.Database.Enterprise.Converter.NetDataSet;
     using Cymevio.Database.Logic;

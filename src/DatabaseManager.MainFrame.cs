@@ -8,15 +8,9 @@ using System.Xml.Xsl;
 
 using DevComponents.DotNetBar;
 
-using Cymevio.Common.Database.Provider;
-using Cymevio.Common.Framework.Common;
 using Cymevio.Common.Framework.Services;
-using Cymevio.Common.Utility.IO;
 using Cymevio.Database.Core;
-using Cymevio.Database.Main.Common;
 using Cymevio.Database.Query;
-using Cymevio.Database.Shared.Common;
-using Cymevio.Database.Shared.HTTP;
 using Cymevio.Database.Main.Service;
 
 namespace Cymevio.Database.Main {  

@@ -10,12 +10,9 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using Cymevio.Common;
 using Cymevio.Common.Framework;
-using Cymevio.Common.Framework.Configration;
 using Cymevio.Common.Framework.Connection;
 using Cymevio.Common.Framework.Controls;
 using Cymevio.Common.Framework.Services;
-using Cymevio.Database.Data.Command;
-using Cymevio.Database.Data.Domain;
 using Cymevio.Database.Logic.Report;
 using Cymevio.Database.Logic.Win;
 using Cymevio.Database.Logic.Win.Host;
@@ -25,33 +22,26 @@ using Cymevio.Database.Main.Controls;
 using Cymevio.Database.Main.Data.Project;
 using Cymevio.Database.Main.Dialogs;
 using Cymevio.Database.Main.Logic;
-using Cymevio.Database.Main.Properties;
 using Cymevio.Database.Main.Visualizer;
 using Cymevio.Database.Monitoring;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Database.Query.Editor;
-using Cymevio.Framework.Core;
 using Cymevio.Framework.Data;
 using Cymevio.Framework.Query;
 using Cymevio.Framework.Services;
-using SmartControls.Common;
 using DevComponents.DotNetBar;
 using ServiceInterface=Cymevio.Database.Main.Service;
 using PropertyForm=Cymevio.Database.Logic.Win.PropertyForm;
 using ProjectManager=Cymevio.Database.Main.Logic.ProjectManager;
 using Cymevio.Database.Main.Data.Settings;
 using System.Xml.Serialization;
-using Cymevio.Database.Data.Property;
 using Cymevio.Database.Logic.Property;
 using Cymevio.Database.Logic.Win.Index;
-using Cymevio.Database.Query.Main;
-using Cymevio.Framework.Data.Searches;
 using Cymevio.Common.IO;
 using Cymevio.Common.Gui;
 using Cymevio.Database.Main.Data;
 using Cymevio.Database.Provider.Mongo.Data;
-using Cymevio.Database.Data.Settings;
 using Cymevio.Scripting.Engine;
 using IExecute2 = Cymevio.Scripting.Engine.IExecute2 ;
 using ExecutionHelper = Cymevio.Scripting.Engine.ExecutionHelper ;
@@ -880,11 +870,11 @@ namespace Cymevio.Database.Main
     }
 
     /// <summary>
-    /// Only LicenseStatus.Licensed1 returns true. A running trial shows the trial window with
+    /// Only LicenseStatus.Licensed returns true. A running trial shows the trial window with
     /// false, and any status not listed shows it with true.
     /// </summary>
     public bool CheckExpirationDaysLockAndExit() {
-      if (LicenseManager.License == LicenseStatus.Licensed1)
+      if (LicenseManager.License == LicenseStatus.Licensed)
       {
         return true;
       }

@@ -2,27 +2,18 @@ using DevComponents.DotNetBar;
 using Cymevio.Common.Framework;
 using Cymevio.Common.Framework.Controls;
 using Cymevio.Common.Gui;
-using Cymevio.Common.Utility;
-using Cymevio.Common.Logging;
-using Cymevio.Database.Data;
-using Cymevio.Database.Data.Data;
-using Cymevio.Database.Database;
 using Cymevio.Database.Main.Controls;
 using Cymevio.Database.Main.Data.Settings;
-using Cymevio.Database.Main.ImportExport;
 using Cymevio.Database.Main.Logic;
 using Cymevio.Database.Main.Service;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
-using Cymevio.Database.Provider.Data.Helper;
-using Cymevio.Database.Provider.Data.Secure;
 using Cymevio.Database.Logic.Win;
 using Cymevio.Database.Logic.Win.GridFS;
 using Cymevio.Database.Core;
 using Cymevio.Database.Query;
 using Cymevio.Database.Query.Editor;
 using Cymevio.Database.Query.Engine.Linq;
-using Cymevio.Database.Core.Linq;
 using Cymevio.Database.Shared.QueryBuilder;
 using Cymevio.Database.Shared.Win;
 using Cymevio.Database.Shared.Win.MapReduce;
@@ -906,7 +897,7 @@ namespace Cymevio.Database.Main
         private void SetStatusInfo(ConnectionData cd)
         {
             conData = cd;
-            lbDatabase.Text = Resources.Database + Program.Connection.Provider.CurrentDatabaseName;
+            lbDatabase.Text = Resources.Db + Program.Connection.Provider.CurrentDatabaseName;
             lbConnection.Text = Resources.Connected + cd.ConnectionName;
             this.Text = cd.ConnectionName + "/" + Program.Connection.Provider.CurrentDatabaseName + " - " + System.Windows.Forms.Application.ProductName;
         }

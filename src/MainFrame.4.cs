@@ -13,16 +13,10 @@ using log4net;
 using Cymevio.Common.Framework.Controls;
 using Cymevio.Common.Framework.Services;
 using Cymevio.Common.Serialization;
-using Cymevio.Common.Shared;
-using Cymevio.Common.Shared.Win;
-using Cymevio.Common.Utility;
-using Cymevio.Core;
-using Cymevio.Database.Main.Commands;
 using Cymevio.Database.Main.Controls;
 using Cymevio.Database.Main.Data.Settings;
 using Cymevio.Database.Main.Dialogs;
 using Cymevio.Database.Main.Logic;
-using Cymevio.Database.Main.Properties;
 using Cymevio.Database.Main.Service;
 using Cymevio.Database.Main.Visualizer;
 using Cymevio.Database.Provider;
@@ -30,7 +24,6 @@ using Cymevio.Database.Provider.Data;
 using Cymevio.Database.Query;
 using Cymevio.Database.Query.Editor;
 using Cymevio.Database.Shared.Win;
-using Cymevio.Framework.Core;
 using Cymevio.Framework.Data;
 using Cymevio.Framework.Query;
 using Cymevio.Framework.Services;
@@ -49,7 +42,7 @@ namespace Cymevio.Database.Main
 
         private void SetDatabaseStatus(string dbName)
         {
-            lbDatabase.Text = Resources.Database + dbName;
+            lbDatabase.Text = Resources.Db + dbName;
             // Title reads "connection/database - product", e.g. "Local/Sales - " followed by the
             // product name.
             Text = cd.ConnectionName + "/" + dbName + " - " + Application.ProductName;

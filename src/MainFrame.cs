@@ -2,43 +2,22 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Cymevio.Common.Framework.Services;
-using Cymevio.Data;
 using Cymevio.Framework.Services;
-using Cymevio.Syntax.Transact.TSQL;
-using Cymevio.Windows.Collections;
 using DevComponents.DotNetBar;
 using Cymevio.Database;
-using Cymevio.Database.DataExchange;
-using Cymevio.Database.Logic.AppConfig;
-using Cymevio.Database.Logic.ConnectionData;
 using Cymevio.Database.Query;
 using Cymevio.Database.Shared;
-using Cymevio.Database.ToolManagement;
-using Cymevio.Database.Core.Linq;
 using System.Drawing.Drawing2D;
 using System.IO;
-using Cymevio.Database.Shared.Windows;
-using Cymevio.Database.Windows.Query;
-using Cymevio.Database.Editor;
-using Cymevio.Database.DataProvider;
-using Cymevio.Database.GeneratedEntities;
-using Cymevio.Database.Query.MongoDB;
 using Cymevio.Database.Query.Engine.Linq;
-using Cymevio.Database.Tools;
-using Cymevio.Database.Windows.GridFS;
 using Cymevio.Database.Main.Service;
 using Cymevio.Database.Monitoring;
-using Cymevio.Logging;
-using Cymevio.Common.IntelliLock;
 using Cymevio.Database.Logic.Property;
-using Cymevio.Database.Main.Dialog;
-using Cymevio.Utility;
 
 namespace Cymevio.Database.Main {
     using Cymevio.Database.Main.Logic;
     using Cymevio.Database.Main.Controls;
     using Cymevio.Database.Main.Data.Settings;
-    using Cymevio.Database.Main.Setting;
     using Cymevio.Database.Query.Engine;
 
     #region Main Form : MainFrame

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Cymevio.Common.Utility;
 using Cymevio.Common.Framework.Controls;
 
 using Cymevio.Database.Logic.Win;
@@ -10,20 +9,15 @@ using Cymevio.Database.Core.Collection;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Database.Main.Dialogs;
 using Cymevio.Database.Main.Visualizer;
-using Cymevio.Database.Shared.UI.Progress;
 using Cymevio.Database.Provider.Mongo.Data;
-using Cymevio.Database.Provider.Logger;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Core.Database;
 using Cymevio.Database.Shared;
-using Cymevio.Database.Logic.Win.Resource;
 using Cymevio.Database.Logic.Win.Index;
 using Cymevio.Database.Logic.Win.GridFS;
 using Cymevio.Common.Framework;
-using Cymevio.Database.Logic.Win.Base;
 using Cymevio.Database.Provider.Mongo;
 using Cymevio.Database.Logic.Report;
-using Cymevio.Database.Core.Data;
 
 namespace Cymevio.Database.Main.Controls
 {
@@ -650,7 +644,7 @@ namespace Cymevio.Database.Main.Controls
             List<object> hints = new List<object>();
             hints.Add(tableName);
             hints.Add(count);
-            mainService.AddWorkbenchControl<GFSManagerControl>(null, Logic.Win.Resource.Resources.GridFS_16, "GridFSManager", "GridFS Manager", false, hints);
+            mainService.AddWorkbenchControl<GFSManagerControl>(null, Resources.GridFS_16, "GridFSManager", "GridFS Manager", false, hints);
         }
 
         private void panelRight_SizeChanged(object sender, EventArgs e)

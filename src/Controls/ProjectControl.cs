@@ -4,13 +4,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Cymevio.Database.Logic;
-using Cymevio.Database.Data;
 using Cymevio.Database.Main.Logic;
 using Cymevio.Database.Main.Data;
 using Cymevio.Database.Main.Data.Project;
-using Cymevio.Database.Main.Helper;
 using Cymevio.Framework.Data;
-using Cymevio.Database.Main.DIalog;
 using System.IO;
 using Cymevio.Common.Gui;
 using Cymevio.Database.Main.Data.Project.SQL;
@@ -21,8 +18,8 @@ namespace Cymevio.Database.Main.Controls
     public class ProjectControl : UserControl
     {
         private IContainer components;
-        private static string projectFormat = Properties.Resources.Project;
-        private static string connected = Properties.Resources.Connected;
+        private static string projectFormat = Resources.Project;
+        private static string connected = Resources.Connected;
         private ContextMenuStrip cmsFile;
         private ToolStripMenuItem removeSQLFileToolStripMenuItem;
         private ImageList imageList;
@@ -184,14 +181,14 @@ namespace Cymevio.Database.Main.Controls
             // 
             // connectToolStripMenuItem
             // 
-            this.connectToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.connect16;
+            this.connectToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.connect16;
             this.connectToolStripMenuItem.Name = "connectToolStripMenuItem";
             resources.ApplyResources(this.connectToolStripMenuItem, "connectToolStripMenuItem");
             this.connectToolStripMenuItem.Click += new System.EventHandler(this.connectToolStripMenuItem_Click);
             // 
             // disconnectToolStripMenuItem
             // 
-            this.disconnectToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.disconnect16;
+            this.disconnectToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.disconnect16;
             this.disconnectToolStripMenuItem.Name = "disconnectToolStripMenuItem";
             resources.ApplyResources(this.disconnectToolStripMenuItem, "disconnectToolStripMenuItem");
             this.disconnectToolStripMenuItem.Click += new System.EventHandler(this.disconnectToolStripMenuItem_Click);
@@ -226,7 +223,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // viewPropertiesToolStripMenuItem
             // 
-            this.viewPropertiesToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.PropertiesHS;
+            this.viewPropertiesToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.PropertiesHS;
             this.viewPropertiesToolStripMenuItem.Name = "viewPropertiesToolStripMenuItem";
             resources.ApplyResources(this.viewPropertiesToolStripMenuItem, "viewPropertiesToolStripMenuItem");
             this.viewPropertiesToolStripMenuItem.Click += new System.EventHandler(this.viewPropertiesToolStripMenuItem_Click);
@@ -365,14 +362,14 @@ namespace Cymevio.Database.Main.Controls
             // 
             // addToolStripMenuItem
             // 
-            this.addToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.NewFolderHS;
+            this.addToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.NewFolderHS;
             this.addToolStripMenuItem.Name = "addToolStripMenuItem";
             resources.ApplyResources(this.addToolStripMenuItem, "addToolStripMenuItem");
             this.addToolStripMenuItem.Click += new System.EventHandler(this.addFolderToolStripMenuItem_Click);
             // 
             // addConnectionToolStripMenuItem2
             // 
-            this.addConnectionToolStripMenuItem2.Image = global::Cymevio.Database.Main.Properties.Resources.connect16;
+            this.addConnectionToolStripMenuItem2.Image = global::Cymevio.Database.Main.Resources.connect16;
             this.addConnectionToolStripMenuItem2.Name = "addConnectionToolStripMenuItem2";
             resources.ApplyResources(this.addConnectionToolStripMenuItem2, "addConnectionToolStripMenuItem2");
             this.addConnectionToolStripMenuItem2.Click += new System.EventHandler(this.addConnectionToolStripMenuItem_Click);
@@ -403,7 +400,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // addFileToolStripMenuItem1
             // 
-            this.addFileToolStripMenuItem1.Image = global::Cymevio.Database.Main.Properties.Resources.sql_script_new16;
+            this.addFileToolStripMenuItem1.Image = global::Cymevio.Database.Main.Resources.sql_script_new16;
             this.addFileToolStripMenuItem1.Name = "addFileToolStripMenuItem1";
             resources.ApplyResources(this.addFileToolStripMenuItem1, "addFileToolStripMenuItem1");
             this.addFileToolStripMenuItem1.Click += new System.EventHandler(this.addFileToolStripMenuItem_Click);
@@ -415,21 +412,21 @@ namespace Cymevio.Database.Main.Controls
             // 
             // addFolderToolStripMenuItem
             // 
-            this.addFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.NewFolderHS;
+            this.addFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.NewFolderHS;
             this.addFolderToolStripMenuItem.Name = "addFolderToolStripMenuItem";
             resources.ApplyResources(this.addFolderToolStripMenuItem, "addFolderToolStripMenuItem");
             this.addFolderToolStripMenuItem.Click += new System.EventHandler(this.addFolderToolStripMenuItem_Click);
             // 
             // editFolderToolStripMenuItem
             // 
-            this.editFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.RenameFolderHS;
+            this.editFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.RenameFolderHS;
             this.editFolderToolStripMenuItem.Name = "editFolderToolStripMenuItem";
             resources.ApplyResources(this.editFolderToolStripMenuItem, "editFolderToolStripMenuItem");
             this.editFolderToolStripMenuItem.Click += new System.EventHandler(this.btnEditFolder_Click);
             // 
             // deleteFolderToolStripMenuItem
             // 
-            this.deleteFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Properties.Resources.DeleteFolderHS;
+            this.deleteFolderToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.DeleteFolderHS;
             this.deleteFolderToolStripMenuItem.Name = "deleteFolderToolStripMenuItem";
             resources.ApplyResources(this.deleteFolderToolStripMenuItem, "deleteFolderToolStripMenuItem");
             this.deleteFolderToolStripMenuItem.Click += new System.EventHandler(this.deleteFolderToolStripMenuItem_Click);
@@ -452,7 +449,7 @@ namespace Cymevio.Database.Main.Controls
             // btnNew
             // 
             this.btnNew.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnNew.Image = global::Cymevio.Database.Main.Properties.Resources.new_document16;
+            this.btnNew.Image = global::Cymevio.Database.Main.Resources.new_document16;
             this.btnNew.Name = "btnNew";
             resources.ApplyResources(this.btnNew, "btnNew");
             this.btnNew.Click += new System.EventHandler(this.btnNewProject_Click);
@@ -460,7 +457,7 @@ namespace Cymevio.Database.Main.Controls
             // btnEdit
             // 
             this.btnEdit.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnEdit.Image = global::Cymevio.Database.Main.Properties.Resources.edit16;
+            this.btnEdit.Image = global::Cymevio.Database.Main.Resources.edit16;
             this.btnEdit.Name = "btnEdit";
             resources.ApplyResources(this.btnEdit, "btnEdit");
             this.btnEdit.Click += new System.EventHandler(this.btnEditProject_Click);
@@ -468,7 +465,7 @@ namespace Cymevio.Database.Main.Controls
             // btnOpen
             // 
             this.btnOpen.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnOpen.Image = global::Cymevio.Database.Main.Properties.Resources.open_document16;
+            this.btnOpen.Image = global::Cymevio.Database.Main.Resources.open_document16;
             this.btnOpen.Name = "btnOpen";
             resources.ApplyResources(this.btnOpen, "btnOpen");
             this.btnOpen.Click += new System.EventHandler(this.btnOpenProject_Click);
@@ -477,7 +474,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnSave.BeginGroup = true;
             this.btnSave.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnSave.Image = global::Cymevio.Database.Main.Properties.Resources.save;
+            this.btnSave.Image = global::Cymevio.Database.Main.Resources.save;
             this.btnSave.Name = "btnSave";
             resources.ApplyResources(this.btnSave, "btnSave");
             this.btnSave.Click += new System.EventHandler(this.btnSaveProject_Click);
@@ -485,7 +482,7 @@ namespace Cymevio.Database.Main.Controls
             // btnSaveAll
             // 
             this.btnSaveAll.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnSaveAll.Image = global::Cymevio.Database.Main.Properties.Resources.save_as;
+            this.btnSaveAll.Image = global::Cymevio.Database.Main.Resources.save_as;
             this.btnSaveAll.Name = "btnSaveAll";
             resources.ApplyResources(this.btnSaveAll, "btnSaveAll");
             this.btnSaveAll.Click += new System.EventHandler(this.btnSaveAsProject_Click);

@@ -10,17 +10,12 @@ using DevComponents.AdvTree;
 
 using Cymevio.Common.Framework.Controls;
 using Cymevio.Database.Core.Database;
-using Cymevio.Database.Data;
-using Cymevio.Database.Exporter;
-using Cymevio.Database.Logic.Editor;
-using Cymevio.Database.Logic.Model;
 using Cymevio.Database.Logic.Report;
 using Cymevio.Database.Logic.Win;
 using Cymevio.Database.Main.Dialogs;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Database.Query.Editor;
-using Cymevio.Database.Query.Editor.Add;
 using Cymevio.Database.Main.Service;
 using Cymevio.Database.Shared;
 using Cymevio.Framework.Data;

@@ -16,17 +16,12 @@ using Cymevio.Database.Logic.Win;
 using Cymevio.Database.Logic.Win.Relation;
 using Cymevio.Database.Logic.Gui.Snippet;
 using Cymevio.Database.Logic.Win.Index;
-using Cymevio.Database.Logic.Win.UI;
 using Cymevio.Database.Main.Visualizer;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Database.Query.Editor;
-using Cymevio.Database.Shared.Win.Editor;
-using Cymevio.Forms;
 using Cymevio.Framework.Data;
 using Cymevio.Database.Logic.Win.Trigger;
-using Cymevio.Database.Data;
-using Cymevio.Database.Logic.UI;
 
 namespace Cymevio.Database.Main.Controls
 {
@@ -1193,14 +1188,14 @@ namespace Cymevio.Database.Main.Controls
             // 
             // viewDataToolStripMenuItem
             // 
-            this.viewDataToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.DataView_16;
+            this.viewDataToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.DataView_16;
             this.viewDataToolStripMenuItem.Name = "viewDataToolStripMenuItem";
             resources.ApplyResources(this.viewDataToolStripMenuItem, "viewDataToolStripMenuItem");
             this.viewDataToolStripMenuItem.Click += new System.EventHandler(this.btnView_Click);
             // 
             // advantageDbViewToolStripMenuItem
             // 
-            this.advantageDbViewToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.DataView_16;
+            this.advantageDbViewToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.DataView_16;
             this.advantageDbViewToolStripMenuItem.Name = "advantageDbViewToolStripMenuItem";
             resources.ApplyResources(this.advantageDbViewToolStripMenuItem, "advantageDbViewToolStripMenuItem");
             this.advantageDbViewToolStripMenuItem.Click += new System.EventHandler(this.advantageDataViewMenuItem_Click);
@@ -1219,7 +1214,7 @@ namespace Cymevio.Database.Main.Controls
             this.dELETEToolStripMenuItem1,
             this.toolStripSeparator12,
             this.tableDefinitionToolStripMenuItem});
-            this.createSQLToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.sql_script_new16;
+            this.createSQLToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.sql_script_new16;
             this.createSQLToolStripMenuItem.Name = "createSQLToolStripMenuItem";
             resources.ApplyResources(this.createSQLToolStripMenuItem, "createSQLToolStripMenuItem");
             this.createSQLToolStripMenuItem.Click += new System.EventHandler(this.createSQLToolStripMenuItem_Click);
@@ -1261,7 +1256,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // copyTableToolStripMenuItem
             // 
-            this.copyTableToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.CopyHS;
+            this.copyTableToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.CopyHS;
             this.copyTableToolStripMenuItem.Name = "copyTableToolStripMenuItem";
             resources.ApplyResources(this.copyTableToolStripMenuItem, "copyTableToolStripMenuItem");
             this.copyTableToolStripMenuItem.Click += new System.EventHandler(this.copyTableToolStripMenuItem_Click);
@@ -1273,7 +1268,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // editDataToolStripMenuItem
             // 
-            this.editDataToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.edit_table_structure16;
+            this.editDataToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.edit_table_structure16;
             this.editDataToolStripMenuItem.Name = "editDataToolStripMenuItem";
             resources.ApplyResources(this.editDataToolStripMenuItem, "editDataToolStripMenuItem");
             this.editDataToolStripMenuItem.Click += new System.EventHandler(this.editDataToolStripMenuItem_Click);
@@ -1285,7 +1280,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // tableEditorToolStripMenuItem
             // 
-            this.tableEditorToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.edit16;
+            this.tableEditorToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.edit16;
             this.tableEditorToolStripMenuItem.Name = "tableEditorToolStripMenuItem";
             resources.ApplyResources(this.tableEditorToolStripMenuItem, "tableEditorToolStripMenuItem");
             this.tableEditorToolStripMenuItem.Click += new System.EventHandler(this.btnEdit_Click);
@@ -1297,14 +1292,14 @@ namespace Cymevio.Database.Main.Controls
             // 
             // columnManagerToolStripMenuItem
             // 
-            this.columnManagerToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.columns_16;
+            this.columnManagerToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.columns_16;
             this.columnManagerToolStripMenuItem.Name = "columnManagerToolStripMenuItem";
             resources.ApplyResources(this.columnManagerToolStripMenuItem, "columnManagerToolStripMenuItem");
             this.columnManagerToolStripMenuItem.Click += new System.EventHandler(this.btnColumnManager_Click);
             // 
             // indexManagerToolStripMenuItem
             // 
-            this.indexManagerToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.indexes16;
+            this.indexManagerToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.indexes16;
             this.indexManagerToolStripMenuItem.Name = "indexManagerToolStripMenuItem";
             resources.ApplyResources(this.indexManagerToolStripMenuItem, "indexManagerToolStripMenuItem");
             this.indexManagerToolStripMenuItem.Click += new System.EventHandler(this.btnIndexes_Click);
@@ -1316,7 +1311,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // deleteToolStripMenuItem
             // 
-            this.deleteToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.delete_16;
+            this.deleteToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.delete_16;
             this.deleteToolStripMenuItem.Name = "deleteToolStripMenuItem";
             resources.ApplyResources(this.deleteToolStripMenuItem, "deleteToolStripMenuItem");
             this.deleteToolStripMenuItem.Click += new System.EventHandler(this.deleteToolStripMenuItem_Click);
@@ -1331,7 +1326,7 @@ namespace Cymevio.Database.Main.Controls
             this.exportToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.exportAsCsvHtmlXmlToolStripMenuItem,
             this.exportAsSQLToolStripMenuItem});
-            this.exportToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.export_data24_h;
+            this.exportToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.export_data24_h;
             this.exportToolStripMenuItem.Name = "exportToolStripMenuItem";
             resources.ApplyResources(this.exportToolStripMenuItem, "exportToolStripMenuItem");
             // 
@@ -1365,7 +1360,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // showReportToolStripMenuItem
             // 
-            this.showReportToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.Reports_16x16;
+            this.showReportToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.Reports_16x16;
             this.showReportToolStripMenuItem.Name = "showReportToolStripMenuItem";
             resources.ApplyResources(this.showReportToolStripMenuItem, "showReportToolStripMenuItem");
             this.showReportToolStripMenuItem.Click += new System.EventHandler(this.showReportToolStripMenuItem_Click);
@@ -1388,7 +1383,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // selectAllToolStripMenuItem
             // 
-            this.selectAllToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.select16_h;
+            this.selectAllToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.select16_h;
             this.selectAllToolStripMenuItem.Name = "selectAllToolStripMenuItem";
             resources.ApplyResources(this.selectAllToolStripMenuItem, "selectAllToolStripMenuItem");
             this.selectAllToolStripMenuItem.Click += new System.EventHandler(this.selectAllToolStripMenuItem_Click);
@@ -1400,7 +1395,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // refreshToolStripMenuItem
             // 
-            this.refreshToolStripMenuItem.Image = global::Cymevio.Database.Logic.Properties.Resources.refresh_16x16;
+            this.refreshToolStripMenuItem.Image = global::Cymevio.Database.Main.Resources.refresh_16x16;
             this.refreshToolStripMenuItem.Name = "refreshToolStripMenuItem";
             resources.ApplyResources(this.refreshToolStripMenuItem, "refreshToolStripMenuItem");
             this.refreshToolStripMenuItem.Click += new System.EventHandler(this.btnRefresh_Click);
@@ -1453,7 +1448,7 @@ namespace Cymevio.Database.Main.Controls
             this.btnNewTable.AutoCheckOnClick = true;
             this.btnNewTable.AutoExpandOnClick = true;
             this.btnNewTable.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnNewTable.Image = global::Cymevio.Database.Logic.Properties.Resources.new_document16;
+            this.btnNewTable.Image = global::Cymevio.Database.Main.Resources.new_document16;
             this.btnNewTable.Name = "btnNewTable";
             this.btnNewTable.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.buttonItem2,
@@ -1477,7 +1472,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnEdit.AutoExpandOnClick = true;
             this.btnEdit.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnEdit.Image = global::Cymevio.Database.Logic.Properties.Resources.edit16;
+            this.btnEdit.Image = global::Cymevio.Database.Main.Resources.edit16;
             this.btnEdit.Name = "btnEdit";
             this.btnEdit.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
             this.btnEditWithEditor,
@@ -1501,7 +1496,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnDelete.BeginGroup = true;
             this.btnDelete.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnDelete.Image = global::Cymevio.Database.Logic.Properties.Resources.delete_16;
+            this.btnDelete.Image = global::Cymevio.Database.Main.Resources.delete_16;
             this.btnDelete.Name = "btnDelete";
             resources.ApplyResources(this.btnDelete, "btnDelete");
             this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
@@ -1509,7 +1504,7 @@ namespace Cymevio.Database.Main.Controls
             // btnRefresh
             // 
             this.btnRefresh.BeginGroup = true;
-            this.btnRefresh.Image = global::Cymevio.Database.Logic.Properties.Resources.refresh_16x16;
+            this.btnRefresh.Image = global::Cymevio.Database.Main.Resources.refresh_16x16;
             this.btnRefresh.Name = "btnRefresh";
             resources.ApplyResources(this.btnRefresh, "btnRefresh");
             this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
@@ -1518,7 +1513,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnColumnManager.BeginGroup = true;
             this.btnColumnManager.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnColumnManager.Image = global::Cymevio.Database.Logic.Properties.Resources.columns_16;
+            this.btnColumnManager.Image = global::Cymevio.Database.Main.Resources.columns_16;
             this.btnColumnManager.Name = "btnColumnManager";
             resources.ApplyResources(this.btnColumnManager, "btnColumnManager");
             this.btnColumnManager.Click += new System.EventHandler(this.btnColumnManager_Click);
@@ -1526,7 +1521,7 @@ namespace Cymevio.Database.Main.Controls
             // btnRelation
             // 
             this.btnRelation.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnRelation.Image = global::Cymevio.Database.Logic.Properties.Resources.table_relationship;
+            this.btnRelation.Image = global::Cymevio.Database.Main.Resources.table_relationship;
             this.btnRelation.Name = "btnRelation";
             resources.ApplyResources(this.btnRelation, "btnRelation");
             this.btnRelation.Click += new System.EventHandler(this.btnRelation_Click);
@@ -1534,7 +1529,7 @@ namespace Cymevio.Database.Main.Controls
             // btnIndexes
             // 
             this.btnIndexes.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnIndexes.Image = global::Cymevio.Database.Logic.Properties.Resources.indexes16;
+            this.btnIndexes.Image = global::Cymevio.Database.Main.Resources.indexes16;
             this.btnIndexes.Name = "btnIndexes";
             resources.ApplyResources(this.btnIndexes, "btnIndexes");
             this.btnIndexes.Click += new System.EventHandler(this.btnIndexes_Click);
@@ -1542,7 +1537,7 @@ namespace Cymevio.Database.Main.Controls
             // btnTriggers
             // 
             this.btnTriggers.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnTriggers.Image = global::Cymevio.Database.Logic.Properties.Resources.Table_Trigger;
+            this.btnTriggers.Image = global::Cymevio.Database.Main.Resources.Table_Trigger;
             this.btnTriggers.Name = "btnTriggers";
             resources.ApplyResources(this.btnTriggers, "btnTriggers");
             this.btnTriggers.Click += new System.EventHandler(this.btnTriggers_Click);
@@ -1551,7 +1546,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnDataView.BeginGroup = true;
             this.btnDataView.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnDataView.Image = global::Cymevio.Database.Logic.Properties.Resources.DataView_16;
+            this.btnDataView.Image = global::Cymevio.Database.Main.Resources.DataView_16;
             this.btnDataView.Name = "btnDataView";
             resources.ApplyResources(this.btnDataView, "btnDataView");
             this.btnDataView.Click += new System.EventHandler(this.btnView_Click);
@@ -1560,7 +1555,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnEditData.BeginGroup = true;
             this.btnEditData.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnEditData.Image = global::Cymevio.Database.Logic.Properties.Resources.edit_table_structure16;
+            this.btnEditData.Image = global::Cymevio.Database.Main.Resources.edit_table_structure16;
             this.btnEditData.Name = "btnEditData";
             resources.ApplyResources(this.btnEditData, "btnEditData");
             this.btnEditData.Click += new System.EventHandler(this.editDataToolStripMenuItem_Click);
@@ -1569,7 +1564,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.btnExport.BeginGroup = true;
             this.btnExport.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.btnExport.Image = global::Cymevio.Database.Logic.Properties.Resources.export_data16_h;
+            this.btnExport.Image = global::Cymevio.Database.Main.Resources.export_data16_h;
             this.btnExport.Name = "btnExport";
             resources.ApplyResources(this.btnExport, "btnExport");
             this.btnExport.Click += new System.EventHandler(this.exportAsCsvHtmlXmlToolStripMenuItem_Click);
@@ -1593,7 +1588,7 @@ namespace Cymevio.Database.Main.Controls
             // buttonItem7
             // 
             this.buttonItem7.BeginGroup = true;
-            this.buttonItem7.Image = global::Cymevio.Database.Logic.Properties.Resources.application_view_detail;
+            this.buttonItem7.Image = global::Cymevio.Database.Main.Resources.application_view_detail;
             this.buttonItem7.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
             this.buttonItem7.Name = "buttonItem7";
             resources.ApplyResources(this.buttonItem7, "buttonItem7");
@@ -1601,7 +1596,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // buttonItem8
             // 
-            this.buttonItem8.Image = global::Cymevio.Database.Logic.Properties.Resources.application_view_icons;
+            this.buttonItem8.Image = global::Cymevio.Database.Main.Resources.application_view_icons;
             this.buttonItem8.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
             this.buttonItem8.Name = "buttonItem8";
             resources.ApplyResources(this.buttonItem8, "buttonItem8");
@@ -1609,7 +1604,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             // Large
             // 
-            this.Large.Image = global::Cymevio.Database.Logic.Properties.Resources.application_view_tile;
+            this.Large.Image = global::Cymevio.Database.Main.Resources.application_view_tile;
             this.Large.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
             this.Large.Name = "Large";
             resources.ApplyResources(this.Large, "Large");

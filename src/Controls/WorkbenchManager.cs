@@ -10,68 +10,27 @@ using we = DevComponents.DotNetBar;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Validator;
 
-using Cymevio.Framework.Common;
 using Cymevio.Framework.Services;
 
-using Cymevio.Database.Tools;
 using Cymevio.Database.Query;
 using Cymevio.Database.Shared.Win;
-using Cymevio.Database.Tools.Query;
 using Cymevio.Database.Query.Editor;
 using Cymevio.Database.Main.Logic;
 using Cymevio.Database.Provider.Data;
-using Cymevio.Database.Shared.Win.Editor;
 
-using Cymevio.Common.Terminal.Win;
 
-using Cymevio.Common.Database.Shared;
-using Cymevio.Common.Database.Contract;
-using Cymevio.Common.Database.Settings;
-using Cymevio.Common.Framework.Dialogs;
 using Cymevio.Database.Provider;
-using Cymevio.Database.Shared.Enums;
-using Cymevio.Database.DbLists.Logic;
-using Cymevio.Database.Main.Commands;
 
 using Cymevio.Common.Gui;
-using Cymevio.Database.Main.Import;
-using Cymevio.Database.Provider.Abstract;
 
-using Cymevio.Database.Shared.Requests;
-using Cymevio.Database.Shared.Extensions;
-using Cymevio.Database.Shared.Interfaces;
 
 using Cymevio.Common.Framework.Controls;
-using Cymevio.Common.Framework.Database;
 
-using Cymevio.Common.Database.Provider.Contracts;
 
 using Cymevio.Database.Main.Data;
-using Cymevio.Database.Core.Logic;
-using Cymevio.Database.Shared.Api;
-using Cymevio.Database.Sdk.Logic;
-using Cymevio.Database.Sdk.Client;
-using Cymevio.Database.Shared.Models;
-using Cymevio.Database.Api.Management.Client;
-using Cymevio.Database.Schema.Shared.Data;
 
-using Cymevio.Common.Monitoring.Helper;
 using Application = System.Windows.Forms.Application;
-using Cymevio.Database.Provider.Schema;
-using Cymevio.Database.Dbo.Sdk.Logic;
-using Cymevio.Scripting.Editor;
-using Cymevio.Database.Api.Core.Client;
-using Cymevio.Database.Api.Query.Client;
-using Cymevio.Framework.Shared.Dto.Framework;
 using Cymevio.Database.Shared.Win.DataView;
-using Cymevio.Database.Query.CsvImporter;
-using Cymevio.Database.Dbo.Interface;
-using Cymevio.Scripting.Providers;
-using Cymevio.Database.Shared.Manager;
-using Cymevio.Database.Shared.Settings;
-using Cymevio.Database.Shared.Helper;
-using Cymevio.Scripting.Helper;
-using Cymevio.Framework.Shared.Settings;
 using DataViewType = Cymevio.Database.Main.Visualizer.DataViewType;
 
 namespace Cymevio.Database.Main.Controls
@@ -269,7 +228,7 @@ namespace Cymevio.Database.Main.Controls
             {
                 es = new DockContainerItem("Data", title);
                 es.Name = name;
-                es.Image = DataBaseManager.Properties.Resources.Table_16;
+                es.Image = Resources.Table_16;
                 es.AccessibleRole = System.Windows.Forms.AccessibleRole.Document;
                 mainBar.Items.Add(es);
                 dockItems.Add(es);

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Cymevio.Common.Framework.WinControls.Interface;
 
 namespace Cymevio.Database.Main.Logic
 {

@@ -1,0 +1,4 @@
+namespace Cymevio.Common.Framework.Settings
+{
+    public class EditorSettings { }
+}

@@ -1,0 +1,40 @@
+using System.Data.Common;
+using Cymevio.Database.Provider.Data;
+using Npgsql;
+
+namespace Cymevio.Database.Provider.Postgre
+{
+    // PostgreSQL through Npgsql; user schemas of the current database, tables named with their schema.
+    public class PostgreProvider : DatabaseProvider
+    {
+        private const string UserSchema = " NOT IN ('pg_catalog', 'information_schema') ";
+
+        public PostgreProvider() { ProviderType = ProviderType.PostgreNpg; }
+
+        protected override DbConnection CreateConnection(string connectionString) => new NpgsqlConnection(connectionString);
+        public override bool SupportMaintenance => true;
+        protected override string FullName(DbObject obj) => obj is DbTable t && t.Schema.Length > 0 ? Quote(t.Schema) + "." + Quote(t.Name) : Quote(obj.Name);
+        public override string GetProcedureCallSnytax(string procName) => "SELECT * FROM " + Quote(procName) + "()";
+        protected override string DatabasesSql => "SELECT datname AS name, pg_encoding_to_char(encoding) AS encoding, datcollate AS collation FROM pg_database WHERE NOT datistemplate ORDER BY datname";
+        protected override string TablesSql => "SELECT c.relname AS name, n.nspname AS schema, pg_total_relation_size(c.oid) AS size, pg_get_userbyid(c.relowner) AS owner " +
+            "FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE c.relkind IN ('r', 'p') AND n.nspname" + UserSchema + "AND n.nspname NOT LIKE 'pg_toast%' ORDER BY n.nspname, c.relname";
+        protected override string ViewsSql => "SELECT table_name AS name, table_schema AS schema, 'CREATE VIEW ' || quote_ident(table_name) || ' AS ' || view_definition AS definition " +
+            "FROM information_schema.views WHERE table_schema" + UserSchema + "ORDER BY table_name";
+        protected override string ProceduresSql => "SELECT p.proname AS name, n.nspname AS schema, pg_get_function_identity_arguments(p.oid) AS arguments, pg_get_function_result(p.oid) AS result " +
+            "FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname" + UserSchema + "ORDER BY p.proname";
+        protected override string TriggersSql => "SELECT t.tgname AS name, c.relname AS tbl_name, pg_get_triggerdef(t.oid) AS definition FROM pg_trigger t JOIN pg_class c ON c.oid = t.tgrelid " +
+            "WHERE NOT t.tgisinternal AND (@p0::text IS NULL OR c.relname = @p0::text) ORDER BY t.tgname";
+        protected override string IndexesSql => "SELECT indexname AS name, tablename AS tbl_name, schemaname AS schema, indexdef AS definition FROM pg_indexes " +
+            "WHERE schemaname" + UserSchema + "AND (@p0::text IS NULL OR tablename = @p0::text) ORDER BY indexname";
+        protected override string ColumnsSql => "SELECT c.column_name AS name, c.data_type AS type, EXISTS (SELECT 1 FROM information_schema.table_constraints tc " +
+            "JOIN information_schema.key_column_usage k ON k.constraint_name = tc.constraint_name AND k.table_schema = tc.table_schema WHERE tc.constraint_type = 'PRIMARY KEY' " +
+            "AND tc.table_name = c.table_name AND tc.table_schema = c.table_schema AND k.column_name = c.column_name) AS pk, c.is_nullable AS nullable, c.column_default AS default_value, " +
+            "c.ordinal_position FROM information_schema.columns c WHERE c.table_name = @p0::text AND c.table_schema" + UserSchema + "ORDER BY c.ordinal_position";
+        protected override string ConstraintsSql => "SELECT tc.constraint_name AS name, tc.constraint_type, k.column_name, ccu.table_name AS ref_table, ccu.column_name AS ref_column " +
+            "FROM information_schema.table_constraints tc LEFT JOIN information_schema.key_column_usage k ON k.constraint_name = tc.constraint_name AND k.table_schema = tc.table_schema " +
+            "LEFT JOIN information_schema.constraint_column_usage ccu ON ccu.constraint_name = tc.constraint_name AND ccu.table_schema = tc.table_schema AND tc.constraint_type = 'FOREIGN KEY' " +
+            "WHERE tc.table_name = @p0::text AND tc.table_schema" + UserSchema + "ORDER BY tc.constraint_name";
+        protected override string UsersSql => "SELECT rolname AS name, rolsuper AS superuser, rolcanlogin AS can_login, rolcreatedb AS create_db FROM pg_roles WHERE rolname NOT LIKE 'pg\\_%' ORDER BY rolname";
+        protected override string TableSizeSql => "SELECT pg_total_relation_size(c.oid) FROM pg_class c WHERE c.relname = @p0::text AND c.relkind IN ('r', 'p') LIMIT 1";
+    }
+}

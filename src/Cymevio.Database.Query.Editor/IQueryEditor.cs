@@ -1,0 +1,9 @@
+namespace Cymevio.Database.Query.Editor
+{
+    public interface IQueryEditor
+    {
+        bool ContentChanged { get; set; }
+        string CurrentFile { get; }
+        void SaveEditor();
+    }
+}

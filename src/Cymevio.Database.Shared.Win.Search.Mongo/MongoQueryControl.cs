@@ -1,0 +1,7 @@
+using Cymevio.Database.Shared.Win.Search;
+
+namespace Cymevio.Database.Shared.Win.Search.Mongo
+{
+    // Form-based MongoDB find.
+    public class MongoQueryControl : BaseSearchControl { }
+}

@@ -1,0 +1,4 @@
+namespace Cymevio.Database.Main.Data.Project.SQL
+{
+    public class SQLFileData : FileData { }
+}
