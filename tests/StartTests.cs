@@ -22,6 +22,7 @@ namespace DatabaseManager.Tests
                 var projectNode = tree.Nodes[0];
                 Assert.Contains("Default", projectNode.Text);
                 Assert.Equal("Connections", projectNode.Nodes[0].Name);
+                Assert.StartsWith(System.IO.Path.GetTempPath(), ConfigManager.ApplicationDataFolder);
             }
             finally
             {
