@@ -918,12 +918,9 @@ namespace Cymevio.Database.Main
                           ext, false);
 
 
-                // If OpenFile returns null, for example when the dialog is cancelled, this throws.
-                // OpenProject guards against that case, but this method does not.
-                if (fileNames.Length > 0)
-                {
-                    selectedFile = fileNames[0];
-                }
+                if (fileNames.Length == 0)
+                    return;
+                selectedFile = fileNames[0];
             }
 
             using (DataImportDialog2 dif = new DataImportDialog2(Program.Connection.Provider, selectedFile, this,this))

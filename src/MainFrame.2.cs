@@ -92,6 +92,7 @@ namespace Cymevio.Database.Main
       Program.SetStatusInfo("Loading Application Manager...");
       AppManager = new ApplicationManager(this, projectManager, workbenchManager, Program.appSettings);
       projectManager = new ProjectManager(this, AppManager);      
+      AppManager.projectManager = projectManager;
       workbenchManager.AppManager = AppManager;         
       workbenchManager.ifsp = this;     
       workbenchManager.MainForm = this;
@@ -857,6 +858,7 @@ namespace Cymevio.Database.Main
       if (bcancel)
       {
         e.Cancel = true;
+        isExit = false;
         return;
       }
       // Window size, style and explorer side are saved only after every editor has agreed to
@@ -880,6 +882,7 @@ namespace Cymevio.Database.Main
       }
       else if (LicenseManager.License == LicenseStatus.TrialModeFinished)
       {
+        AppManager.CheckFreeVersion();
         return false;
       }
       else if (LicenseManager.License == LicenseStatus.TrialMode)

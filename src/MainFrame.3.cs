@@ -102,7 +102,7 @@ namespace Cymevio.Database.Main
         /// </summary>
         private void AddQueryEditor(string filePath)
         {
-            string title = Path.GetFileName(filePath);
+            string title = filePath;
             // The whole file is read before any extension check. A read failure propagates to the
             // caller.
             string content = File.ReadAllText(filePath);
@@ -328,6 +328,10 @@ namespace Cymevio.Database.Main
                     AppManager.OpenProjectSelector(this, projectFilePath);
                 }
                 if (string.IsNullOrEmpty(projectFile) || !File.Exists(projectFile))
+                {
+                    return false;
+                }
+                if (projectManager.CheckProjectStatus() == DialogResult.Cancel)
                 {
                     return false;
                 }

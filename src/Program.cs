@@ -36,6 +36,7 @@ namespace Cymevio.Database.Main
             splash.Show();
             SetStatusInfo("Loading settings...");
             appSettings = ConfigManager.LoadSettings();
+            Connection = new ConnectionData();
             mainFrame = new MainFrame();
             mainFrame.configManager = new ConfigManager();
             if (args != null && args.Length > 0) mainFrame.ProjectFilePath = args[0];

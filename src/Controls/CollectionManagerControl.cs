@@ -835,6 +835,11 @@ namespace Cymevio.Database.Main.Controls
             ListViewItem item = new ListViewItem(colData.Name, 0);
             item.Name = colData.Name;
             item.Tag = colData;
+            // The count and storage size subitems must stay in the same order as the chCount and
+            // colSize headers. They come before the group: under Mono an item in a group of a
+            // shown list throws when it gets sub-items before it is in the list.
+            item.SubItems.Add(colData.Count);
+            item.SubItems.Add(colData.StorageSize);
             // Plain collections go into the second group from the resource-defined groups, and
             // every other collection type goes into the first. This depends on the designer adding
             // exactly two groups in that order.
@@ -842,10 +847,6 @@ namespace Cymevio.Database.Main.Controls
                 item.Group = listView.Groups[1];
             else
                 item.Group = listView.Groups[0];
-            // The count and storage size subitems must stay in the same order as the chCount and
-            // colSize headers.
-            item.SubItems.Add(colData.Count);
-            item.SubItems.Add(colData.StorageSize);
             listView.Items.Add(item);
         }
          

@@ -1034,6 +1034,7 @@ namespace Cymevio.Database.Main.Controls
             Node parentNode = projectTreeView.SelectedNode.Parent;
             ConnectionData data = projectTreeView.SelectedNode.Tag as ConnectionData;
             ProjectManager.CurrentProject.Connections.Remove(data);
+            ProjectManager.CurrentProject.SubItems.Remove(data);
             RemoveConn(parentNode, data);
         }
 
@@ -1313,6 +1314,7 @@ namespace Cymevio.Database.Main.Controls
             }
 
             node.Nodes.Add(this.nodeToMove);
+            ProjectStatusChanged();
         }
 
         private void projectTreeView1_DragEnter(object sender, DragEventArgs e)

@@ -1031,6 +1031,12 @@ namespace Cymevio.Database.Main.Controls
                 AddDatabaseNode(rootNode, dbi);
             }
         }
+        // The Database Manager's "Make current": as a double-click on the database's node.
+        public void ChangeDatabase(string dbName)
+        {
+            if (ConnectedTreeNode != null && FindNode(ConnectedTreeNode, dbName) is CustomTreeNode node)
+                ChangeDatabase(node);
+        }
         /// <summary>
         /// This switches the active database. Selecting the database that is already current does
         /// nothing, which avoids clearing and reloading its folders for no reason.
@@ -1055,7 +1061,7 @@ namespace Cymevio.Database.Main.Controls
                 // that no stale list from another database is reused.
                 Node tableNode = node.Nodes[0];
                 this.RetrieveDBObjectItems(tableNode, true);
-                DbObjectCategory tableFolder = new DbObjectCategory("Tables", DbObjectType.Table, Resources.table16);
+                DbObjectCategory tableFolder = (DbObjectCategory)tableNode.Tag;
                 this.projectService.PopulateDbObjects(tableFolder, null, false);
                 // The image indexes are swapped so that only the new database node shows the
                 // active icon. CurrentTreeNode is updated last, so the swap still reaches the old
@@ -1081,7 +1087,7 @@ namespace Cymevio.Database.Main.Controls
         /// </summary>
         public void AddDbObjectData(DbObject dbobj)
         {
-            foreach (Node rootNode in mainTreeView.Nodes)
+            foreach (Node host in mainTreeView.Nodes) foreach (Node rootNode in host.Nodes)
             {
                 foreach (Node dbNode in rootNode.Nodes)
                 {

@@ -267,7 +267,7 @@ namespace Cymevio.Database.Main.Controls
         }
 
         /// <summary>
-        /// The subitems must stay in the order row count, schema, catalog to match the column
+        /// The subitems must stay in the order row count, size, catalog to match the column
         /// headers. The comparer and updateTableInfo index into them by position.
         /// </summary>
         public void AddItem(DbTable tableData)
@@ -277,7 +277,7 @@ namespace Cymevio.Database.Main.Controls
             // Every handler recovers the table from Tag, so each item must carry its DbTable.
             item.Tag = tableData;
             item.SubItems.Add(tableData.Count.ToString());
-            item.SubItems.Add(tableData.Schema);
+            item.SubItems.Add(tableData.DataSize);
             item.SubItems.Add(tableData.Catalog);
 
             listView.Items.Add(item);
@@ -432,6 +432,7 @@ namespace Cymevio.Database.Main.Controls
 
             using (TableSetupForm frm = new TableSetupForm(Resources.TableNew, ims, Program.Connection.Provider))
             {
+                frm.OnAddTable += tableSetup_OnAddTable;
                 frm.ShowDialog(this);
             }
         }
@@ -497,7 +498,7 @@ namespace Cymevio.Database.Main.Controls
 
         void tableSetup_OnAddTable(DbTable tableData)
         {
-
+            mainService.AddDbObject(tableData);
         }
 
         /// <summary>
@@ -555,6 +556,7 @@ namespace Cymevio.Database.Main.Controls
 
                     // set edit mode
                     frm.EditTable(td);
+                    frm.OnAlterTable += tsf_OnAlterTable;
 
                     frm.ShowDialog(this);
 
@@ -624,6 +626,7 @@ namespace Cymevio.Database.Main.Controls
             {
                 Cursor.Current = Cursors.WaitCursor;
                 tableManager.DeleteData(table);
+                updateTableInfoToolStripMenuItem_Click(sender, e);
 
                 Cursor.Current = Cursors.Default;
             }

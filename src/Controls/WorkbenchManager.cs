@@ -422,9 +422,8 @@ namespace Cymevio.Database.Main.Controls
         }
 
         /// <summary>
-        /// Passes the new provider to every open editor. An SQL tab is either a SqlQueryControl or
-        /// a SqlShellQueryControl. A control of any other type under these names makes the cast
-        /// null and throws.
+        /// Passes the new provider to every open editor. An SQL tab is a SqlQueryControl or any
+        /// other query editor (the server tree opens every project script as "SQL").
         /// </summary>
         public void OnConnection(DatabaseProvider provider)
         {
@@ -439,7 +438,7 @@ namespace Cymevio.Database.Main.Controls
                     }
                     else
                     {
-                        var shellControl = item.Control as SqlShellQueryControl;
+                        var shellControl = item.Control as BaseQueryControl;
                         shellControl.OnConnection(provider);
                     }
                 }

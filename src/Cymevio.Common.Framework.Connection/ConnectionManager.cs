@@ -30,9 +30,12 @@ namespace Cymevio.Common.Framework.Connection
         private static readonly ProviderType[] fileProviders = { ProviderType.SqlitePCL, ProviderType.Access, ProviderType.Excel2007, ProviderType.Dbf, ProviderType.Dbase, ProviderType.SqlCe, ProviderType.XmlDb, ProviderType.XmlDbWin32, ProviderType.ESRISHAPE };
         private readonly ConnectionData data;
         private readonly TextBox name = new TextBox(), host = new TextBox(), port = new TextBox(), user = new TextBox(), password = new TextBox { UseSystemPasswordChar = true }, database = new TextBox(), file = new TextBox();
+        private readonly TextBox sshHost = new TextBox(), sshPort = new TextBox(), sshUser = new TextBox(), sshPassword = new TextBox { UseSystemPasswordChar = true };
+        private readonly CheckBox useSsh = new CheckBox();
         private readonly ComboBox provider = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly List<Control> serverRows = new List<Control>(), fileRows = new List<Control>();
         private int y = 12;
+        private string lastDefault = "";
 
         public ConnectionDialog(ConnectionData data, List<ProviderType> providers)
         {
@@ -61,7 +64,13 @@ namespace Cymevio.Common.Framework.Connection
             };
             Controls.Add(browse);
             fileRows.Add(browse);
-            y = 68 + 5 * 28 + 8;
+            y = 68 + 5 * 28;
+            Row("Use SSH tunnel", useSsh, serverRows);
+            Row("SSH host", sshHost, serverRows);
+            Row("SSH port", sshPort, serverRows);
+            Row("SSH user", sshUser, serverRows);
+            Row("SSH password", sshPassword, serverRows);
+            y += 8;
             var ok = new Button { Text = "OK", Location = new Point(206, y) };
             var cancel = new Button { Text = "Cancel", Location = new Point(290, y), DialogResult = DialogResult.Cancel };
             ok.Click += (s, e) => Save();
@@ -73,8 +82,10 @@ namespace Cymevio.Common.Framework.Connection
                 bool isFile = IsFile;
                 serverRows.ForEach(c => c.Visible = !isFile);
                 fileRows.ForEach(c => c.Visible = isFile);
-                if (port.Text.Length == 0)
+                // An empty port, or the previous provider's default, takes this provider's default.
+                if (port.Text.Length == 0 || port.Text == lastDefault)
                     port.Text = DefaultPort(Selected);
+                lastDefault = DefaultPort(Selected);
             };
             Fill(data);
         }
@@ -101,6 +112,12 @@ namespace Cymevio.Common.Framework.Connection
             if (provider.SelectedIndex < 0 && provider.Items.Count > 0)
                 provider.SelectedIndex = 0;
             file.Text = cd.DatabaseFile;
+            useSsh.Checked = cd.UseSSH;
+            string[] ssh = ((cd.SSHConnectionString ?? "") + "|||").Split('|');
+            sshHost.Text = ssh[0];
+            sshPort.Text = ssh[1].Length > 0 ? ssh[1] : "22";
+            sshUser.Text = ssh[2];
+            sshPassword.Text = ssh[3];
             string cs = cd.ConnectionString ?? "";
             if (cs.StartsWith("mongodb://", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(cs, UriKind.Absolute, out Uri uri))
             {
@@ -166,6 +183,8 @@ namespace Cymevio.Common.Framework.Connection
             data.HostName = IsFile ? "" : host.Text.Trim();
             data.DefaultDatabase = IsFile ? "" : database.Text.Trim();
             data.ConnectionString = BuildConnectionString(pt);
+            data.UseSSH = !IsFile && useSsh.Checked;
+            data.SSHConnectionString = string.Join("|", sshHost.Text.Trim(), sshPort.Text.Trim(), sshUser.Text, sshPassword.Text);
             DialogResult = DialogResult.OK;
         }
 

@@ -13,5 +13,11 @@ namespace Cymevio.Common.Serialization
             ms.Position = 0;
             return ms;
         }
+
+        public static T DeserializeXml<T>(Stream data)
+        {
+            data.Position = 0;
+            return (T)new XmlSerializer(typeof(T)).Deserialize(data);
+        }
     }
 }

@@ -21,6 +21,8 @@ namespace Cymevio.Database.Core.Collection
             return Run("drop", name);
         }
 
+        public bool CreateCollection(string name) => Run("create", name);
+
         private bool Run(string command, string name)
         {
             try

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Framework.Services;
@@ -17,21 +19,118 @@ namespace Cymevio.Database.Core.Database.Table
             this.ims = ims;
         }
 
+        private DbObjectCollection<DbObject> Tables => provider.CurrentDatabase[DbObjectType.Table];
+
+        private string Q(string name) => provider.Quote(name);
+
+        // The cached list forgets the table without raising OnItemRemoved, which would drop it again.
         public bool DropDbObject(DbTable table)
         {
-            return table != null && Run("DROP TABLE " + provider.Quote(table.Name));
+            if (table == null || !Run("DROP TABLE " + Q(table.Name)))
+                return false;
+            ((List<DbObject>)Tables).Remove(table);
+            return true;
         }
 
         public void DeleteData(DbTable table)
         {
-            Run("DELETE FROM " + provider.Quote(table.Name));
+            Run("DELETE FROM " + Q(table.Name));
         }
 
-        private bool Run(string sql)
+        // Returns the new table, added to the database's table list (which tells the open lists), or null.
+        public DbTable CreateTable(string name, List<ColumnDef> columns)
+        {
+            return Run(CreateSql(name, columns)) ? Added(name) : null;
+        }
+
+        public bool CopyTable(DbTable table, string newName, bool withData)
+        {
+            var cols = provider.GetColumnDefs(table.Name);
+            string names = string.Join(", ", cols.Select(c => Q(c.Name)));
+            var sql = new List<string> { CreateSql(newName, cols) };
+            if (withData)
+                sql.Add("INSERT INTO " + Q(newName) + " (" + names + ") SELECT " + names + " FROM " + Q(table.Name));
+            if (!Run(sql.ToArray()))
+                return false;
+            Added(newName);
+            return true;
+        }
+
+        // Columns keep their database name in OldName; a column without one is new, a database column missing is dropped.
+        // Where the provider cannot alter columns (SQLite), the table is rebuilt under its old column names and its rows
+        // copied over; its indexes and triggers are made again, then columns and table are renamed.
+        public bool AlterTable(DbTable table, string newName, List<ColumnDef> columns)
+        {
+            var old = provider.GetColumnDefs(table.Name);
+            var kept = columns.Where(c => c.OldName != null).ToList();
+            var added = columns.Where(c => c.OldName == null).ToList();
+            var dropped = old.Where(o => !kept.Any(c => c.OldName == o.Name)).ToList();
+            var changed = kept.Where(c => !c.SameAs(old.First(o => o.Name == c.OldName))).ToList();
+            bool keyChanged = !old.Where(o => o.PrimaryKey).Select(o => o.Name).SequenceEqual(kept.Where(c => c.PrimaryKey).Select(c => c.OldName)) || added.Any(c => c.PrimaryKey);
+            string alter = "ALTER TABLE " + Q(table.Name) + " ";
+            var renames = kept.Where(c => c.Name != c.OldName).Select(c => alter + "RENAME COLUMN " + Q(c.OldName) + " TO " + Q(c.Name)).ToList();
+            string rename = newName != table.Name ? alter + "RENAME TO " + Q(newName) : null;
+            var sql = new List<string>();
+            if (!provider.SupportAlterColumn && (dropped.Count > 0 || changed.Count > 0 || keyChanged || added.Any(c => !c.Nullable && c.Default.Length == 0)))
+            {
+                var extras = new[] { DbObjectType.Index, DbObjectType.Trigger }.SelectMany(t => provider.GetDbObjects(new DbObjectCategory("", t, null), table)).ToList();
+                string tmp = table.Name + "_rebuild", from = string.Join(", ", kept.Select(c => Q(c.OldName)));
+                sql.Add(CreateSql(tmp, columns.Select(c => c.OldName == null ? c : c.As(c.OldName)).ToList()));
+                sql.Add("INSERT INTO " + Q(tmp) + " (" + from + ") SELECT " + from + " FROM " + Q(table.Name));
+                sql.Add("DROP TABLE " + Q(table.Name));
+                sql.Add("ALTER TABLE " + Q(tmp) + " RENAME TO " + Q(table.Name));
+                if (!Run(sql.ToArray()))
+                    return false;
+                foreach (var o in extras)
+                    try { provider.ExecuteCommand(Convert.ToString(o.Properties.Data["definition"])); } catch (Exception) { }
+                sql = renames;
+            }
+            else
+            {
+                if (keyChanged && old.Any(o => o.PrimaryKey))
+                    sql.Add(provider.DropPrimaryKeySql(table.Name));
+                sql.AddRange(dropped.Select(o => alter + "DROP COLUMN " + Q(o.Name)));
+                sql.AddRange(renames);
+                foreach (var c in changed)
+                    sql.AddRange(provider.AlterColumnSql(table.Name, old.First(o => o.Name == c.OldName), c));
+                sql.AddRange(added.Select(c => alter + "ADD COLUMN " + c.Sql(provider)));
+                if (keyChanged && columns.Any(c => c.PrimaryKey))
+                    sql.Add(alter + "ADD PRIMARY KEY (" + string.Join(", ", columns.Where(c => c.PrimaryKey).Select(c => Q(c.Name))) + ")");
+            }
+            sql.Add(rename);
+            if (!Run(sql.Where(x => x != null).ToArray()))
+                return false;
+            table.Name = newName;
+            table.Definition = "";
+            provider.LoadTableList(true);
+            provider.LoadDbTable(table, true);
+            return true;
+        }
+
+        private string CreateSql(string name, List<ColumnDef> columns)
+        {
+            var parts = columns.Select(c => c.Sql(provider)).ToList();
+            var keys = columns.Where(c => c.PrimaryKey).Select(c => Q(c.Name)).ToList();
+            if (keys.Count > 0)
+                parts.Add("PRIMARY KEY (" + string.Join(", ", keys) + ")");
+            return "CREATE TABLE " + Q(name) + " (\n  " + string.Join(",\n  ", parts) + "\n)";
+        }
+
+        // Reloads the list (keeping its objects) and announces the new table through OnItemAdded.
+        private DbTable Added(string name)
+        {
+            provider.LoadTableList(true);
+            var t = Tables.OfType<DbTable>().FirstOrDefault(x => x.Name == name) ?? provider.NewDbTable(name, "");
+            ((List<DbObject>)Tables).Remove(t);
+            Tables.Add(t);
+            return t;
+        }
+
+        private bool Run(params string[] sql)
         {
             try
             {
-                provider.ExecuteCommand(sql);
+                provider.ExecuteBatch(sql);
                 return true;
             }
             catch (Exception ex)

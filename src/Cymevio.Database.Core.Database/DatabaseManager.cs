@@ -1,8 +1,10 @@
+using System;
 using Cymevio.Database.Provider;
 using Cymevio.Framework.Services;
 
 namespace Cymevio.Database.Core.Database
 {
+    // Database operations run through the provider; failures are reported through ims.
     public class DatabaseManager
     {
         private readonly DatabaseProvider provider;
@@ -12,6 +14,26 @@ namespace Cymevio.Database.Core.Database
         {
             this.provider = provider;
             this.ims = ims;
+        }
+
+        public bool CreateDatabase(string name) => Run("CREATE DATABASE " + provider.Quote(name));
+
+        public bool DropDatabase(string name) => Run(() => provider.DropDatabase(name));
+
+        private bool Run(string sql) => Run(() => provider.ExecuteCommand(sql));
+
+        private bool Run(Action action)
+        {
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ims.ShowErrorDialog(ex);
+                return false;
+            }
         }
     }
 }

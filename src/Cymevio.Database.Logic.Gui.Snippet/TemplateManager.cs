@@ -10,7 +10,8 @@ using Cymevio.Framework.Services;
 
 namespace Cymevio.Database.Logic.Gui.Snippet
 {
-    // Lets the user pick a template file from a folder; returns its text, or "" when nothing was chosen.
+    // Lets the user pick a template file from a folder and name the object; returns the template's text with
+    // {table} replaced by the quoted name, or "" when nothing was chosen.
     public static class TemplateManager
     {
         public static string ShowSnippetManager(IFrameworkServiceProvider ifsp, DatabaseProvider provider, IMessageService ims,
@@ -25,7 +26,7 @@ namespace Cymevio.Database.Logic.Gui.Snippet
             try
             {
                 using (var dlg = new SnippetDialog(objectType + " Templates", files))
-                    return dlg.ShowDialog(owner) == DialogResult.OK ? File.ReadAllText(dlg.SelectedFile) : string.Empty;
+                    return dlg.ShowDialog(owner) == DialogResult.OK ? File.ReadAllText(dlg.SelectedFile).Replace("{table}", provider.Quote(dlg.ObjectName.Text.Trim())) : string.Empty;
             }
             catch (Exception ex)
             {
@@ -39,6 +40,7 @@ namespace Cymevio.Database.Logic.Gui.Snippet
             private readonly ListBox list = new ListBox { Dock = DockStyle.Left, Width = 200, IntegralHeight = false };
             private readonly TextBox preview = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Font = new Font(FontFamily.GenericMonospace, 9f) };
             private readonly string[] files;
+            public readonly TextBox ObjectName = new TextBox { Dock = DockStyle.Top, Text = "new_table" };
 
             public SnippetDialog(string title, string[] files)
             {
@@ -51,7 +53,7 @@ namespace Cymevio.Database.Logic.Gui.Snippet
                 var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
                 var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
                 buttons.Controls.AddRange(new Control[] { cancel, ok });
-                Controls.AddRange(new Control[] { preview, list, buttons });
+                Controls.AddRange(new Control[] { preview, list, ObjectName, new Label { Dock = DockStyle.Top, Text = "Name:" }, buttons });
                 AcceptButton = ok;
                 CancelButton = cancel;
                 list.Items.AddRange(files.Select(Path.GetFileNameWithoutExtension).ToArray());

@@ -9,7 +9,7 @@ using Cymevio.Database.Provider.Data;
 
 namespace Cymevio.Database.Logic.Report
 {
-    // Reports exist for single database objects; they show the object's properties and, for tables, its columns.
+    // Reports exist for single database objects; they show the object's properties and, for tables, its columns, for collections, their documents.
     public static class ReportFactory
     {
         private static readonly DbObjectType[] reportable = { DbObjectType.Database, DbObjectType.Table, DbObjectType.View, DbObjectType.Collection, DbObjectType.Procedure };
@@ -57,6 +57,23 @@ namespace Cymevio.Database.Logic.Report
                     cols = cols.Copy();
                 cols.TableName = "Columns";
                 ds.Tables.Add(cols);
+            }
+            // A database's report lists its tables when it is the current one.
+            if (ObjectType == DbObjectType.Database && name == provider.CurrentDatabaseName)
+            {
+                provider.LoadTableList(false);
+                DataTable tables = provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault()?.Properties?.Data.Table.Copy();
+                if (tables != null)
+                {
+                    tables.TableName = "Tables";
+                    ds.Tables.Add(tables);
+                }
+            }
+            if (ObjectType == DbObjectType.Collection)
+            {
+                DataTable docs = provider.ExecuteQuery(provider.GetSelectCmd(name, obj));
+                docs.TableName = "Documents";
+                ds.Tables.Add(docs);
             }
             if (ds.Tables.Count == 0)
                 throw new InvalidOperationException("No report data found for " + ObjectType + " '" + name + "'.");

@@ -1,7 +1,36 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
 using Cymevio.Database.Main.Controls;
+using Cymevio.Database.Main.Dialogs;
+using Cymevio.Database.Provider.Data;
 
 namespace Cymevio.Database.Logic.Win.Relation
 {
-    // Foreign-key relations of one table (hint: the DbTable, may be null).
-    public class RelationManagerControl : CommonObjectManager { }
+    // Foreign keys from and to one table (hint: the DbTable), or all of the database's when there is none.
+    public class RelationManagerControl : TableObjectManager
+    {
+        public RelationManagerControl() : base(DbObjectType.Table, "Name", "Table", "Columns", "Referenced table", "Referenced columns")
+        {
+            AddAction("New relation", NewRelation);
+            AddAction("Drop", o => Drop(o, () => provider.DropForeignKey(o)));
+        }
+
+        protected override List<DbObject> Load() => provider.GetForeignKeys(table);
+
+        protected override string[] Cells(DbObject o) => new[] { o.Name, Prop(o, "tbl_name"), Prop(o, "columns"), Prop(o, "ref_table"), Prop(o, "ref_columns") };
+
+        private void NewRelation()
+        {
+            using (var d = new ObjectDialog("New relation"))
+            {
+                var name = d.AddText("Name", "");
+                var cols = d.AddColumns("Table", "Columns", provider, FirstTable, out ComboBox from);
+                var refCols = d.AddColumns("Referenced table", "Referenced columns", provider, FirstTable, out ComboBox to);
+                if (d.ShowDialog(this) != DialogResult.OK)
+                    return;
+                provider.AddForeignKey(name.Text, (string)from.SelectedItem, ObjectDialog.Checked(cols), (string)to.SelectedItem, ObjectDialog.Checked(refCols));
+                Reload();
+            }
+        }
+    }
 }

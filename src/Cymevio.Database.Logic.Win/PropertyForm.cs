@@ -31,7 +31,7 @@ namespace Cymevio.Database.Logic.Win
             public override PropertyDescriptorCollection GetProperties() => GetProperties(null);
             public override PropertyDescriptorCollection GetProperties(Attribute[] a) =>
                 new(TypeDescriptor.GetProperties(o, a).Cast<PropertyDescriptor>().Select(p => (PropertyDescriptor)new Ro(p, o)).ToArray());
-            public override object GetPropertyOwner(PropertyDescriptor pd) => o;
+            public override object GetPropertyOwner(PropertyDescriptor pd) => this;
         }
 
         private sealed class Ro : PropertyDescriptor

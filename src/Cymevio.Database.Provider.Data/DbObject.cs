@@ -8,7 +8,8 @@ using System.Linq;
 namespace Cymevio.Database.Provider.Data
 {
     // The names are printed into SQL ("DROP " + type) and used as keys: keep them as they are.
-    public enum DbObjectType { Database, Connection, Project, ProjectFolder, Folder, File, Table, Collection, View, Procedure, User, Trigger, Index, ColumnList }
+    // The project folders (Scripts, Diagrams...) are made as File and looked for as ProjectFolder: one value.
+    public enum DbObjectType { Database, Connection, Project, Folder, File, Table, Collection, View, Procedure, User, Trigger, Index, ColumnList, ProjectFolder = File }
 
     public class DbObject
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using Cymevio.Database.Provider.Data;
 using MySqlConnector;
@@ -12,10 +13,24 @@ namespace Cymevio.Database.Provider.MySql
 
         protected override DbConnection CreateConnection(string connectionString) => new MySqlConnection(connectionString);
         public override bool SupportMaintenance => true;
+        public override bool SupportsBackup => true;
+        public override string[] DataTypes => new[] { "int", "bigint", "smallint", "tinyint", "varchar", "char", "text", "longtext", "decimal", "double", "float", "date", "datetime", "timestamp", "blob" };
+        public override IEnumerable<string> AlterColumnSql(string table, ColumnDef old, ColumnDef now) =>
+            new[] { "ALTER TABLE " + Quote(table) + " MODIFY COLUMN " + now.Sql(this) };
+        public override string DropPrimaryKeySql(string table) => "ALTER TABLE " + Quote(table) + " DROP PRIMARY KEY";
         public override string Quote(string name) => "`" + name.Replace("`", "``") + "`";
+        public override string AsText(string column) => "CAST(" + Quote(column) + " AS CHAR)";
+        public override string Literal(object v) => base.Literal(v).Replace("\\", "\\\\");
+        protected override int DefaultPort => 3306;
+        // Accounts are listed as user@host; a name without a host is an account for any host.
+        protected override string Account(string name)
+        {
+            int at = name.LastIndexOf('@');
+            return at < 0 ? Quote(name) : Quote(name.Substring(0, at)) + "@" + Quote(name.Substring(at + 1));
+        }
         public override string GetTableDefinition(DbTable table) => Convert.ToString(ExecuteQuery("SHOW CREATE TABLE " + Quote(table.Name)).Rows[0][1]);
         protected override string DatabasesSql => "SELECT SCHEMA_NAME AS name, DEFAULT_CHARACTER_SET_NAME AS charset, DEFAULT_COLLATION_NAME AS collation FROM information_schema.SCHEMATA ORDER BY SCHEMA_NAME";
-        protected override string TablesSql => "SELECT TABLE_NAME AS name, TABLE_SCHEMA AS `schema`, TABLE_ROWS AS `rows`, DATA_LENGTH + INDEX_LENGTH AS size, ENGINE AS engine, " +
+        protected override string TablesSql => "SELECT TABLE_NAME AS name, TABLE_SCHEMA AS `schema`, IF(ENGINE = 'InnoDB', NULL, TABLE_ROWS) AS `rows`, DATA_LENGTH + INDEX_LENGTH AS size, ENGINE AS engine, " +
             "CREATE_TIME AS created, TABLE_COLLATION AS collation, TABLE_COMMENT AS comment FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_NAME";
         protected override string ViewsSql => "SELECT TABLE_NAME AS name, CONCAT('CREATE VIEW `', TABLE_NAME, '` AS ', VIEW_DEFINITION) AS definition, IS_UPDATABLE AS updatable, DEFINER AS definer " +
             "FROM information_schema.VIEWS WHERE TABLE_SCHEMA = DATABASE() ORDER BY TABLE_NAME";
@@ -32,5 +47,18 @@ namespace Cymevio.Database.Provider.MySql
             "AND k.CONSTRAINT_NAME = tc.CONSTRAINT_NAME AND k.TABLE_NAME = tc.TABLE_NAME WHERE tc.TABLE_SCHEMA = DATABASE() AND tc.TABLE_NAME = @p0 ORDER BY tc.CONSTRAINT_NAME, k.ORDINAL_POSITION";
         protected override string UsersSql => "SELECT CONCAT(User, '@', Host) AS name, User AS user, Host AS host FROM mysql.user ORDER BY User, Host";
         protected override string TableSizeSql => "SELECT DATA_LENGTH + INDEX_LENGTH FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @p0";
+        protected override string DatabaseSizeSql => "SELECT SUM(DATA_LENGTH + INDEX_LENGTH) FROM information_schema.TABLES WHERE TABLE_SCHEMA = @p0";
+        protected override string ForeignKeysSql => "SELECT CONSTRAINT_NAME AS name, TABLE_NAME AS tbl_name, GROUP_CONCAT(COLUMN_NAME ORDER BY ORDINAL_POSITION) AS columns, " +
+            "REFERENCED_TABLE_NAME AS ref_table, GROUP_CONCAT(REFERENCED_COLUMN_NAME ORDER BY ORDINAL_POSITION) AS ref_columns FROM information_schema.KEY_COLUMN_USAGE " +
+            "WHERE TABLE_SCHEMA = DATABASE() AND REFERENCED_TABLE_NAME IS NOT NULL AND (@p0 IS NULL OR TABLE_NAME = @p0 OR REFERENCED_TABLE_NAME = @p0) " +
+            "GROUP BY CONSTRAINT_NAME, TABLE_NAME, REFERENCED_TABLE_NAME ORDER BY CONSTRAINT_NAME";
+        public override void DropForeignKey(DbObject fk) => ExecuteCommand("ALTER TABLE " + Quote(Prop(fk, "tbl_name")) + " DROP FOREIGN KEY " + Quote(fk.Name));
+        // Routines are dropped and shown by their type (PROCEDURE or FUNCTION); indexes belong to their table.
+        public override string GetDropSql(DbObject o) => o.DbObjectType == DbObjectType.Index ? base.GetDropSql(o) + " ON " + Quote(Prop(o, "tbl_name"))
+            : o.DbObjectType == DbObjectType.Procedure ? "DROP " + Prop(o, "type") + " " + Quote(o.Name) : base.GetDropSql(o);
+        public override string GetDefinition(DbObject o) =>
+            o.DbObjectType == DbObjectType.Procedure ? Convert.ToString(ExecuteQuery("SHOW CREATE " + Prop(o, "type") + " " + Quote(o.Name)).Rows[0][2])
+            : o.DbObjectType == DbObjectType.Trigger ? "CREATE TRIGGER " + Quote(o.Name) + " " + Prop(o, "timing") + " " + Prop(o, "event") + " ON " + Quote(Prop(o, "tbl_name")) +
+                " FOR EACH ROW\n" + Prop(o, "definition") : base.GetDefinition(o);
     }
 }

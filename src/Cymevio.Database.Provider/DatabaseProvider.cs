@@ -7,6 +7,7 @@ using System.Linq;
 using Cymevio.Database.Main;
 using Cymevio.Database.Provider.Data;
 using Cymevio.Framework.Data;
+using Renci.SshNet;
 
 namespace Cymevio.Database.Provider
 {
@@ -18,7 +19,9 @@ namespace Cymevio.Database.Provider
         protected DbConnection connection;
         protected string connectionString;
         private DatabaseData currentDatabase;
-        private readonly Dictionary<Guid, DataSelectResult> results = new Dictionary<Guid, DataSelectResult>();
+        protected readonly Dictionary<Guid, DataSelectResult> results = new Dictionary<Guid, DataSelectResult>();
+        private SshClient ssh;
+        private ForwardedPortLocal tunnel;
 
         public ProviderType ProviderType { get; set; }
         public int NumberOfTablesToLoad { get; set; }
@@ -46,6 +49,8 @@ namespace Cymevio.Database.Provider
 
         protected abstract DbConnection CreateConnection(string connectionString);
         protected virtual string DatabaseKeyword => "Database";
+        protected virtual string HostKeyword => "Server";
+        protected virtual int DefaultPort => 0;
         protected virtual string DatabasesSql => null;
         protected virtual string TablesSql => null;
         protected virtual string ViewsSql => null;
@@ -67,14 +72,50 @@ namespace Cymevio.Database.Provider
         {
             connection?.Dispose();
             this.connectionString = connectionString;
-            connection = CreateConnection(connectionString);
+            if (tunnel != null)
+            {
+                var b = new DbConnectionStringBuilder { ConnectionString = connectionString };
+                b[HostKeyword] = tunnel.BoundHost;
+                b["Port"] = tunnel.BoundPort;
+                this.connectionString = b.ConnectionString;
+            }
+            connection = CreateConnection(this.connectionString);
             if (!open) return;
             connection.Open();
             ServerInfo = connection.DataSource + " " + connection.ServerVersion;
         }
 
-        // SSH tunnels are not available; the caller goes on with a direct connection.
-        public virtual bool SSHConnect(string sshConnectionString, string hostName) => false;
+        // sshConnectionString is "host|port|user|password". The tunnel forwards a local port to hostName at the database's
+        // port, and Connect then goes through it. A failed tunnel is logged and gives false: the caller connects directly.
+        public virtual bool SSHConnect(string sshConnectionString, string hostName)
+        {
+            CloseTunnel();
+            var p = (sshConnectionString + "|||").Split('|');
+            try
+            {
+                ssh = new SshClient(p[0], int.TryParse(p[1], out int sshPort) ? sshPort : 22, p[2], p[3]);
+                ssh.Connect();
+                var b = new DbConnectionStringBuilder { ConnectionString = ConnectionData?.ConnectionString ?? "" };
+                tunnel = new ForwardedPortLocal("127.0.0.1", 0, hostName, (uint)(int.TryParse(b.TryGetValue("Port", out object port) ? port.ToString() : "", out int dbPort) ? dbPort : DefaultPort));
+                ssh.AddForwardedPort(tunnel);
+                tunnel.Start();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                log4net.LogManager.GetLogger(GetType()).Error("SSH tunnel to " + p[0] + " failed: " + ex.Message, ex);
+                CloseTunnel();
+                return false;
+            }
+        }
+
+        private void CloseTunnel()
+        {
+            ssh?.Dispose();
+            ssh = null;
+            tunnel = null;
+        }
+
         public void ForceOpenConnection() { if (Conn.State != ConnectionState.Open) Conn.Open(); }
         public void ForceCloseConnection() => connection?.Close();
         public void Disconnect() => connection?.Close();
@@ -83,6 +124,7 @@ namespace Cymevio.Database.Provider
             connection?.Dispose();
             connection = null;
             results.Clear();
+            CloseTunnel();
         }
         public virtual string GetHostInformation() => connection?.DataSource ?? "";
 
@@ -114,6 +156,24 @@ namespace Cymevio.Database.Provider
         public object ExecuteScalar(string sql, params object[] args) => Run(c => { using (var cmd = Command(c, sql, args)) return cmd.ExecuteScalar(); });
         public DataTable ExecuteQuery(string sql, params object[] args) =>
             Run(c => { using (var cmd = Command(c, sql, args)) using (var r = cmd.ExecuteReader()) return Read(r); });
+
+        // Runs SQL as the user typed it (one or more statements): the result sets it returns, and the rows the others changed.
+        public List<DataTable> ExecuteSql(string sql, out int affected)
+        {
+            int n = -1;
+            var list = Run(c => {
+                using (var cmd = Command(c, sql, new object[0]))
+                using (var r = cmd.ExecuteReader())
+                {
+                    var l = new List<DataTable>();
+                    do if (r.FieldCount > 0) l.Add(Read(r)); while (r.NextResult());
+                    n = r.RecordsAffected;
+                    return l;
+                }
+            });
+            affected = n;
+            return list;
+        }
 
         // Column types come from the values read; columns holding mixed types are typed object.
         protected static DataTable Read(DbDataReader r)
@@ -227,7 +287,7 @@ namespace Cymevio.Database.Provider
             return new List<DbObject>(CurrentDatabase[item.DbObjectType]);
         }
 
-        public void LoadTableList(bool refresh)
+        public virtual void LoadTableList(bool refresh)
         {
             var list = CurrentDatabase[DbObjectType.Table];
             if (TablesSql == null || (list.Count > 0 && !refresh)) return;
@@ -235,20 +295,27 @@ namespace Cymevio.Database.Provider
                 var tables = new List<DbObject>();
                 foreach (DataRow r in ExecuteQuery(TablesSql).Rows)
                 {
-                    var t = new DbTable { Name = Str(r, "name"), Schema = Str(r, "schema"), Definition = Str(r, "definition"), Catalog = CurrentDatabaseName,
-                        Image = Resources.table16, Properties = new DbProperties(r), ParentData = CurrentDatabase };
+                    // A reload keeps the objects the lists and the tree already hold.
+                    var t = list.OfType<DbTable>().FirstOrDefault(x => x.Name == Str(r, "name") && x.Schema == Str(r, "schema")) ?? NewDbTable(Str(r, "name"), Str(r, "schema"));
+                    t.Definition = Str(r, "definition"); t.Properties = new DbProperties(r); t.Columns = null;
                     if (long.TryParse(Str(r, "rows"), out long rows)) t.CountAsNumber = rows;
                     else if (NumberOfTablesToLoad <= 0 || tables.Count < NumberOfTablesToLoad) t.CountAsNumber = CountRows(t);
                     if (long.TryParse(Str(r, "size"), out long size)) t.Size = size;
-                    t.SubItems.Add(new DbObjectCategory("Columns", DbObjectType.ColumnList, Resources.columns_16));
-                    if (SupportIndexes) t.SubItems.Add(new DbObjectCategory("Indexes", DbObjectType.Index, Resources.indexes16));
-                    if (SupportTriggers) t.SubItems.Add(new DbObjectCategory("Triggers", DbObjectType.Trigger, Resources.trigger16));
                     tables.Add(t);
                 }
                 list.Clear();
                 list.AddRange(tables);
                 return 0;
             });
+        }
+
+        public DbTable NewDbTable(string name, string schema)
+        {
+            var t = new DbTable { Name = name, Schema = schema, Catalog = CurrentDatabaseName, Image = Resources.table16, ParentData = CurrentDatabase };
+            t.SubItems.Add(new DbObjectCategory("Columns", DbObjectType.ColumnList, Resources.columns_16));
+            if (SupportIndexes) t.SubItems.Add(new DbObjectCategory("Indexes", DbObjectType.Index, Resources.indexes16));
+            if (SupportTriggers) t.SubItems.Add(new DbObjectCategory("Triggers", DbObjectType.Trigger, Resources.trigger16));
+            return t;
         }
 
         public void LoadViewList(bool refresh) => LoadList(DbObjectType.View, refresh, ViewsSql, Resources.view16, null);
@@ -283,9 +350,9 @@ namespace Cymevio.Database.Provider
         public virtual string GetTableDefinition(DbTable table)
         {
             if (!string.IsNullOrEmpty(table.Definition)) return table.Definition;
-            var cols = GetTableColumnInfo(table.Name).Rows.Cast<DataRow>().ToList();
-            var parts = cols.Select(r => Quote(Str(r, "name")) + " " + Str(r, "type")).ToList();
-            var keys = cols.Where(IsKey).Select(r => Quote(Str(r, "name"))).ToList();
+            var cols = GetColumnDefs(table.Name);
+            var parts = cols.Select(c => c.Sql(this)).ToList();
+            var keys = cols.Where(c => c.PrimaryKey).Select(c => Quote(c.Name)).ToList();
             if (keys.Count > 0) parts.Add("PRIMARY KEY (" + string.Join(", ", keys) + ")");
             return "CREATE TABLE " + FullName(table) + " (\n  " + string.Join(",\n  ", parts) + "\n)";
         }
@@ -317,8 +384,169 @@ namespace Cymevio.Database.Provider
         public virtual string GetProcedureCallSnytax(string procName) => "CALL " + Quote(procName) + "()";
         #endregion
 
+        #region Users
+        // The user manager's statements: {0} is the account as Account quotes it, {1} the password as Password gives it.
+        protected virtual string CreateUserSql => "CREATE USER {0} IDENTIFIED BY {1}";
+        protected virtual string ChangePasswordSql => "ALTER USER {0} IDENTIFIED BY {1}";
+        protected virtual string DropUserSql => "DROP USER {0}";
+        protected virtual string Account(string name) => Quote(name);
+        // The password as the parameter @p0; a database whose statement takes no parameters gives a literal the server quoted.
+        protected virtual string Password(string password) => "@p0";
+
+        public void CreateUser(string name, string password) => UserCommand(CreateUserSql, name, password);
+        public void ChangePassword(string name, string password) => UserCommand(ChangePasswordSql, name, password);
+        public void DropUser(string name) => UserCommand(DropUserSql, name, null);
+
+        private void UserCommand(string sql, string name, string password)
+        {
+            ExecuteCommand(string.Format(sql, Account(name), password == null ? "" : Password(password)), password == null ? new object[0] : new object[] { password });
+            CurrentDatabase[DbObjectType.User].Clear();
+        }
+        #endregion
+
+        #region Table design
+        // Column types the table designer offers.
+        public virtual string[] DataTypes => new[] { "integer", "bigint", "smallint", "serial", "varchar", "char", "text", "numeric", "real", "double precision", "boolean", "date", "timestamp", "bytea" };
+        // False where ALTER TABLE can only rename and add columns: the table manager rebuilds the table for other changes.
+        public virtual bool SupportAlterColumn => true;
+
+        public List<ColumnDef> GetColumnDefs(string table) =>
+            GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => {
+                var m = System.Text.RegularExpressions.Regex.Match(Str(r, "type"), @"^([^(]*)\(([^)]*)\)$");
+                string def = Str(r, "default_value");
+                return new ColumnDef { Name = Str(r, "name"), OldName = Str(r, "name"), Type = m.Success ? m.Groups[1].Value.Trim() : Str(r, "type"), Length = m.Success ? m.Groups[2].Value : "",
+                    PrimaryKey = IsKey(r), Nullable = r.Table.Columns.Contains("notnull") ? Str(r, "notnull") == "0" : Str(r, "nullable") != "NO",
+                    Default = def.Equals("NULL", StringComparison.OrdinalIgnoreCase) ? "" : def };
+            }).ToList();
+
+        // Changes a column (already under its new name) to its new type, nullability and default.
+        public virtual IEnumerable<string> AlterColumnSql(string table, ColumnDef old, ColumnDef now)
+        {
+            string t = "ALTER TABLE " + Quote(table) + " ALTER COLUMN " + Quote(now.Name);
+            if (!string.Equals(old.FullType, now.FullType, StringComparison.OrdinalIgnoreCase)) yield return t + " TYPE " + now.FullType + " USING " + Quote(now.Name) + "::" + now.FullType;
+            if (old.Nullable != now.Nullable) yield return t + (now.Nullable ? " DROP NOT NULL" : " SET NOT NULL");
+            if (old.Default != now.Default) yield return t + (now.Default.Length > 0 ? " SET DEFAULT " + now.Default : " DROP DEFAULT");
+        }
+
+        public virtual string DropPrimaryKeySql(string table)
+        {
+            var pk = GetTableConstraints(new DbTable { Name = table }).Rows.Cast<DataRow>().FirstOrDefault(r => Str(r, "constraint_type") == "PRIMARY KEY");
+            return pk == null ? null : "ALTER TABLE " + Quote(table) + " DROP CONSTRAINT " + Quote(Str(pk, "name"));
+        }
+
+        // Runs the statements in one transaction.
+        public void ExecuteBatch(IEnumerable<string> statements) => Run(c => {
+            using (var tx = c.BeginTransaction())
+            {
+                foreach (string sql in statements)
+                    using (var cmd = Command(c, sql, new object[0])) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
+                tx.Commit();
+                return 0;
+            }
+        });
+        #endregion
+
+        #region Object managers
+        // @p0 is a database name.
+        protected virtual string DatabaseSizeSql => null;
+        // Foreign keys from and to table @p0 (all when NULL): name, tbl_name, columns, ref_table, ref_columns.
+        protected virtual string ForeignKeysSql => null;
+        public bool SupportCreateDatabase => DatabaseKeyword != null;
+        public virtual void DropDatabase(string name) => ExecuteCommand("DROP DATABASE " + Quote(name));
+
+        public static string Prop(DbObject o, string col) => o?.Properties == null ? "" : Str(o.Properties.Data, col);
+
+        // Bytes, or -1 where the database does not tell.
+        public long GetDatabaseSize(string db)
+        {
+            try { return DatabaseSizeSql != null && ExecuteScalar(DatabaseSizeSql, db) is object v && v != DBNull.Value ? Convert.ToInt64(v) : -1; }
+            catch (DbException) { return -1; }
+        }
+
+        public List<DbObject> GetForeignKeys(string table) => ForeignKeysSql == null ? new List<DbObject>() :
+            ExecuteQuery(ForeignKeysSql, table).Rows.Cast<DataRow>().Select(r => new DbObject { Name = Str(r, "name"), Image = Resources.table_relationship,
+                Properties = new DbProperties(r), Catalog = CurrentDatabaseName }).ToList();
+
+        public virtual string GetDefinition(DbObject o) => o is DbView v ? GetViewDefinition(v) : Prop(o, "definition");
+        public virtual string GetDropSql(DbObject o) => "DROP " + o.DbObjectType.ToString().ToUpperInvariant() + " " + Quote(o.Name);
+
+        // What the SQL editor opens for a new view, procedure or trigger (on table).
+        public virtual string GetTemplate(DbObjectType type, string table)
+        {
+            if (type == DbObjectType.View) return "CREATE VIEW " + Quote("new_view") + " AS\nSELECT * FROM " + Quote(table ?? "table_name");
+            if (type == DbObjectType.Procedure) return "CREATE PROCEDURE " + Quote("new_procedure") + "()\nBEGIN\n  SELECT 1;\nEND";
+            return "CREATE TRIGGER " + Quote(table + "_trigger") + " AFTER INSERT ON " + Quote(table) + "\nFOR EACH ROW\nBEGIN\n  \nEND";
+        }
+
+        protected string Cols(IEnumerable<string> cols) => string.Join(", ", cols.Select(Quote));
+        public void CreateIndex(string name, string table, IEnumerable<string> cols, bool unique) =>
+            ExecuteCommand("CREATE " + (unique ? "UNIQUE " : "") + "INDEX " + Quote(name) + " ON " + Quote(table) + " (" + Cols(cols) + ")");
+        public virtual void AddForeignKey(string name, string table, IEnumerable<string> cols, string refTable, IEnumerable<string> refCols) =>
+            ExecuteCommand("ALTER TABLE " + Quote(table) + " ADD CONSTRAINT " + Quote(name) + " FOREIGN KEY (" + Cols(cols) + ") REFERENCES " + Quote(refTable) + " (" + Cols(refCols) + ")");
+        public virtual void DropForeignKey(DbObject fk) => ExecuteCommand("ALTER TABLE " + Quote(Prop(fk, "tbl_name")) + " DROP CONSTRAINT " + Quote(fk.Name));
+        #endregion
+
         #region Data
+        // A value written into SQL text, for scripts: strings quoted, binary data as X'hex', dates in ISO form.
+        public virtual string Literal(object v)
+        {
+            var inv = System.Globalization.CultureInfo.InvariantCulture;
+            if (v == null || v == DBNull.Value) return "NULL";
+            if (v is bool b) return b ? "TRUE" : "FALSE";
+            if (v is byte[] a) return "X'" + BitConverter.ToString(a).Replace("-", "") + "'";
+            if (v is DateTime d) return "'" + d.ToString("yyyy-MM-dd HH:mm:ss.FFFFFF", inv) + "'";
+            if (v is double || v is float) return ((IFormattable)v).ToString("R", inv);
+            var code = Type.GetTypeCode(v.GetType());
+            return code >= TypeCode.SByte && code <= TypeCode.Decimal ? Convert.ToString(v, inv) : "'" + Convert.ToString(v, inv).Replace("'", "''") + "'";
+        }
+
+        // Inserts the rows into table in one transaction; the columns are data's, by name.
+        public int InsertRows(string table, DataTable data) => Run(c => {
+            var cols = data.Columns.Cast<DataColumn>();
+            string sql = "INSERT INTO " + Quote(table) + " (" + Cols(cols.Select(x => x.ColumnName)) + ") VALUES (" + string.Join(", ", cols.Select(x => "@p" + x.Ordinal)) + ")";
+            using (var tx = c.BeginTransaction())
+            {
+                foreach (DataRow r in data.Rows)
+                    using (var cmd = Command(c, sql, r.ItemArray)) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
+                tx.Commit();
+                return data.Rows.Count;
+            }
+        });
+
         public virtual string GetSelectCmd(string name, DbObject obj) => "SELECT * FROM " + (obj is DbTable || obj is DbView ? FullName(obj) : Quote(name));
+        // A column's value as text, for the searches' LIKE.
+        public virtual string AsText(string column) => "CAST(" + Quote(column) + " AS TEXT)";
+        // The backup manager's file of the database, and the database put back from one. Here a script (the SQL export's) that
+        // makes the tables missing, empties them and inserts their rows, the tables in the order their foreign keys need.
+        public virtual string BackupExtension => ".sql";
+        public virtual void Backup(string file)
+        {
+            LoadTableList(true);
+            var fks = GetForeignKeys(null);
+            var tables = CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList();
+            var order = new List<DbTable>();
+            bool Ready(DbTable t) => fks.All(k => Prop(k, "tbl_name") != t.Name || Prop(k, "ref_table") == t.Name || order.Any(o => o.Name == Prop(k, "ref_table")) || tables.All(x => x.Name != Prop(k, "ref_table")));
+            while (order.Count < tables.Count)
+            {
+                var next = tables.Except(order).Where(Ready).ToList();
+                order.AddRange(next.Count > 0 ? next : tables.Except(order).ToList());
+            }
+            var schema = new System.IO.StringWriter();
+            Cymevio.Database.Logic.Sql.SqlScript.Write(this, order, true, false, false, schema);
+            using (var w = new System.IO.StreamWriter(file))
+            {
+                w.Write(System.Text.RegularExpressions.Regex.Replace(schema.ToString(), @"^CREATE TABLE (?!IF )", "CREATE TABLE IF NOT EXISTS ", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase));
+                foreach (var t in Enumerable.Reverse(order))
+                    w.WriteLine("DELETE FROM " + Quote(t.Name) + ";");
+                Cymevio.Database.Logic.Sql.SqlScript.Write(this, order, false, true, false, w);
+            }
+        }
+        public virtual void Restore(string file)
+        {
+            var failed = Cymevio.Database.Logic.Sql.SqlScript.Run(this, Cymevio.Database.Logic.Sql.SqlScript.Split(this, System.IO.File.ReadAllText(file)), null);
+            if (failed.Count > 0)
+                throw new InvalidOperationException(string.Join("\n", failed));
+        }
 
         public DataSelectResult LoadData(string name, int page, int limit) => LoadData(name, GetSelectCmd(name, null), page, limit);
         public DataSelectResult LoadData(string name, string sql) => Select(new DataSelectResult { Name = name, Sql = sql });
@@ -331,6 +559,9 @@ namespace Cymevio.Database.Provider
             return Select(r);
         }
 
+        // Rows the whole select command returns, for the data views' last page.
+        public virtual long CountData(string sql) => Convert.ToInt64(ExecuteScalar("SELECT COUNT(*) FROM (" + sql.Trim().TrimEnd(';') + ") t"));
+
         protected virtual DataSelectResult Select(DataSelectResult r)
         {
             string sql = r.Sql.Trim().TrimEnd(';');
@@ -340,7 +571,7 @@ namespace Cymevio.Database.Provider
         }
 
         // Writes the edits of a result's DataTable back to its table, by primary key (or by all old values when it has none).
-        public int UpdateData(Guid id, DataTable data)
+        public virtual int UpdateData(Guid id, DataTable data)
         {
             var result = results[id];
             var changes = data.GetChanges();

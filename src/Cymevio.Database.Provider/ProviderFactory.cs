@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Cymevio.Common.IO;
+using Cymevio.Database.Provider.DataFiles;
 using Cymevio.Database.Provider.Mongo;
 using Cymevio.Database.Provider.MySql;
 using Cymevio.Database.Provider.Postgre;
@@ -37,7 +39,7 @@ namespace Cymevio.Database.Provider
         public static DatabaseProvider CreateProvider(string databaseFile)
         {
             if (string.IsNullOrEmpty(databaseFile)) return CreateProvider(ProviderType.SqlitePCL);
-            if (fileTypes.TryGetValue(Path.GetExtension(databaseFile), out var type)) return CreateProvider(type);
+            if (fileTypes.TryGetValue(Path.GetExtension(databaseFile), out var type)) return DataFile.CanRead(databaseFile) ? new FileProvider(type) : CreateProvider(type);
             if (IsSQLiteFile(databaseFile)) return CreateProvider(ProviderType.SqlitePCL);
             throw new NotSupportedException("No provider opens the file '" + Path.GetFileName(databaseFile) + "'.");
         }

@@ -1,4 +1,14 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.CSharp;
 using Cymevio.Database.Provider;
+using Cymevio.Database.Provider.Data;
 
 namespace Cymevio.Database.Query.Engine.Linq
 {
@@ -6,40 +16,127 @@ namespace Cymevio.Database.Query.Engine.Linq
 
     public enum ScriptLanguage { CSharp }
 
-    public interface IScriptEngine { }
+    public interface IScriptEngine
+    {
+        // Compiles script (an expression, or statements with a return) where each table is a DataTable member named like it; load gives its rows.
+        object Execute(string script, IEnumerable<string> tables, Func<string, DataTable> load);
+    }
+
+    public class ScriptException : Exception
+    {
+        public ScriptException(string message) : base(message) { }
+    }
 
     public static class LinqEngineFactory
     {
         public static IScriptEngine CreateEngine(ScriptEngineType engineType, ScriptLanguage lang)
         {
-            return new LinqEngine { EngineType = engineType, Language = lang };
+            return new CSharpLinqEngine();
         }
 
-        private class LinqEngine : IScriptEngine
+        // C# through the framework's CodeDom compiler (mcs under Mono).
+        private class CSharpLinqEngine : IScriptEngine
         {
-            public ScriptEngineType EngineType;
-            public ScriptLanguage Language;
+            readonly CSharpCodeProvider compiler = new CSharpCodeProvider();
+
+            public object Execute(string script, IEnumerable<string> tables, Func<string, DataTable> load)
+            {
+                var src = new StringBuilder("using System; using System.Collections.Generic; using System.Data; using System.Linq;\npublic class __Script {\npublic Func<string, DataTable> __load;\n");
+                var names = new HashSet<string>();
+                foreach (string t in tables)
+                {
+                    string id = Regex.Replace(t, @"\W", "_");
+                    id = char.IsDigit(id[0]) ? "_" + id : compiler.IsValidIdentifier(id) ? id : "@" + id;
+                    if (names.Add(id))
+                        src.Append("DataTable " + id + " { get { return __load(\"" + t.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"); } }\n");
+                }
+                bool body = Regex.IsMatch(script, @"\breturn\b");
+                src.Append("public object __run() {\n" + (body ? "" : "return (\n") + "#line 1\n" + (body ? script : script.Trim().TrimEnd(';'))
+                    + "\n#line default\n" + (body ? "" : ");") + "\n}\n}\n");
+                var options = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.DataSetExtensions.dll", "System.Xml.dll" }) { GenerateInMemory = true };
+                var result = compiler.CompileAssemblyFromSource(options, src.ToString());
+                var errors = result.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToList();
+                if (errors.Count > 0)
+                    throw new ScriptException(string.Join(Environment.NewLine, errors.Select(e => "Line " + e.Line + ", column " + e.Column + ": " + e.ErrorText)));
+                var type = result.CompiledAssembly.GetType("__Script");
+                object obj = Activator.CreateInstance(type);
+                type.GetField("__load").SetValue(obj, load);
+                try
+                {
+                    return type.GetMethod("__run").Invoke(obj, null);
+                }
+                catch (System.Reflection.TargetInvocationException ex)
+                {
+                    throw ex.InnerException;
+                }
+            }
         }
     }
 
-    // Binds a script engine and its language to the current provider; Init may be deferred.
+    // Runs scripts of one language over the tables of the provider's current database.
     public class ScriptLanguageManager
     {
-        private readonly DatabaseProvider provider;
         private readonly IScriptEngine engine;
-        private readonly ScriptLanguage language;
-        private bool initialized;
+        private List<DbTable> tables;
 
         public ScriptLanguageManager(DatabaseProvider provider, IScriptEngine engine, ScriptLanguage language)
         {
-            this.provider = provider;
+            Provider = provider;
             this.engine = engine;
-            this.language = language;
         }
+
+        public DatabaseProvider Provider { get; }
 
         public void Init()
         {
-            initialized = engine != null;
+            Provider.LoadTableList(false);
+            tables = Provider.CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList();
+        }
+
+        // The script's value as a table; each table it names is read once, when first used.
+        public DataTable Run(string script)
+        {
+            Init();
+            var loaded = new Dictionary<string, DataTable>();
+            Func<string, DataTable> load = name => {
+                if (!loaded.TryGetValue(name, out var dt))
+                {
+                    var t = tables.First(x => x.Name == name);
+                    loaded[name] = dt = Provider.ExecuteQuery(Provider.GetSelectCmd(name, t));
+                    dt.TableName = name;
+                }
+                return dt;
+            };
+            return ToTable(engine.Execute(script, tables.Select(t => t.Name), load));
+        }
+
+        // Rows keep their table's columns; other objects give a column per public property, plain values one "Value" column.
+        static DataTable ToTable(object value)
+        {
+            if (value is DataTable table) return table;
+            var items = value is IEnumerable e && !(value is string) ? e.Cast<object>().ToList() : new List<object> { value };
+            if (items.Count > 0 && items.All(x => x is DataRow))
+            {
+                var rows = items.Cast<DataRow>().ToList();
+                var copy = rows[0].Table.Clone();
+                rows.ForEach(copy.ImportRow);
+                return copy;
+            }
+            var dt = new DataTable("Result");
+            var first = items.FirstOrDefault(x => x != null);
+            var props = first == null || Type.GetTypeCode(first.GetType()) != TypeCode.Object ? new System.Reflection.PropertyInfo[0]
+                : first.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0).ToArray();
+            if (props.Length == 0)
+            {
+                dt.Columns.Add("Value", typeof(object));
+                items.ForEach(x => dt.Rows.Add(x));
+            }
+            else
+            {
+                foreach (var p in props) dt.Columns.Add(p.Name, typeof(object));
+                items.ForEach(x => dt.Rows.Add(props.Select(p => x == null ? null : p.GetValue(x)).ToArray()));
+            }
+            return dt;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Cymevio.Framework.Data;
 using Cymevio.Framework.Services;
@@ -78,18 +79,29 @@ namespace Cymevio.Database.Main.Dialogs
 
         protected override bool Commit()
         {
-            if (name.Text.Trim().Length == 0 || file.Text.Trim().Length == 0) return false;
+            if (name.Text.Trim().Length == 0 || file.Text.Trim().Length == 0)
+            {
+                MessageBox.Show(this, "Please enter the project name and file.", Text);
+                return false;
+            }
             ProjectData p = edit ? ics.ProjectCurrent : new ProjectData();
             p.ProjectName = name.Text.Trim();
-            if (!edit)
+            if (edit)
             {
-                string path = Path.GetFullPath(file.Text.Trim());
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                p.ProjectFullPath = path;
-                ics.ProjectCurrent = p;
-                ics.ProjectFilePath = path;
+                // The explorer's project node takes the new name and the project is marked changed.
+                if (ics is MainFrame mf)
+                {
+                    mf.projectControl.Controls.OfType<DevComponents.AdvTree.AdvTree>().First().Nodes[0].Text = string.Format(Resources.Project, p.ProjectName);
+                    p.IsChanged = false;
+                    mf.projectControl.ProjectStatusChanged();
+                }
+                return true;
             }
-            p.IsChanged = true;
+            string path = Path.GetFullPath(file.Text.Trim());
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            p.ProjectFullPath = path;
+            ics.ProjectCurrent = p;
+            ics.ProjectFilePath = path;
             ics.SaveProject();
             return true;
         }
@@ -107,7 +119,7 @@ namespace Cymevio.Database.Main.Dialogs
             using (var d = new ProjectSelectorDialog())
             {
                 var list = d.Fill(new ListBox());
-                foreach (ProjectFile f in recentFiles ?? new List<ProjectFile>())
+                foreach (ProjectFile f in Enumerable.Reverse(recentFiles ?? new List<ProjectFile>()))
                     if (File.Exists(f.FilePath)) list.Items.Add(f.FilePath);
                 if (list.Items.Count > 0) list.SelectedIndex = 0;
                 d.AddButton("New...", DialogResult.OK, (s, e) => action = 2);
@@ -150,15 +162,6 @@ namespace Cymevio.Database.Main.Dialogs
             FilePath = SaveToProject ? name.Text : path.Text;
             FileName = SaveToProject ? name.Text : Path.GetFileName(path.Text);
             return FileName.Length > 0;
-        }
-    }
-
-    // Application settings, edited in place.
-    public class OptionsDialog : BaseDialog
-    {
-        public OptionsDialog() : base("Options", false)
-        {
-            Fill(new PropertyGrid { SelectedObject = Program.appSettings?.GeneralSettings });
         }
     }
 }

@@ -22,6 +22,8 @@ namespace Cymevio.Database.Main.Service
         bool DropDbObject(DbObject dbobj);
         bool AddDbObject(DbObject dbobj);
         void AddSqlQueryEditor(string sqlCmd);
+        void EditView(DbView viewData);
+        void SelectProcedure(string procedureName);
         void AddJsonQueryEditor(string sqlCmd);
         void ProjectChanged(bool isChanged);
         void ShowHelp(string helpId);

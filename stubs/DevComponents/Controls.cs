@@ -312,6 +312,12 @@ namespace DevComponents.DotNetBar.Controls {
     public class ListViewEx : ListView {
         public ElementStyle Border { get; } = new ElementStyle();
         public Color DisabledBackColor { get; set; }
+        // Mono can leave the column header under the item area (a handle made again, a hidden parent shown); showing the view anew raises it.
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); Reshow(); }
+        protected override void OnParentVisibleChanged(EventArgs e) { base.OnParentVisibleChanged(e); Reshow(); }
+        void Reshow() {
+            if (IsHandleCreated) BeginInvoke((Action)(() => { if (!IsDisposed && Visible && View == View.Details) { View = View.List; View = View.Details; } }));
+        }
     }
     public class DataGridViewX : DataGridView { }
 }

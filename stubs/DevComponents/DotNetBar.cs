@@ -22,9 +22,15 @@ namespace DevComponents.DotNetBar {
         public eStyle ManagerStyle { get => Style; set => Style = value; }
         public MetroColorGeneratorParameters MetroColorParameters { get => MetroColorGeneratorParameters; set => MetroColorGeneratorParameters = value; }
         public static eStyle Style { get; set; } = eStyle.Office2007Blue;
+        static MetroColorGeneratorParameters metro = Metro.ColorTables.MetroColorGeneratorParameters.Default;
         public static Color ColorTint { get; set; }
-        public static MetroColorGeneratorParameters MetroColorGeneratorParameters { get; set; } = Metro.ColorTables.MetroColorGeneratorParameters.Default;
-        public static void ChangeStyle(eStyle style, Color tint) { Style = style; ColorTint = tint; }
+        // Metro styles are coloured by these parameters; their base colour also becomes ColorTint, the colour a program saves.
+        public static MetroColorGeneratorParameters MetroColorGeneratorParameters { get => metro; set { metro = value; ColorTint = value.BaseColor; } }
+        public static void ChangeStyle(eStyle style, Color tint) {
+            Style = style;
+            if (IsMetro(style)) metro = tint.IsEmpty ? Metro.ColorTables.MetroColorGeneratorParameters.Default : new MetroColorGeneratorParameters(Color.White, tint);
+            ColorTint = tint;
+        }
         public static bool IsMetro(eStyle style) => style >= eStyle.Metro;
     }
 

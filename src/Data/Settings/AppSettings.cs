@@ -38,6 +38,9 @@ namespace Cymevio.Database.Main.Data.Settings
         public string TemplateFolder { get; set; } = "";
         public string CodeTemplateFolder { get; set; } = "";
         public int LastSelectedDatabaseEngine { get; set; }
+        public string UpdateUrl { get; set; } = "http://127.0.0.1:8000/version.txt";
+        public string SmtpHost { get; set; } = "127.0.0.1";
+        public int SmtpPort { get; set; } = 25;
     }
 
     public class ProjectSettings
@@ -58,9 +61,23 @@ namespace Cymevio.Database.Main.Data.Settings
         public string FilePath { get; set; } = "";
     }
 
-    public class VisualizerSettings { }
+    // The advanced data view's side panels: the selected row's fields and the selected column's value summary.
+    public class VisualizerSettings
+    {
+        public bool ShowRecordPanel { get; set; } = true;
+        public bool ShowColumnSummary { get; set; } = true;
+    }
 
-    public class SqlExportSettings { }
+    // The SQL export dialog's last choices.
+    public class SqlExportSettings
+    {
+        public bool ExportSchema { get; set; } = true;
+        public bool ExportData { get; set; } = true;
+        public bool DropTables { get; set; }
+    }
 
-    public class PackageExportSettings { }
+    public class PackageExportSettings
+    {
+        public bool IncludeData { get; set; } = true;
+    }
 }

@@ -1,0 +1,5 @@
+CREATE TABLE {table} (
+  id INTEGER NOT NULL PRIMARY KEY,
+  name VARCHAR(100) NOT NULL,
+  created TIMESTAMP
+);

@@ -1,0 +1,45 @@
+using System;
+using Cymevio.Database.Main;
+using Cymevio.Database.Query.Engine.Linq;
+
+namespace Cymevio.Database.Query.Editor
+{
+    // C# LINQ over the current database's tables as DataTables, through the main window's script engine.
+    public class LinqToDSQueryControl : BaseScriptEditor
+    {
+        public LinqToDSQueryControl()
+        {
+            AddRunPane();
+        }
+
+        protected override string FileExt => ".cs";
+
+        protected override string Execute(string script)
+        {
+            var frame = (MainFrame)parentForm;
+            if (frame.queryEngine == null || frame.queryEngine.Provider != provider)
+            {
+                frame.InitScriptEngine(ScriptEngineType.Linq, ScriptLanguage.CSharp, true);
+            }
+            var table = frame.queryEngine.Run(script);
+            ShowResult(table, "Result");
+            return table.Rows.Count + " row(s).";
+        }
+    }
+
+    // No Entity Framework provider can be had for the databases served here: scripts edit and save, but do not run.
+    public class LinqToEFQueryControl : BaseScriptEditor
+    {
+        public LinqToEFQueryControl()
+        {
+            AddRunPane();
+        }
+
+        protected override string FileExt => ".csLEFscript";
+
+        protected override string Execute(string script)
+        {
+            throw new NotSupportedException("No Entity Framework provider is available for the " + provider.ProviderType + " database " + provider.CurrentDatabaseName + ".");
+        }
+    }
+}
