@@ -244,6 +244,9 @@ namespace DatabaseManager.Tests
                 Assert.Contains("Table c", text);
                 Assert.Contains("note", text);
 
+                var tables = O.Manager<TableManagerControl>(frame);
+                O.Select(tables, "c");
+                Assert.Equal(new[] { "Report - Tables" }, D.Modal(() => O.Call(tables, "showReportToolStripMenuItem_Click", tables, EventArgs.Empty)));
                 var rows = new DataTable();
                 rows.Columns.Add("n", typeof(int));
                 for (int i = 0; i < 200; i++) rows.Rows.Add(i);
