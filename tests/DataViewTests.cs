@@ -24,38 +24,18 @@ namespace DatabaseManager.Tests
     static class DataViewTestUtil
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
 
         // Makes dv_t (ids 1..25), dv_t2 (3 rows) and the view dv_v, then connects the program as a user would.
         public static MainFrame Open(string kind)
         {
-            string user = Env("DM_DB_USER", "dmtest"), pw = Env("DM_DB_PASSWORD", "dmtest");
-            string file = Path.Combine(Path.GetTempPath(), "dv-" + Guid.NewGuid().ToString("N") + ".db");
-            var cd = kind == "mariadb"
-                ? new ConnectionData { ProviderType = ProviderType.MariaDb, DefaultDatabase = "dmtest", ConnectionString = "Server=" + Env("DM_MYSQL_HOST", "127.0.0.1") + ";User ID=" + user + ";Password=" + pw + ";Database=dmtest" }
-                : kind == "pg" ? new ConnectionData { ProviderType = ProviderType.PostgreNpg, DefaultDatabase = "dmtest", ConnectionString = "Host=" + Env("DM_PG_HOST", "127.0.0.1") + ";Username=" + user + ";Password=" + pw + ";Database=dmtest" }
-                : null;
-            var p = cd == null ? ProviderFactory.CreateProvider(file) : ProviderFactory.CreateProvider(cd.ProviderType);
-            p.Connect(cd?.ConnectionString ?? ProviderFactory.GetConnectionString(file), true);
+            var p = TestUtil.OpenDb(kind, "dv-", out var cd, out var file);
             foreach (string sql in new[] { "DROP VIEW IF EXISTS dv_v", "DROP TABLE IF EXISTS dv_t", "DROP TABLE IF EXISTS dv_t2",
                 "CREATE TABLE dv_t (id INTEGER PRIMARY KEY, name VARCHAR(20))", "CREATE TABLE dv_t2 (k INTEGER PRIMARY KEY)",
                 "CREATE VIEW dv_v AS SELECT id, name FROM dv_t", "INSERT INTO dv_t2 (k) VALUES (1), (2), (3)" })
                 p.ExecuteCommand(sql);
             for (int i = 1; i <= 25; i++) p.ExecuteCommand("INSERT INTO dv_t (id, name) VALUES (@p0, @p1)", i, "n" + i);
             p.Dispose();
-
-            var frame = Program.CreateMainFrame(new string[0]);
-            frame.OpenProject(null);
-            Program.CloseSplashScreen();
-            Program.appSettings.GeneralSettings.SqlPagingCount = 10;
-            if (cd == null) frame.Connect(file);
-            else { cd.ConnectionName = kind; frame.Connect(cd); }
-            var worker = (BackgroundWorker)typeof(ApplicationManager).GetField("connectionWorker", Any).GetValue(frame.AppManager);
-            var until = DateTime.Now.AddSeconds(20);
-            do Application.DoEvents(); while ((worker.IsBusy || Program.Connection == null || !Program.Connection.IsConnected) && DateTime.Now < until);
-            Application.DoEvents();
-            Assert.NotNull(Program.Connection?.Provider);
-            return frame;
+            return TestUtil.StartConnected(kind, cd, file, () => Program.appSettings.GeneralSettings.SqlPagingCount = 10);
         }
 
         public static void Close(MainFrame frame)

@@ -19,33 +19,16 @@ namespace DatabaseManager.Tests
     static class QueryEditorTestUtil
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
 
         // Makes qe_t (ids 1..5, names n1..n5) and connects the program as a user would.
         public static MainFrame Open(string kind)
         {
-            string user = Env("DM_DB_USER", "dmtest"), pw = Env("DM_DB_PASSWORD", "dmtest");
-            string file = Path.Combine(Path.GetTempPath(), "qe-" + Guid.NewGuid().ToString("N") + ".db");
-            var cd = kind == "mariadb"
-                ? new ConnectionData { ProviderType = ProviderType.MariaDb, DefaultDatabase = "dmtest", ConnectionString = "Server=" + Env("DM_MYSQL_HOST", "127.0.0.1") + ";User ID=" + user + ";Password=" + pw + ";Database=dmtest" }
-                : kind == "pg" ? new ConnectionData { ProviderType = ProviderType.PostgreNpg, DefaultDatabase = "dmtest", ConnectionString = "Host=" + Env("DM_PG_HOST", "127.0.0.1") + ";Username=" + user + ";Password=" + pw + ";Database=dmtest" }
-                : null;
-            var p = cd == null ? ProviderFactory.CreateProvider(file) : ProviderFactory.CreateProvider(cd.ProviderType);
-            p.Connect(cd?.ConnectionString ?? ProviderFactory.GetConnectionString(file), true);
+            var p = TestUtil.OpenDb(kind, "qe-", out var cd, out var file);
             p.ExecuteCommand("DROP TABLE IF EXISTS qe_t");
             p.ExecuteCommand("CREATE TABLE qe_t (id INTEGER PRIMARY KEY, name VARCHAR(20))");
             p.ExecuteCommand("INSERT INTO qe_t (id, name) VALUES (1, 'n1'), (2, 'n2'), (3, 'n3'), (4, 'n4'), (5, 'n5')");
             p.Dispose();
-            var frame = Program.CreateMainFrame(new string[0]);
-            frame.OpenProject(null);
-            Program.CloseSplashScreen();
-            if (cd == null) frame.Connect(file);
-            else { cd.ConnectionName = kind; frame.Connect(cd); }
-            var worker = (BackgroundWorker)typeof(ApplicationManager).GetField("connectionWorker", Any).GetValue(frame.AppManager);
-            var until = DateTime.Now.AddSeconds(20);
-            do Application.DoEvents(); while ((worker.IsBusy || Program.Connection == null || !Program.Connection.IsConnected) && DateTime.Now < until);
-            Assert.NotNull(Program.Connection?.Provider);
-            return frame;
+            return TestUtil.StartConnected(kind, cd, file);
         }
 
         public static void Close(MainFrame frame)

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
+using Cymevio.Database.Main;
+using Cymevio.Database.Provider;
+using Cymevio.Framework.Data;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +29,39 @@ namespace DatabaseManager.Tests
             string dir = Path.Combine(Path.GetTempPath(), "dmtests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
+        }
+
+        static string Env(string name, string def) => Environment.GetEnvironmentVariable(name) ?? def;
+
+        // A provider on the local MariaDB ("mariadb") or PostgreSQL ("pg") test database, or on a new SQLite file.
+        public static DatabaseProvider OpenDb(string kind, string prefix, out ConnectionData cd, out string file)
+        {
+            string user = Env("DM_DB_USER", "dmtest"), pw = Env("DM_DB_PASSWORD", "dmtest");
+            file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N") + ".db");
+            cd = kind == "mariadb"
+                ? new ConnectionData { ProviderType = ProviderType.MariaDb, DefaultDatabase = "dmtest", ConnectionString = "Server=" + Env("DM_MYSQL_HOST", "127.0.0.1") + ";User ID=" + user + ";Password=" + pw + ";Database=dmtest" }
+                : kind == "pg" ? new ConnectionData { ProviderType = ProviderType.PostgreNpg, DefaultDatabase = "dmtest", ConnectionString = "Host=" + Env("DM_PG_HOST", "127.0.0.1") + ";Username=" + user + ";Password=" + pw + ";Database=dmtest" }
+                : null;
+            var p = cd == null ? ProviderFactory.CreateProvider(file) : ProviderFactory.CreateProvider(cd.ProviderType);
+            p.Connect(cd?.ConnectionString ?? ProviderFactory.GetConnectionString(file), true);
+            return p;
+        }
+
+        // Starts the program with the default project and connects it as a user would.
+        public static MainFrame StartConnected(string kind, ConnectionData cd, string file, Action beforeConnect = null)
+        {
+            var frame = Program.CreateMainFrame(new string[0]);
+            frame.OpenProject(null);
+            Program.CloseSplashScreen();
+            beforeConnect?.Invoke();
+            if (cd == null) frame.Connect(file);
+            else { cd.ConnectionName = kind; frame.Connect(cd); }
+            var worker = (BackgroundWorker)typeof(ApplicationManager).GetField("connectionWorker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frame.AppManager);
+            var until = DateTime.Now.AddSeconds(20);
+            do Application.DoEvents(); while ((worker.IsBusy || Program.Connection == null || !Program.Connection.IsConnected) && DateTime.Now < until);
+            Application.DoEvents();
+            Assert.NotNull(Program.Connection?.Provider);
+            return frame;
         }
 
         public static IEnumerable<T> Find<T>(Control root) where T : Control
