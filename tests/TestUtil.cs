@@ -64,6 +64,15 @@ namespace DatabaseManager.Tests
             return frame;
         }
 
+        // Starts the MongoDB stand-in on a free port, runs the given JSON commands on database db, and starts the program connected to it.
+        public static MainFrame StartMongo(MongoServer.Server server, string db, params string[] commands)
+        {
+            server.Start();
+            foreach (string c in commands) server.Execute(db, MongoDB.Bson.BsonDocument.Parse(c));
+            Program.Connection = new ConnectionData();
+            return StartConnected("mongo", new ConnectionData { ProviderType = ProviderType.MongoDb, DefaultDatabase = db, ConnectionString = "mongodb://127.0.0.1:" + server.Port + "/" + db }, null);
+        }
+
         public static IEnumerable<T> Find<T>(Control root) where T : Control
         {
             foreach (Control c in root.Controls)

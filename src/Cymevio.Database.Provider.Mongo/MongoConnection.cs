@@ -87,22 +87,31 @@ namespace Cymevio.Database.Provider.Mongo
 
         public DataTable Table()
         {
+            var res = Reply();
+            if (!(res.GetValue("cursor", null) is BsonDocument c))
+                return ToTable(res.Values.OfType<BsonArray>().FirstOrDefault(a => a.Count > 0 && a.All(x => x.IsBsonDocument))?.Cast<BsonDocument>() ?? new[] { res });
+            return ToTable(c["firstBatch"].AsBsonArray.Cast<BsonDocument>());
+        }
+
+        // The command's whole reply; a cursor's later batches are added to its firstBatch.
+        public BsonDocument Reply()
+        {
             var conn = (MongoConnection)Connection;
             var db = conn.Db;
             // A cursor belongs to the session that opened it.
             using (var session = conn.Client.StartSession())
             {
                 var res = db.RunCommand<BsonDocument>(session, CommandText);
-                if (!(res.GetValue("cursor", null) is BsonDocument c))
-                    return ToTable(res.Values.OfType<BsonArray>().FirstOrDefault(a => a.Count > 0 && a.All(x => x.IsBsonDocument))?.Cast<BsonDocument>() ?? new[] { res });
-                var rows = c["firstBatch"].AsBsonArray.Cast<BsonDocument>().ToList();
+                if (!(res.GetValue("cursor", null) is BsonDocument c)) return res;
+                var rows = c["firstBatch"].AsBsonArray;
                 string ns = c["ns"].AsString, coll = ns.Substring(ns.IndexOf('.') + 1);
                 for (long id = c["id"].ToInt64(); id != 0; id = c["id"].ToInt64())
                 {
-                    c = db.RunCommand<BsonDocument>(session, new BsonDocument { { "getMore", id }, { "collection", coll } })["cursor"].AsBsonDocument;
-                    rows.AddRange(c["nextBatch"].AsBsonArray.Cast<BsonDocument>());
+                    var next = db.RunCommand<BsonDocument>(session, new BsonDocument { { "getMore", id }, { "collection", coll } })["cursor"].AsBsonDocument;
+                    rows.AddRange(next["nextBatch"].AsBsonArray);
+                    c["id"] = next["id"];
                 }
-                return ToTable(rows);
+                return res;
             }
         }
 

@@ -22,7 +22,7 @@ namespace Cymevio.Database.Provider.Mongo
         protected override int DefaultPort => 27017;
         protected override string DatabasesSql => "{ \"listDatabases\" : 1, \"nameOnly\" : true }";
 
-        private IMongoDatabase Db
+        public IMongoDatabase Db
         {
             get
             {
@@ -32,6 +32,8 @@ namespace Cymevio.Database.Provider.Mongo
         }
 
         private IMongoCollection<BsonDocument> Collection(string name) => Db.GetCollection<BsonDocument>(name);
+        // The driver's LINQ queryable of a collection's documents (the LINQ to MongoDB scripts' collections).
+        public IQueryable<BsonDocument> Queryable(string name) => Collection(name).AsQueryable();
         private static string Json(BsonDocument command) => command.ToJson();
 
         public override void ChangeDatabase(string dbName)
@@ -89,6 +91,9 @@ namespace Cymevio.Database.Provider.Mongo
 
         private static IEnumerable<string> Paths(BsonDocument d, string prefix) =>
             d.SelectMany(e => new[] { prefix + e.Name }.Concat(e.Value is BsonDocument x ? Paths(x, prefix + e.Name + ".") : Enumerable.Empty<string>()));
+
+        // A JSON command's whole reply, its cursor's documents all in its firstBatch.
+        public BsonDocument RunCommand(string json) => Run(c => { using (var cmd = (MongoCommand)c.CreateCommand()) { cmd.CommandText = json; return cmd.Reply(); } });
 
         #region Indexes
         public void CreateIndex(string collection, IEnumerable<string> fields, bool descending, bool unique, string name)

@@ -27,6 +27,12 @@ namespace Cymevio.Database.Query.Editor
         }
     }
 
+    // C# LINQ over the current MongoDB database's collections, each the driver's queryable of its documents; runs as LINQ to DataSet does.
+    public class LinqToMongoDBControl : LinqToDSQueryControl
+    {
+        protected override string FileExt => ".csLMonscript";
+    }
+
     // No Entity Framework provider can be had for the databases served here: scripts edit and save, but do not run.
     public class LinqToEFQueryControl : BaseScriptEditor
     {

@@ -99,7 +99,7 @@ namespace Cymevio.Database.Query.Editor
         protected void ShowMessage(string text) =>
             AddPage("Messages", new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text });
 
-        void AddPage(string title, Control c)
+        protected void AddPage(string title, Control c)
         {
             var page = new TabPage(title);
             page.Controls.Add(c);
@@ -159,15 +159,5 @@ namespace Cymevio.Database.Query.Editor
             parentForm = parent;
             base.Init(parent, provider, docItem, ifsp, filePath, content);
         }
-    }
-
-    public class JsonQueryControl : BaseQueryControl
-    {
-        protected override string FileExt => ".json";
-    }
-
-    public class LinqToMongoDBControl : BaseScriptEditor
-    {
-        protected override string FileExt => ".csLMonscript";
     }
 }

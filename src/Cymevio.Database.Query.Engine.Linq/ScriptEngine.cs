@@ -7,8 +7,12 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.CSharp;
+using MongoDB.Bson;
+using MongoDB.Driver;
+using MongoDB.Driver.Linq;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
+using Cymevio.Database.Provider.Mongo;
 
 namespace Cymevio.Database.Query.Engine.Linq
 {
@@ -18,8 +22,9 @@ namespace Cymevio.Database.Query.Engine.Linq
 
     public interface IScriptEngine
     {
-        // Compiles script (an expression, or statements with a return) where each table is a DataTable member named like it; load gives its rows.
-        object Execute(string script, IEnumerable<string> tables, Func<string, DataTable> load);
+        // Compiles script (an expression, or statements with a return) where each table is a member of type T named like it; load gives
+        // its rows. The namespaces and assemblies of T, of its type arguments and of imports are open to the script.
+        object Execute<T>(string script, IEnumerable<string> tables, Func<string, T> load, params Type[] imports);
     }
 
     public class ScriptException : Exception
@@ -39,21 +44,26 @@ namespace Cymevio.Database.Query.Engine.Linq
         {
             readonly CSharpCodeProvider compiler = new CSharpCodeProvider();
 
-            public object Execute(string script, IEnumerable<string> tables, Func<string, DataTable> load)
+            public object Execute<T>(string script, IEnumerable<string> tables, Func<string, T> load, params Type[] imports)
             {
-                var src = new StringBuilder("using System; using System.Collections.Generic; using System.Data; using System.Linq;\npublic class __Script {\npublic Func<string, DataTable> __load;\n");
+                var types = imports.Concat(typeof(T).GetGenericArguments()).Append(typeof(T)).ToList();
+                string member = Name(typeof(T));
+                var src = new StringBuilder("using System; using System.Collections.Generic; using System.Data; using System.Linq;"
+                    + string.Concat(types.Select(t => t.Namespace).Distinct().Select(n => " using " + n + ";")) + "\npublic class __Script {\npublic Func<string, " + member + "> __load;\n");
                 var names = new HashSet<string>();
                 foreach (string t in tables)
                 {
                     string id = Regex.Replace(t, @"\W", "_");
                     id = char.IsDigit(id[0]) ? "_" + id : compiler.IsValidIdentifier(id) ? id : "@" + id;
                     if (names.Add(id))
-                        src.Append("DataTable " + id + " { get { return __load(\"" + t.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"); } }\n");
+                        src.Append(member + " " + id + " { get { return __load(\"" + t.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"); } }\n");
                 }
                 bool body = Regex.IsMatch(script, @"\breturn\b");
                 src.Append("public object __run() {\n" + (body ? "" : "return (\n") + "#line 1\n" + (body ? script : script.Trim().TrimEnd(';'))
                     + "\n#line default\n" + (body ? "" : ");") + "\n}\n}\n");
-                var options = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.DataSetExtensions.dll", "System.Xml.dll" }) { GenerateInMemory = true };
+                var refs = new List<string> { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.DataSetExtensions.dll", "System.Xml.dll" };
+                refs.AddRange(types.Select(t => t.Assembly.Location).Distinct().Where(f => !refs.Contains(System.IO.Path.GetFileName(f))));
+                var options = new CompilerParameters(refs.ToArray()) { GenerateInMemory = true };
                 var result = compiler.CompileAssemblyFromSource(options, src.ToString());
                 var errors = result.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToList();
                 if (errors.Count > 0)
@@ -70,6 +80,10 @@ namespace Cymevio.Database.Query.Engine.Linq
                     throw ex.InnerException;
                 }
             }
+
+            // The C# name of a type: IQueryable`1 of BsonDocument gives "System.Linq.IQueryable<MongoDB.Bson.BsonDocument>".
+            static string Name(Type t) => !t.IsGenericType ? t.FullName
+                : t.GetGenericTypeDefinition().FullName.Split('`')[0] + "<" + string.Join(", ", t.GetGenericArguments().Select(Name)) + ">";
         }
     }
 
@@ -77,7 +91,7 @@ namespace Cymevio.Database.Query.Engine.Linq
     public class ScriptLanguageManager
     {
         private readonly IScriptEngine engine;
-        private List<DbTable> tables;
+        private List<DbObject> tables;
 
         public ScriptLanguageManager(DatabaseProvider provider, IScriptEngine engine, ScriptLanguage language)
         {
@@ -90,13 +104,20 @@ namespace Cymevio.Database.Query.Engine.Linq
         public void Init()
         {
             Provider.LoadTableList(false);
-            tables = Provider.CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList();
+            // MongoDB keeps its collections where other databases keep tables.
+            tables = Provider is MongoProvider ? Provider.CurrentDatabase[DbObjectType.Collection].ToList()
+                : Provider.CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList<DbObject>();
         }
 
-        // The script's value as a table; each table it names is read once, when first used.
+        // The script's value as a table; each table it names is read once, when first used. A MongoDB collection is the driver's
+        // queryable of its documents, so LINQ over it runs on the server.
         public DataTable Run(string script)
         {
             Init();
+            if (Provider is MongoProvider mongo)
+            {
+                return ToTable(engine.Execute(script, tables.Select(t => t.Name), mongo.Queryable, typeof(IMongoDatabase), typeof(MongoQueryable)));
+            }
             var loaded = new Dictionary<string, DataTable>();
             Func<string, DataTable> load = name => {
                 if (!loaded.TryGetValue(name, out var dt))
@@ -110,10 +131,12 @@ namespace Cymevio.Database.Query.Engine.Linq
             return ToTable(engine.Execute(script, tables.Select(t => t.Name), load));
         }
 
-        // Rows keep their table's columns; other objects give a column per public property, plain values one "Value" column.
+        // Rows keep their table's columns, documents a column per field; other objects give a column per public property, plain values
+        // one "Value" column.
         static DataTable ToTable(object value)
         {
             if (value is DataTable table) return table;
+            if (value is BsonDocument doc) return MongoCommand.ToTable(new[] { doc });
             var items = value is IEnumerable e && !(value is string) ? e.Cast<object>().ToList() : new List<object> { value };
             if (items.Count > 0 && items.All(x => x is DataRow))
             {
@@ -122,6 +145,10 @@ namespace Cymevio.Database.Query.Engine.Linq
                 rows.ForEach(copy.ImportRow);
                 return copy;
             }
+            if (items.Count > 0 && items.All(x => x is BsonDocument))
+            {
+                return MongoCommand.ToTable(items.Cast<BsonDocument>());
+            }
             var dt = new DataTable("Result");
             var first = items.FirstOrDefault(x => x != null);
             var props = first == null || Type.GetTypeCode(first.GetType()) != TypeCode.Object ? new System.Reflection.PropertyInfo[0]
@@ -129,14 +156,16 @@ namespace Cymevio.Database.Query.Engine.Linq
             if (props.Length == 0)
             {
                 dt.Columns.Add("Value", typeof(object));
-                items.ForEach(x => dt.Rows.Add(x));
+                items.ForEach(x => dt.Rows.Add(Cell(x)));
             }
             else
             {
                 foreach (var p in props) dt.Columns.Add(p.Name, typeof(object));
-                items.ForEach(x => dt.Rows.Add(props.Select(p => x == null ? null : p.GetValue(x)).ToArray()));
+                items.ForEach(x => dt.Rows.Add(props.Select(p => x == null ? null : Cell(p.GetValue(x))).ToArray()));
             }
             return dt;
         }
+
+        static object Cell(object x) => x is BsonValue v ? MongoCommand.Value(v) : x;
     }
 }

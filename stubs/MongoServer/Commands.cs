@@ -142,6 +142,7 @@ namespace MongoServer
                     { "connections", new BsonDocument { { "current", current }, { "totalCreated", created } } },
                     { "opcounters", new BsonDocument(counters.Select(kv => new BsonElement(kv.Key, kv.Value))) } };
             };
+            Commands["mapReduce"] = MapReduce;
         }
 
         private BsonDocument ListDatabases(string db, BsonDocument c)
