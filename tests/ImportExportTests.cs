@@ -307,6 +307,38 @@ namespace DatabaseManager.Tests
             }
         }
 
+        // MongoDB collections are tables to Export to database (MongoDB connected) and to Import from connection (a MongoDB source).
+        [Fact]
+        public void MongoCollectionsExportToAndImportFromAnotherConnection()
+        {
+            var server = new MongoServer.Server(0);
+            server.Start();
+            server.Execute("db", MongoDB.Bson.BsonDocument.Parse("{ insert: 'c', documents: [ { _id: 1, name: 'a,b' }, { _id: 2, name: 'x' } ] }"));
+            var mongo = new ConnectionData { ConnectionName = "mongo", ProviderType = ProviderType.MongoDb, DefaultDatabase = "db", ConnectionString = "mongodb://127.0.0.1:" + server.Port + "/db" };
+            var cd = U.Cd("sqlite");
+            U.Setup(cd);
+            var frame = U.Open(mongo, cd, mongo);
+            try
+            {
+                var texts = U.Modal(() => U.Click(frame.serverControl, "exportToDatabaseToolStripMenuItem_Click"), U.Fill(new string[0], new[] { "sqlite" }, "c"));
+                Assert.Contains("1 table(s) with 2 row(s) copied", string.Join(" ", texts));
+                Assert.Equal("1|a,b\n2|x", U.Rows(cd, "c"));
+                frame.Connect(cd.DatabaseFile);
+                U.Wait(frame);
+                texts = U.Modal(() => U.Click(frame, "btnDataImportFromConn_Click"), f => {
+                    var combos = TestUtil.Find<ComboBox>(f).ToList();
+                    combos[0].SelectedIndex = combos[0].FindStringExact("mongo");
+                    var list = TestUtil.Find<CheckedListBox>(f).Single();
+                    list.SelectedIndex = list.FindStringExact("c");
+                    combos[1].Text = "c2";
+                    U.Fill(new string[0], null, "c")(f);
+                });
+                Assert.Contains("1 table(s) with 2 row(s) imported", string.Join(" ", texts));
+                Assert.Equal("1|a,b\n2|x", U.Rows(cd, "c2"));
+            }
+            finally { U.Close(frame); server.Stop(); }
+        }
+
         // The file dialog of CSV import cancelled: no import dialog follows.
         [Fact]
         public void CancelledImportFileDialogOpensNothing()

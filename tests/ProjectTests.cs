@@ -320,6 +320,25 @@ namespace DatabaseManager.Tests
             Assert.EndsWith("*", t.Root.Text);
         }
 
+        [Fact]
+        public void ScriptOpensWhenDisconnected()
+        {
+            using var t = new ProjectTestUtil();
+            var saved = Program.Connection;
+            string sql = t.Path_("d.sql");
+            File.WriteAllText(sql, "select 2");
+            var bar = ((WorkbenchManager)ProjectTestUtil.Field(t.Frame, "workbenchManager")).mainBar;
+            int editors = bar.Items.Count;
+            try
+            {
+                // Disconnect leaves Program.Connection null; the file the project node names still opens, with no error.
+                Program.Connection = null;
+                Assert.Empty(ProjectTestUtil.Answer(() => t.Frame.OpenSQLFile(sql)));
+                Assert.Equal(editors + 1, bar.Items.Count);
+            }
+            finally { Program.Connection = saved; }
+        }
+
         [Theory]
         [InlineData("Reports", false)]
         [InlineData("a.b", true)]

@@ -96,6 +96,12 @@ namespace DatabaseManager.Tests
                 editor.Select(0, editor.Text.IndexOf(';'));
                 sql.RunEditor();
                 Assert.Equal("x", QueryEditorTestUtil.Grid(sql).Rows[0][0]);
+
+                // MySQL user variables are the server's, not parameters.
+                if (kind != "mariadb") return;
+                editor.Text = "SET @k = 4; SELECT name FROM qe_t WHERE id = @k";
+                sql.RunEditor();
+                Assert.Equal("x", QueryEditorTestUtil.Grid(sql).Rows[0][0]);
             }
             finally { QueryEditorTestUtil.Close(frame); }
         }

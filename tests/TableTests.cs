@@ -167,7 +167,6 @@ namespace DatabaseManager.Tests
             var t = TableTestUtil.Start();
             try
             {
-                Assert.True(TableTestUtil.InTree("customers"));
                 TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnNew_Click"),
                     f => TableTestUtil.Press(f, "OK"),
                     w => TableTestUtil.Press(w, "OK"),
@@ -180,7 +179,8 @@ namespace DatabaseManager.Tests
                 TableTestUtil.Sql("INSERT INTO people (id) VALUES (1)");
                 Assert.Equal("none", TableTestUtil.Sql("SELECT name FROM people"));
                 Assert.Contains("people", TableTestUtil.Names(t));
-                Assert.True(TableTestUtil.InTree("people"));
+                // The Tables folder, not yet expanded, loads the others with the new table.
+                Assert.True(TableTestUtil.InTree("people") && TableTestUtil.InTree("customers"));
             }
             finally { TableTestUtil.Close(TableTestUtil.Frame); }
         }
@@ -344,11 +344,13 @@ namespace DatabaseManager.Tests
                     cols[0].PrimaryKey = true;
                     cols[1].Name = "amount"; cols[1].Type = "bigint"; cols[1].Nullable = false; cols[1].Default = "7";
                     cols.Add(new ColumnDef { Name = "note", Type = "text" });
+                    cols.Add(new ColumnDef { Name = "price", Type = "decimal", Length = "10,2" });
                     Assert.True(tm.AlterTable(table, name + "x", cols));
                     p.ExecuteCommand("INSERT INTO " + p.Quote(name + "x") + " (code) VALUES ('b')");
                     Assert.Equal(12L, Convert.ToInt64(p.ExecuteScalar("SELECT SUM(amount) FROM " + p.Quote(name + "x"))));
                     var now = p.GetColumnDefs(name + "x");
-                    Assert.Equal(new[] { true, false, false }, now.Select(c => c.PrimaryKey));
+                    Assert.Equal(new[] { true, false, false, false }, now.Select(c => c.PrimaryKey));
+                    Assert.Equal("10,2", now[3].Length);
                     Assert.StartsWith("UPDATE " + p.Quote(name + "x") + "\r\nSET " + p.Quote("amount"), SqlCreatorFactory.GetTableSql(p, SqlStatement.Update, table));
                 }
                 finally { Assert.True(tm.DropDbObject(table)); }

@@ -1095,7 +1095,9 @@ namespace Cymevio.Database.Main.Controls
                     {
                         if (((DbObject)childNode.Tag).DbObjectType == DbObjectType.Table)
                         {
-                            this.AddDbObject(childNode, dbobj);
+                            // A folder not loaded yet loads the new table with the rest when it is expanded.
+                            if (childNode.Nodes.Count > 0)
+                                this.AddDbObject(childNode, dbobj);
                             break;
                         }
                     }

@@ -95,6 +95,8 @@ namespace Cymevio.Common.Framework.Controls
             {
                 list.Columns.Add(c, 200);
             }
+            // Mono leaves the column headers unpainted when the list was filled while hidden; an update as it shows lays them out.
+            list.VisibleChanged += (s, e) => { if (list.Visible) { list.BeginUpdate(); list.EndUpdate(); } };
             return list;
         }
     }

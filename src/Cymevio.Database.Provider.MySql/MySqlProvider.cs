@@ -11,7 +11,9 @@ namespace Cymevio.Database.Provider.MySql
     {
         public MySqlProvider() { ProviderType = ProviderType.MySqlMono; }
 
-        protected override DbConnection CreateConnection(string connectionString) => new MySqlConnection(connectionString);
+        // User variables (@x) in the user's SQL are the server's, not unbound parameters.
+        protected override DbConnection CreateConnection(string connectionString) =>
+            new MySqlConnection(new MySqlConnectionStringBuilder(connectionString) { AllowUserVariables = true }.ConnectionString);
         public override bool SupportMaintenance => true;
         public override bool SupportsBackup => true;
         public override string[] DataTypes => new[] { "int", "bigint", "smallint", "tinyint", "varchar", "char", "text", "longtext", "decimal", "double", "float", "date", "datetime", "timestamp", "blob" };

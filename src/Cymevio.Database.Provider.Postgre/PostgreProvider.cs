@@ -43,7 +43,7 @@ namespace Cymevio.Database.Provider.Postgre
             "WHERE NOT t.tgisinternal AND (@p0::text IS NULL OR c.relname = @p0::text) ORDER BY t.tgname";
         protected override string IndexesSql => "SELECT indexname AS name, tablename AS tbl_name, schemaname AS schema, indexdef AS definition FROM pg_indexes " +
             "WHERE schemaname" + UserSchema + "AND (@p0::text IS NULL OR tablename = @p0::text) ORDER BY indexname";
-        protected override string ColumnsSql => "SELECT c.column_name AS name, c.data_type || COALESCE('(' || c.character_maximum_length || ')', '') AS type, EXISTS (SELECT 1 FROM information_schema.table_constraints tc " +
+        protected override string ColumnsSql => "SELECT c.column_name AS name, c.data_type || COALESCE('(' || c.character_maximum_length || ')', CASE WHEN c.data_type = 'numeric' THEN '(' || c.numeric_precision || ',' || c.numeric_scale || ')' END, '') AS type, EXISTS (SELECT 1 FROM information_schema.table_constraints tc " +
             "JOIN information_schema.key_column_usage k ON k.constraint_name = tc.constraint_name AND k.table_schema = tc.table_schema WHERE tc.constraint_type = 'PRIMARY KEY' " +
             "AND tc.table_name = c.table_name AND tc.table_schema = c.table_schema AND k.column_name = c.column_name) AS pk, c.is_nullable AS nullable, c.column_default AS default_value, " +
             "c.ordinal_position FROM information_schema.columns c WHERE c.table_name = @p0::text AND c.table_schema" + UserSchema + "ORDER BY c.ordinal_position";

@@ -32,12 +32,12 @@ namespace Cymevio.Database.Main.Dialogs
             this.provider = provider;
         }
 
-        // The database's tables; the named ones (all when null) are checked.
-        protected void TableList(ICollection<string> names)
+        // The database's tables (and its collections when asked); the named ones (all when null) are checked.
+        protected void TableList(ICollection<string> names, bool collections = false)
         {
             tables = Fill(new CheckedListBox { CheckOnClick = true, IntegralHeight = false });
             provider.LoadTableList(false);
-            var all = provider.CurrentDatabase[DbObjectType.Table].ToList();
+            var all = provider.CurrentDatabase[DbObjectType.Table].Concat(collections ? provider.CurrentDatabase[DbObjectType.Collection] : new List<DbObject>()).ToList();
             all.AddRange((names ?? new string[0]).Where(n => !all.Any(t => t.Name == n)).Select(n => new DbTable { Name = n }));
             foreach (var t in all) tables.Items.Add(t, names == null || names.Contains(t.Name));
         }
@@ -159,7 +159,7 @@ namespace Cymevio.Database.Main.Dialogs
                 folder = FileField("Folder", null, 2);
                 format = Choice("Format", "CSV", "HTML", "XML");
             }
-            TableList(table == null ? null : new[] { table });
+            TableList(table == null ? null : new[] { table }, true);
         }
 
         private static void Run(IWin32Window owner, DatabaseProvider provider, IMessageService ims, string table, bool toDatabase)
@@ -314,7 +314,7 @@ namespace Cymevio.Database.Main.Dialogs
                 {
                     p.LoadTableList(true);
                     var ds = new DataSet();
-                    foreach (var t in p.CurrentDatabase[DbObjectType.Table])
+                    foreach (var t in p.CurrentDatabase[DbObjectType.Table].Concat(p.CurrentDatabase[DbObjectType.Collection]))
                     {
                         var dt = (DataTable)p.LoadData(t.Name, p.GetSelectCmd(t.Name, t), 1, 1).Data;
                         dt.TableName = t.Name;

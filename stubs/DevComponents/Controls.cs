@@ -250,6 +250,7 @@ namespace DevComponents.DotNetBar {
     }
 
     public class RibbonPanel : Panel {
+        public RibbonPanel() { AutoScroll = true; }
         public eDotNetBarStyle ColorSchemeStyle { get; set; }
         public ElementStyle Style { get; } = new ElementStyle();
         public ElementStyle StyleMouseDown { get; } = new ElementStyle();
@@ -257,6 +258,11 @@ namespace DevComponents.DotNetBar {
         protected override void OnControlAdded(ControlEventArgs e) {
             base.OnControlAdded(e);
             if (e.Control is RibbonBar && e.Control.Dock == DockStyle.None) e.Control.Dock = DockStyle.Left;
+        }
+        // Bars that do not fit the window's width are reached with a horizontal scroll bar.
+        protected override void OnLayout(LayoutEventArgs e) {
+            AutoScrollMinSize = new Size(Controls.Cast<Control>().Where(c => c.Visible && c.Dock == DockStyle.Left).Sum(c => c.Width), 0);
+            base.OnLayout(e);
         }
     }
 
@@ -269,7 +275,8 @@ namespace DevComponents.DotNetBar {
         public ElementStyle BackgroundMouseOverStyle { get; } = new ElementStyle();
         public ElementStyle TitleStyle { get; } = new ElementStyle();
         public ElementStyle TitleStyleMouseOver { get; } = new ElementStyle();
-        // Widens the bar so that all its buttons fit.
+        public RibbonBar() { strip.Layout += (s, e) => Built(); }
+        // Widens the bar so that all its buttons fit, also when a button's text or visibility changes.
         internal override void Built() { if (Dock != DockStyle.Fill && Dock != DockStyle.Top && Dock != DockStyle.Bottom) Width = Math.Max(Width, strip.PreferredSize.Width + 4); }
     }
 
