@@ -35,13 +35,7 @@ namespace DatabaseManager.Tests
                 p.ExecuteCommand(sql);
             for (int i = 1; i <= 25; i++) p.ExecuteCommand("INSERT INTO dv_t (id, name) VALUES (@p0, @p1)", i, "n" + i);
             p.Dispose();
-            return TestUtil.StartConnected(kind, cd, file, () => Program.appSettings.GeneralSettings.SqlPagingCount = 10);
-        }
-
-        public static void Close(MainFrame frame)
-        {
-            frame.Disconnect();
-            frame.Dispose();
+            return TestUtil.StartConnected(kind, cd, file, _ => Program.appSettings.GeneralSettings.SqlPagingCount = 10);
         }
 
         // The Tables manager as the server tree opens it, with one table selected.
@@ -53,8 +47,6 @@ namespace DatabaseManager.Tests
             foreach (ListViewItem i in tmc.listView.Items) i.Selected = (i.Tag as DbTable)?.Name == table;
             return tmc;
         }
-
-        public static void Click(object target, string handler) => target.GetType().GetMethod(handler, Any).Invoke(target, new object[] { null, EventArgs.Empty });
 
         public static Bar Workbench(MainFrame frame) => (Bar)typeof(MainFrame).GetField("workBench", Any).GetValue(frame);
         public static DockContainerItem Tab(MainFrame frame, string name) => Workbench(frame).Items.OfType<DockContainerItem>().Single(i => i.Name == name);
@@ -84,7 +76,7 @@ namespace DatabaseManager.Tests
             try
             {
                 var tmc = DataViewTestUtil.Tables(frame, "dv_t");
-                DataViewTestUtil.Click(tmc, "btnView_Click");
+                TestUtil.Click(tmc, "btnView_Click");
                 var view = DataViewTestUtil.View<DefaultDataView>(frame, "dv_t");
                 Assert.Equal(Enumerable.Range(1, 10).Select(i => (long)i), DataViewTestUtil.Ids(view.Table));
                 Assert.Equal(25, view.TotalRows);
@@ -97,11 +89,11 @@ namespace DatabaseManager.Tests
                 view.GoTo(2);
                 Assert.Equal(11, DataViewTestUtil.Ids(view.Table)[0]);
 
-                DataViewTestUtil.Click(tmc, "btnView_Click");
+                TestUtil.Click(tmc, "btnView_Click");
                 Assert.Single(DataViewTestUtil.Workbench(frame).Items.OfType<DockContainerItem>(), i => i.Name == "dv_t");
                 Assert.Equal("Data (dv_t)", DataViewTestUtil.Tab(frame, "dv_t").Text);
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Theory, InlineData("sqlite"), InlineData("mariadb")]
@@ -110,7 +102,7 @@ namespace DatabaseManager.Tests
             var frame = DataViewTestUtil.Open(kind);
             try
             {
-                DataViewTestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "editDataToolStripMenuItem_Click");
+                TestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "editDataToolStripMenuItem_Click");
                 var view = TestUtil.Find<AdvancedDataEditor>(frame).Single().View;
                 var dt = view.Table;
                 dt.Rows[0]["name"] = "changed";
@@ -130,7 +122,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(2, view.Table.GetChanges().Rows.Count);
                 Assert.Equal("n4", DataViewTestUtil.Scalar("SELECT name FROM dv_t WHERE id = 4"));
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -139,7 +131,7 @@ namespace DatabaseManager.Tests
             var frame = DataViewTestUtil.Open("sqlite");
             try
             {
-                DataViewTestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "advantageDataViewMenuItem_Click");
+                TestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "advantageDataViewMenuItem_Click");
                 var view = DataViewTestUtil.View<AdvancedDataView>(frame, "dv_t");
                 var grid = TestUtil.Find<DataGridView>(view).Single();
                 grid.CurrentCell = grid[1, 2];
@@ -152,7 +144,7 @@ namespace DatabaseManager.Tests
                 view.GoTo(3);
                 Assert.Equal(5, view.Table.Rows.Count);
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -177,7 +169,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(5, tree.Tree.Nodes.Count);
                 Assert.Equal("id: 21", tree.Tree.Nodes[0].Nodes[0].Text);
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -186,7 +178,7 @@ namespace DatabaseManager.Tests
             var frame = DataViewTestUtil.Open("sqlite");
             try
             {
-                DataViewTestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "btnView_Click");
+                TestUtil.Click(DataViewTestUtil.Tables(frame, "dv_t"), "btnView_Click");
                 var view = DataViewTestUtil.View<DefaultDataView>(frame, "dv_t");
                 var combo = TestUtil.Find<ToolStrip>(view).Single().Items.OfType<ToolStripComboBox>().Single();
                 combo.SelectedItem = combo.Items.Cast<DbObject>().Single(o => o.Name == "dv_t2");
@@ -196,7 +188,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(new long[] { 1, 2, 3 }, DataViewTestUtil.Ids(view.Table, "k"));
                 Assert.DoesNotContain(DataViewTestUtil.Workbench(frame).Items.OfType<DockContainerItem>(), i => i.Name == "dv_t");
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -214,7 +206,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(25, view.Table.Rows.Count);
                 Assert.Equal(1, view.LastPage);
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -234,7 +226,7 @@ namespace DatabaseManager.Tests
                     PropertyDescriptorCollection props = null;
                     object shown = null;
                     string title = null;
-                    DataViewTestUtil.Modal(() => DataViewTestUtil.Click(frame.serverControl, "propertiesToolStripMenuItem_Click"), f =>
+                    DataViewTestUtil.Modal(() => TestUtil.Click(frame.serverControl, "propertiesToolStripMenuItem_Click"), f =>
                     {
                         title = f.Text;
                         shown = TestUtil.Find<PropertyGrid>(Assert.IsType<PropertyForm>(f)).Single().SelectedObject;
@@ -246,7 +238,7 @@ namespace DatabaseManager.Tests
                     if (obj is DbTable) Assert.Contains("CREATE TABLE", props["definition"].GetValue(shown) + "");
                 }
             }
-            finally { DataViewTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
     }
 }

@@ -89,38 +89,6 @@ namespace DatabaseManager.Tests
             Assert.NotNull(Program.Connection?.Provider);
         }
 
-        public static void Close(MainFrame frame)
-        {
-            frame.Disconnect();
-            frame.Dispose();
-        }
-
-        public static void Click(object target, string handler) => target.GetType().GetMethod(handler, Any).Invoke(target, new object[] { null, EventArgs.Empty });
-
-        // Runs open(); each modal window is handed to the next step, one beyond them is closed. Returns every window's text.
-        public static List<string> Modal(Action open, params Action<Form>[] steps)
-        {
-            var seen = new List<Form>();
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) => {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !seen.Contains(f)).ToList())
-                    {
-                        seen.Add(f);
-                        texts.Add(f.Text + ": " + string.Join(" ", TestUtil.Find<Control>(f).Select(c => c.Text)) + " " + string.Join(" ",
-                            f.GetType().GetFields(Any | BindingFlags.DeclaredOnly).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f))));
-                        // Later, not in the tick: a dialog the step opens needs the timer to tick again.
-                        var step = seen.Count <= steps.Length ? steps[seen.Count - 1] : x => x.Close();
-                        f.BeginInvoke((Action)(() => step(f)));
-                    }
-                };
-                timer.Start();
-                open();
-            }
-            return texts;
-        }
-
         // Fills a dialog: its text boxes in order, the combo box choices in order, checks only the named tables; then OK.
         public static Action<Form> Fill(string[] boxes, string[] combos = null, params string[] tables) => f => {
             var tb = TestUtil.Find<TextBox>(f).Where(t => !t.ReadOnly).ToList();
@@ -151,14 +119,14 @@ namespace DatabaseManager.Tests
             var frame = U.Open(cd);
             try
             {
-                var texts = U.Modal(() => U.Click(frame, "miSQLScriptExport_Click"), U.Fill(new[] { script }, null, "ie_t"));
+                var texts = TestUtil.Modal(() => TestUtil.Click(frame, "miSQLScriptExport_Click"), U.Fill(new[] { script }, null, "ie_t"));
                 Assert.Contains("1 table(s) exported", string.Join(" ", texts));
                 using (var p = U.Provider(cd)) p.ExecuteCommand("DROP TABLE ie_t");
-                texts = U.Modal(() => U.Click(frame, "miBulkImport_Click"), U.Fill(new[] { script }));
+                texts = TestUtil.Modal(() => TestUtil.Click(frame, "miBulkImport_Click"), U.Fill(new[] { script }));
                 Assert.Contains("6 of 6 statement(s) ran", string.Join(" ", texts));
                 Assert.Equal(U.Expected, U.Rows(cd, "ie_t"));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -171,12 +139,12 @@ namespace DatabaseManager.Tests
             var frame = U.Open(cd);
             try
             {
-                var texts = string.Join(" ", U.Modal(() => U.Click(frame, "miBulkImport_Click"), U.Fill(new[] { script })));
+                var texts = string.Join(" ", TestUtil.Modal(() => TestUtil.Click(frame, "miBulkImport_Click"), U.Fill(new[] { script })));
                 Assert.Contains("3 of 4 statement(s) ran. 1 failed", texts);
                 Assert.Contains("nosuch", texts);
                 Assert.Equal(";--\nb", string.Join("\n", U.Provider(cd).ExecuteQuery("SELECT x FROM b1 ORDER BY x").Rows.Cast<DataRow>().Select(r => r[0])));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // The Tables manager's Export writes ie_t.csv; CSV import reads it back into a new table with the same values.
@@ -193,8 +161,8 @@ namespace DatabaseManager.Tests
                 var tmc = TestUtil.Find<TableManagerControl>(frame).First();
                 _ = tmc.listView.Handle;
                 foreach (ListViewItem i in tmc.listView.Items) i.Selected = i.Text == "ie_t";
-                U.Modal(() => U.Click(tmc, "exportAsCsvHtmlXmlToolStripMenuItem_Click"), U.Fill(new[] { dir }, new[] { "CSV" }));
-                var texts = U.Modal(() => U.Click(frame, "btnImportCsv_Click"), U.Pick(csv), f => {
+                TestUtil.Modal(() => TestUtil.Click(tmc, "exportAsCsvHtmlXmlToolStripMenuItem_Click"), U.Fill(new[] { dir }, new[] { "CSV" }));
+                var texts = TestUtil.Modal(() => TestUtil.Click(frame, "btnImportCsv_Click"), U.Pick(csv), f => {
                     Assert.Equal(3, TestUtil.Find<DataGridView>(f).Single().Rows.Count);
                     TestUtil.Find<ComboBox>(f).Single().Text = "ie_t2";
                     U.Fill(new string[0])(f);
@@ -202,7 +170,7 @@ namespace DatabaseManager.Tests
                 Assert.Contains("1 table(s) with 5 row(s) imported", string.Join(" ", texts));
                 Assert.Equal(U.Expected, U.Rows(cd, "ie_t2"));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // Export to database (server tree) copies ie_t into another connection; Import from connection copies it back under a new name.
@@ -216,10 +184,10 @@ namespace DatabaseManager.Tests
             var frame = U.Open(cd, cd2);
             try
             {
-                var texts = U.Modal(() => U.Click(frame.serverControl, "exportToDatabaseToolStripMenuItem_Click"), U.Fill(new string[0], new[] { other }, "ie_t"));
+                var texts = TestUtil.Modal(() => TestUtil.Click(frame.serverControl, "exportToDatabaseToolStripMenuItem_Click"), U.Fill(new string[0], new[] { other }, "ie_t"));
                 Assert.Contains("1 table(s) with 5 row(s) copied to " + other, string.Join(" ", texts));
                 Assert.Equal(U.Expected, U.Rows(cd2, "ie_t"));
-                texts = U.Modal(() => U.Click(frame, "btnDataImportFromConn_Click"), f => {
+                texts = TestUtil.Modal(() => TestUtil.Click(frame, "btnDataImportFromConn_Click"), f => {
                     var list = TestUtil.Find<CheckedListBox>(f).Single();
                     list.SelectedIndex = list.FindStringExact("ie_t");
                     TestUtil.Find<ComboBox>(f).Last().Text = "ie_c";
@@ -228,7 +196,7 @@ namespace DatabaseManager.Tests
                 Assert.Contains("1 table(s) with 5 row(s) imported", string.Join(" ", texts));
                 Assert.Equal(U.Expected, U.Rows(cd, "ie_c"));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // Package export writes ie_t to a package; Package import makes the table again from it.
@@ -241,13 +209,13 @@ namespace DatabaseManager.Tests
             var frame = U.Open(cd);
             try
             {
-                U.Modal(() => U.Click(frame, "biPackageExport_Click"), U.Fill(new[] { pkg }, null, "ie_t"));
+                TestUtil.Modal(() => TestUtil.Click(frame, "biPackageExport_Click"), U.Fill(new[] { pkg }, null, "ie_t"));
                 using (var p = U.Provider(cd)) p.ExecuteCommand("DROP TABLE ie_t");
-                var texts = U.Modal(() => U.Click(frame, "biPackageImport_Click"), U.Fill(new[] { pkg }));
+                var texts = TestUtil.Modal(() => TestUtil.Click(frame, "biPackageImport_Click"), U.Fill(new[] { pkg }));
                 Assert.Contains("1 table(s) with 5 row(s) imported", string.Join(" ", texts));
                 Assert.Equal(U.Expected, U.Rows(cd, "ie_t"));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // Open Db on a CSV file, a workbook (a table a sheet), XML written by Data export, XML made by the XmlDB converter:
@@ -266,18 +234,18 @@ namespace DatabaseManager.Tests
                 if (kind == "xml")
                 {
                     U.Setup(sqlite);
-                    U.Modal(() => U.Click(frame, "miDataExport_Click"), U.Fill(new[] { Path.GetDirectoryName(file) }, new[] { "XML" }, "ie_t"));
+                    TestUtil.Modal(() => TestUtil.Click(frame, "miDataExport_Click"), U.Fill(new[] { Path.GetDirectoryName(file) }, new[] { "XML" }, "ie_t"));
                     file = Path.Combine(Path.GetDirectoryName(file), "ie_t.xml");
                     expected = "ie_t:5";
                 }
                 if (kind == "xmldb")
                 {
                     File.WriteAllText(file + ".src", "<shop><item><id>1</id><name>A</name></item><item><id>2</id></item><owner><name>Z</name></owner></shop>");
-                    var made = U.Modal(() => U.Click(frame, "miXmlToXmlDB_Click"), U.Fill(new[] { file + ".src", file }));
+                    var made = TestUtil.Modal(() => TestUtil.Click(frame, "miXmlToXmlDB_Click"), U.Fill(new[] { file + ".src", file }));
                     Assert.Contains("2 table(s) written", string.Join(" ", made));
                     expected = "item:2 owner:1";
                 }
-                var texts = string.Join(" ", U.Modal(() => U.Click(frame, "btnOpenDb_Click"), U.Pick(file)));
+                var texts = string.Join(" ", TestUtil.Modal(() => TestUtil.Click(frame, "btnOpenDb_Click"), U.Pick(file)));
                 if (kind == "mdb") { Assert.Contains("no Access provider", texts); return; }
                 U.Wait(frame);
                 var p = Program.Connection.Provider;
@@ -286,7 +254,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(expected, string.Join(" ", p.CurrentDatabase[Cymevio.Database.Provider.Data.DbObjectType.Table].Select(t => t.Name + ":" + p.ExecuteScalar("SELECT COUNT(*) FROM " + p.Quote(t.Name)))));
                 if (kind == "xml") Assert.Equal(U.Expected, U.Rows(new ConnectionData { ProviderType = ProviderType.SQLite, DatabaseFile = file, ConnectionString = ProviderFactory.GetConnectionString(file) }, "ie_t"));
             }
-            finally { U.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // A workbook of two sheets (people: 3 rows, pets: 1), written as the Office Open XML parts ExcelDataReader reads.
@@ -320,12 +288,12 @@ namespace DatabaseManager.Tests
             var frame = U.Open(mongo, cd, mongo);
             try
             {
-                var texts = U.Modal(() => U.Click(frame.serverControl, "exportToDatabaseToolStripMenuItem_Click"), U.Fill(new string[0], new[] { "sqlite" }, "c"));
+                var texts = TestUtil.Modal(() => TestUtil.Click(frame.serverControl, "exportToDatabaseToolStripMenuItem_Click"), U.Fill(new string[0], new[] { "sqlite" }, "c"));
                 Assert.Contains("1 table(s) with 2 row(s) copied", string.Join(" ", texts));
                 Assert.Equal("1|a,b\n2|x", U.Rows(cd, "c"));
                 frame.Connect(cd.DatabaseFile);
                 U.Wait(frame);
-                texts = U.Modal(() => U.Click(frame, "btnDataImportFromConn_Click"), f => {
+                texts = TestUtil.Modal(() => TestUtil.Click(frame, "btnDataImportFromConn_Click"), f => {
                     var combos = TestUtil.Find<ComboBox>(f).ToList();
                     combos[0].SelectedIndex = combos[0].FindStringExact("mongo");
                     var list = TestUtil.Find<CheckedListBox>(f).Single();
@@ -336,7 +304,7 @@ namespace DatabaseManager.Tests
                 Assert.Contains("1 table(s) with 2 row(s) imported", string.Join(" ", texts));
                 Assert.Equal("1|a,b\n2|x", U.Rows(cd, "c2"));
             }
-            finally { U.Close(frame); server.Stop(); }
+            finally { TestUtil.Close(frame); server.Stop(); }
         }
 
         // The file dialog of CSV import cancelled: no import dialog follows.
@@ -344,8 +312,8 @@ namespace DatabaseManager.Tests
         public void CancelledImportFileDialogOpensNothing()
         {
             var frame = U.Open(U.Cd("sqlite"));
-            try { Assert.Single(U.Modal(() => U.Click(frame, "btnImportCsv_Click"))); }
-            finally { U.Close(frame); }
+            try { Assert.Single(TestUtil.Modal(() => TestUtil.Click(frame, "btnImportCsv_Click"))); }
+            finally { TestUtil.Close(frame); }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Reflection;
@@ -30,21 +29,13 @@ namespace DatabaseManager.Tests
 
         public MongoTests()
         {
-            server.Start();
-            Cmd("{ insert: 'people', documents: [" + string.Join(",", Enumerable.Range(1, 25).Select(i => "{ name: 'p" + i + "', n: " + i + ", addr: { city: 'c" + i % 3 + "' } }")) + "] }");
-            Cmd("{ insert: 'orders', documents: [ { item: 'a' } ] }");
-            Cmd("{ insert: 'system.js', documents: [ { _id: 'f', value: 1 } ] }");
-            Program.Connection = new ConnectionData();
-            frame = Program.CreateMainFrame(new string[0]);
-            frame.OpenProject(null);
-            Program.CloseSplashScreen();
-            typeof(MainFrame).GetMethod("MainFrame_Loading", Any).Invoke(frame, new object[] { frame, EventArgs.Empty });
-            Program.appSettings.GeneralSettings.SqlPagingCount = 10;
-            frame.Connect(new ConnectionData { ConnectionName = "mongo", ProviderType = ProviderType.MongoDb, DefaultDatabase = "shop", ConnectionString = "mongodb://127.0.0.1:" + server.Port + "/shop" });
-            var worker = (BackgroundWorker)typeof(ApplicationManager).GetField("connectionWorker", Any).GetValue(frame.AppManager);
-            var until = DateTime.Now.AddSeconds(20);
-            do Application.DoEvents(); while ((worker.IsBusy || Program.Connection == null || !Program.Connection.IsConnected) && DateTime.Now < until);
-            Application.DoEvents();
+            frame = TestUtil.StartMongo(server, "shop", f => {
+                typeof(MainFrame).GetMethod("MainFrame_Loading", Any).Invoke(f, new object[] { f, EventArgs.Empty });
+                Program.appSettings.GeneralSettings.SqlPagingCount = 10;
+            },
+                "{ insert: 'people', documents: [" + string.Join(",", Enumerable.Range(1, 25).Select(i => "{ name: 'p" + i + "', n: " + i + ", addr: { city: 'c" + i % 3 + "' } }")) + "] }",
+                "{ insert: 'orders', documents: [ { item: 'a' } ] }",
+                "{ insert: 'system.js', documents: [ { _id: 'f', value: 1 } ] }");
             Assert.True(Program.Connection?.IsConnected);
         }
 
@@ -58,7 +49,6 @@ namespace DatabaseManager.Tests
         BsonDocument Cmd(string json) => server.Execute("shop", BsonDocument.Parse(json));
         long Count(string filter) => Cmd("{ count: 'people', query: " + filter + " }")["n"].ToInt64();
         static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, Any).GetValue(o);
-        static void Click(object o, string handler) => o.GetType().GetMethod(handler, Any).Invoke(o, new object[] { null, EventArgs.Empty });
         static void Press(Form f, string text) => TestUtil.Find<Button>(f).First(b => b.Text.Replace("&", "") == text).PerformClick();
         static string[] Texts(ListView l) => l.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         T Tab<T>(string name) => (T)(object)Get<Bar>(frame, "workBench").Items.OfType<DockContainerItem>().Single(i => i.Name == name).Control;
@@ -127,31 +117,31 @@ namespace DatabaseManager.Tests
             Assert.Equal("25", cm.listView.Items["people"].SubItems[1].Text);
             var filter = Get<TextBoxItem>(cm, "tbFilter");
             filter.Text = "PEO";
-            Click(cm, "tbFilter_TextChanged");
+            TestUtil.Click(cm, "tbFilter_TextChanged");
             Assert.Equal(new[] { "people" }, Texts(cm.listView));
             filter.Text = "";
-            Click(cm, "tbFilter_TextChanged");
+            TestUtil.Click(cm, "tbFilter_TextChanged");
 
             // An empty name and a taken one are refused; the dialog stays open for another name.
             Action<Form> name(string n) => f => { TestUtil.Find<TextBox>(f).Single().Text = n; Press(f, "OK"); };
-            Modal(() => Click(cm, "btnNew_Click"), name(""), f => f.Close(), name("people"), f => f.Close(), name("orders2"));
+            Modal(() => TestUtil.Click(cm, "btnNew_Click"), name(""), f => f.Close(), name("people"), f => f.Close(), name("orders2"));
             Assert.Contains("orders2", Texts(cm.listView));
             Assert.Single(Cmd("{ listCollections: 1, filter: { name: 'orders2' } }")["cursor"]["firstBatch"].AsBsonArray);
 
             Manager("orders2", "orders");
-            Modal(() => Click(cm, "deleteToolStripMenuItem_Click"), f => Press(f, "Yes"));
+            Modal(() => TestUtil.Click(cm, "deleteToolStripMenuItem_Click"), f => Press(f, "Yes"));
             Assert.Equal(new[] { "people", "system.js" }, Texts(cm.listView));
             Manager("system.js");
-            var texts = Modal(() => Click(cm, "deleteToolStripMenuItem_Click"), f => Press(f, "Yes"), f => f.Close());
+            var texts = Modal(() => TestUtil.Click(cm, "deleteToolStripMenuItem_Click"), f => Press(f, "Yes"), f => f.Close());
             Assert.Contains("system collection", texts[1]);
             Assert.Equal(new[] { "people", "system.js" }, Cmd("{ listCollections: 1 }")["cursor"]["firstBatch"].AsBsonArray.Select(d => d["name"].AsString));
 
             // Counts follow inserts and deletes made elsewhere once the list is refreshed.
             Cmd("{ insert: 'people', documents: [ {}, {}, {}, {}, {} ] }");
-            Click(cm, "btnRefresh_Click");
+            TestUtil.Click(cm, "btnRefresh_Click");
             Assert.Equal("30", cm.listView.Items["people"].SubItems[1].Text);
             Cmd("{ delete: 'people', deletes: [ { q: { n: { $lte: 10 } }, limit: 0 } ] }");
-            Click(cm, "btnRefresh_Click");
+            TestUtil.Click(cm, "btnRefresh_Click");
             Assert.Equal("20", cm.listView.Items["people"].SubItems[1].Text);
         }
 
@@ -159,7 +149,7 @@ namespace DatabaseManager.Tests
         public void DocumentsOpenPagedInTheViewsAndEditsAreSaved()
         {
             var cm = Manager("people");
-            Click(cm, "btnView_Click");
+            TestUtil.Click(cm, "btnView_Click");
             var tree = Tab<TreeDataView>("people");
             Assert.Equal(3, tree.LastPage);
             var ids = new List<string>();
@@ -170,7 +160,7 @@ namespace DatabaseManager.Tests
             }
             Assert.Equal(25, ids.Distinct().Count());
 
-            Click(cm, "btnTableView_Click");
+            TestUtil.Click(cm, "btnTableView_Click");
             var grid = Tab<DefaultDataView>("people");
             Assert.Equal(10, grid.Table.Rows.Count);
             grid.Table.Rows[0]["name"] = "changed";
@@ -179,7 +169,7 @@ namespace DatabaseManager.Tests
             Assert.Equal(1, Count("{ name: 'changed' }"));
             Assert.Equal(24, Count("{ addr: { $exists: true } }"));
 
-            Click(cm, "advantageTableViewToolStripMenuItem_Click");
+            TestUtil.Click(cm, "advantageTableViewToolStripMenuItem_Click");
             Assert.Equal(10, Tab<AdvancedDataView>("people").Table.Rows.Count);
         }
 
@@ -187,7 +177,7 @@ namespace DatabaseManager.Tests
         public void IndexManagerCreatesAndDropsIndexesAndUniqueRefusesDuplicates()
         {
             var cm = Manager("people");
-            Click(cm, "btnIndexes_Click");
+            TestUtil.Click(cm, "btnIndexes_Click");
             var im = Tab<MongoIndexManagerControl>("IndexManager");
             var list = TestUtil.Find<ListView>(im).Single();
             Action<string> act = text => TestUtil.Find<ToolStrip>(im).Single().Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
@@ -204,7 +194,7 @@ namespace DatabaseManager.Tests
             Assert.Equal(new[] { "name_1", "{ \"name\" : 1 }", "unique: True" }, list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
 
             // A new document with a taken name is refused.
-            Click(cm, "btnTableView_Click");
+            TestUtil.Click(cm, "btnTableView_Click");
             var grid = Tab<DefaultDataView>("people");
             var row = grid.Table.NewRow();
             row["name"] = "p2";
@@ -219,8 +209,8 @@ namespace DatabaseManager.Tests
             Cmd("{ createIndexes: 'people', indexes: [ { key: { n: -1 }, name: 'n_-1' }, { key: { 'addr.city': 1 }, name: 'city' } ] }");
             frame.PopulateDbObjects(new DbObjectCategory("Indexes", DbObjectType.Index, null), new CollectionData("people", Program.Connection.Provider), false);
             Assert.Equal(new[] { "_id_", "n_-1", "city" }, Texts(TestUtil.Find<ListView>(Tab<MongoIndexManagerControl>("Indexes")).Single()));
-            Assert.Contains("Rebuilt 3 index(es)", Modal(() => Click(cm, "reIndexToolStripMenuItem_Click"), f => f.Close())[0]);
-            Assert.Contains("Dropped 2 index(es)", Modal(() => Click(cm, "dropAllIndexesToolStripMenuItem_Click"), f => f.Close())[0]);
+            Assert.Contains("Rebuilt 3 index(es)", Modal(() => TestUtil.Click(cm, "reIndexToolStripMenuItem_Click"), f => f.Close())[0]);
+            Assert.Contains("Dropped 2 index(es)", Modal(() => TestUtil.Click(cm, "dropAllIndexesToolStripMenuItem_Click"), f => f.Close())[0]);
             Assert.Single(Cmd("{ listIndexes: 'people' }")["cursor"]["firstBatch"].AsBsonArray);
         }
 
@@ -230,14 +220,14 @@ namespace DatabaseManager.Tests
             var cm = Manager("people");
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mongo-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(dir);
-            var done = Modal(() => Click(cm, "exportDataToolStripMenuItem_Click"), f => { TestUtil.Find<TextBox>(f).First(t => !t.ReadOnly).Text = dir; Press(f, "OK"); }, f => f.Close());
+            var done = Modal(() => TestUtil.Click(cm, "exportDataToolStripMenuItem_Click"), f => { TestUtil.Find<TextBox>(f).First(t => !t.ReadOnly).Text = dir; Press(f, "OK"); }, f => f.Close());
             Assert.Contains("25 row(s)", done[1]);
             var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(dir, "people.csv"));
             Assert.Equal(26, lines.Length);
             Assert.Contains(lines, l => l.Contains("p7") && l.Contains("{ \"\"city\"\" : \"\"c1\"\" }"));
 
             Action<Form> item(string text) => f => TestUtil.Find<ToolStrip>(f).Single().Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
-            Modal(() => Click(cm, "viewReportToolStripMenuItem_Click"), item("Save..."), f => Press(f, "OK"), f => f.Close());
+            Modal(() => TestUtil.Click(cm, "viewReportToolStripMenuItem_Click"), item("Save..."), f => Press(f, "OK"), f => f.Close());
             string report = new System.IO.StreamReader(frame.LoadFileFromProject("Reports", "Collection Report.txt")).ReadToEnd();
             Assert.Contains("Documents", report);
             Assert.All(Enumerable.Range(1, 25), i => Assert.Contains("p" + i + " ", report));
@@ -246,7 +236,7 @@ namespace DatabaseManager.Tests
         [Fact]
         public void HostInfoShowsBuildStatusDatabasesAndStatistics()
         {
-            Click(frame, "btnHost_Click");
+            TestUtil.Click(frame, "btnHost_Click");
             var info = Tab<MongoHostInfoForm>("Datasource");
             var props = TestUtil.Find<ListView>(info).First().Items.Cast<ListViewItem>().ToDictionary(i => i.Text, i => i.SubItems[1].Text);
             Assert.Equal(MongoServer.Server.Version, props["Version"]);

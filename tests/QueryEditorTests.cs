@@ -31,12 +31,6 @@ namespace DatabaseManager.Tests
             return TestUtil.StartConnected(kind, cd, file);
         }
 
-        public static void Close(MainFrame frame)
-        {
-            frame.Disconnect();
-            frame.Dispose();
-        }
-
         public static object Call(object o, string method, params object[] args) =>
             o.GetType().GetMethods(Any).First(m => m.Name == method && m.GetParameters().Length == (args.Length == 0 ? 2 : args.Length))
                 .Invoke(o, args.Length == 0 ? new object[] { o, EventArgs.Empty } : args);
@@ -103,7 +97,7 @@ namespace DatabaseManager.Tests
                 sql.RunEditor();
                 Assert.Equal("x", QueryEditorTestUtil.Grid(sql).Rows[0][0]);
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -130,7 +124,7 @@ namespace DatabaseManager.Tests
                 opened.SaveEditor();
                 Assert.Equal("SELECT 43", new StreamReader(frame.LoadFileFromProject("Scripts", "qe.sql")).ReadToEnd());
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -156,7 +150,7 @@ namespace DatabaseManager.Tests
                 QueryEditorTestUtil.Call(shell, "OnKeyDown", console, new KeyEventArgs(Keys.Up));
                 Assert.Equal("SQL> DELETE FROM qe_t WHERE id = 5", console.Lines.Last());
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -195,7 +189,7 @@ namespace DatabaseManager.Tests
                 Assert.False(closing.Cancel);
                 Assert.DoesNotContain(bar.Items.OfType<DockContainerItem>(), i => i.Name == "SQL");
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Theory, InlineData("sqlite"), InlineData("pg")]
@@ -223,7 +217,7 @@ namespace DatabaseManager.Tests
                 Assert.StartsWith("SELECT \"name\" FROM ", text);
                 Assert.EndsWith("WHERE \"id\" >= '3' ORDER BY \"id\" DESC LIMIT 2", text);
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Theory, InlineData("sqlite"), InlineData("mariadb")]
@@ -245,7 +239,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(new[] { "Messages" }, QueryEditorTestUtil.Pages(linq));
                 Assert.StartsWith("Line 2, column 3: ", QueryEditorTestUtil.Message(linq));
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Fact]
@@ -265,7 +259,7 @@ namespace DatabaseManager.Tests
                 ef.SaveEditor();
                 Assert.Equal("changed", File.ReadAllText(file));
             }
-            finally { QueryEditorTestUtil.Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
     }
 }

@@ -56,7 +56,7 @@ namespace DatabaseManager.Tests
                 done |= status != ApplicationManager.ConnectionStatus.Continue;
             };
             frame.AppManager.OnConnect += h;
-            var seen = Modal(() => {
+            var seen = TestUtil.Modal(() => {
                 frame.Connect(cd);
                 for (var end = DateTime.Now.AddSeconds(30); !done && DateTime.Now < end; System.Threading.Thread.Sleep(10)) Application.DoEvents();
                 for (int i = 0; i < 10; i++) Application.DoEvents();
@@ -71,7 +71,7 @@ namespace DatabaseManager.Tests
             if (setupSql != null)
                 using (var p = Direct(pt)) foreach (var sql in setupSql.Split(';')) p.ExecuteCommand(sql);
             var frame = Start();
-            Modal(() => frame.Show(), f => AppTestUtil.Press(f, "Continue"));
+            TestUtil.Modal(() => frame.Show(), f => AppTestUtil.Press(f, "Continue"));
             Connect(frame, Data(pt));
             Assert.NotNull(Program.Connection?.Provider);
             return frame;
@@ -82,35 +82,6 @@ namespace DatabaseManager.Tests
         {
             Program.Connection = new ConnectionData();
             return AppTestUtil.Start();
-        }
-
-        public static void Close(MainFrame frame)
-        {
-            frame.Disconnect();
-            frame.Dispose();
-        }
-
-        // As AppTestUtil.Modal, on a timer: Mono raises no Application.Idle in a dialog opened within Application.DoEvents.
-        public static List<string> Modal(Action open, params Action<Form>[] steps)
-        {
-            var seen = new List<Form>();
-            var texts = new List<string>();
-            using (var timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) => {
-                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !seen.Contains(f)).ToList())
-                    {
-                        seen.Add(f);
-                        texts.Add(AppTestUtil.AllText(f));
-                        // Run after the tick: a step that opens another dialog leaves the timer free to find it.
-                        var step = seen.Count <= steps.Length ? steps[seen.Count - 1] : x => x.Close();
-                        f.BeginInvoke((Action)(() => step(f)));
-                    }
-                };
-                timer.Start();
-                open();
-            }
-            return texts;
         }
 
         // The tab's control stays hidden under the DotNetBar stand-in, where PerformClick does nothing.
@@ -156,7 +127,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(other, provider.ExecuteScalar(currentSql));
                 Assert.EndsWith(other, AppTestUtil.Get<BaseItem>(frame, "lbDatabase").Text);
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // The connection dialog stores the SSH fields; the connect then goes through the tunnel to the database host as the
@@ -170,7 +141,7 @@ namespace DatabaseManager.Tests
             try
             {
                 string dbHost = Host(ProviderType.MySqlMono);
-                Modal(() => frame.AddConnection(frame), f => {
+                TestUtil.Modal(() => frame.AddConnection(frame), f => {
                     Set(f, "Connection name", "Tunnel");
                     Set(f, "Provider", ProviderType.MySqlMono);
                     Set(f, "Host", dbHost);
@@ -196,7 +167,7 @@ namespace DatabaseManager.Tests
                 var used = new DbConnectionStringBuilder { ConnectionString = AppTestUtil.Get<string>(provider, "connectionString") };
                 Assert.Equal(sshWorks, used.ContainsKey("Port") && Convert.ToString(used["Port"]) != Convert.ToString(provider.ExecuteScalar("SELECT @@port")));
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Theory]
@@ -220,7 +191,7 @@ namespace DatabaseManager.Tests
                 Assert.True(Convert.ToInt64(db["size"]) >= 0);
                 Assert.Contains(Grid(3).Rows.Cast<DataRow>(), r => Convert.ToString(r["user"]) == Env("DM_DB_USER"));
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         static void Select(ListView list, string item)
@@ -240,14 +211,14 @@ namespace DatabaseManager.Tests
             {
                 AppTestUtil.Call(frame, "miMaintenance_Click", null, EventArgs.Empty);
                 var control = Tab<TableMaintenanceControl>(frame);
-                var texts = Modal(() => Click(control, commands.Split('|')[0]));
+                var texts = TestUtil.Modal(() => Click(control, commands.Split('|')[0]));
                 Assert.Contains("Check the tables", texts.Single());
                 var list = TestUtil.Find<CheckedListBox>(control).Single();
                 list.SetItemChecked(list.Items.Cast<object>().ToList().FindIndex(t => t.ToString() == "p5maint"), true);
                 var grid = TestUtil.Find<DataGridView>(control).Single();
                 foreach (string c in commands.Split('|'))
                 {
-                    Assert.Empty(Modal(() => Click(control, c)));
+                    Assert.Empty(TestUtil.Modal(() => Click(control, c)));
                     var answer = ((DataTable)grid.DataSource).Rows.Cast<DataRow>().ToList();
                     Assert.NotEmpty(answer);
                     Assert.All(answer, r => {
@@ -257,7 +228,7 @@ namespace DatabaseManager.Tests
                     });
                 }
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         [Theory]
@@ -275,7 +246,7 @@ namespace DatabaseManager.Tests
                 var list = TestUtil.Find<ListView>(control).Single();
                 List<string> Users() => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
                 Assert.Contains(Pg(pt) ? "dmtest" : "dmtest@127.0.0.1", Users());
-                void Press(string button, Action<Form> fill) => Modal(() => Click(control, button), fill);
+                void Press(string button, Action<Form> fill) => TestUtil.Modal(() => Click(control, button), fill);
                 Action<Form> Fill(string user, string password, string confirm) => f => {
                     // Never touch another account than the test's own.
                     if (user != null) Set(f, "User", user);
@@ -303,7 +274,7 @@ namespace DatabaseManager.Tests
                 Press("Drop User", f => AppTestUtil.Press(f, "Yes"));
                 Assert.DoesNotContain(listed, Users());
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
 
         // Row counts are exact (InnoDB's own count is an estimate); pages hold the right rows; a name that needs quoting works.
@@ -348,7 +319,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(2, messages.Count(m => m.Contains(error)));
                 Assert.Null(Program.Connection?.Provider);
             }
-            finally { Close(frame); }
+            finally { TestUtil.Close(frame); }
         }
     }
 }

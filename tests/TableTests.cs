@@ -109,8 +109,6 @@ namespace DatabaseManager.Tests
         }
 
         public static void Press(Form f, string text) => TestUtil.Find<Button>(f).First(b => b.Text.Replace("&", "") == text).PerformClick();
-
-        public static void Close(MainFrame f) { f.Disconnect(); f.Dispose(); }
     }
 
     // Shows nothing: an error fails the test that caused it.
@@ -158,7 +156,7 @@ namespace DatabaseManager.Tests
                 TableTestUtil.Click(t, "btnRefresh_Click");
                 Assert.Equal("2", TableTestUtil.List(t).Items.Cast<ListViewItem>().First(i => i.Text == "zeta").SubItems[1].Text);
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Fact]
@@ -182,7 +180,7 @@ namespace DatabaseManager.Tests
                 // The Tables folder, not yet expanded, loads the others with the new table.
                 Assert.True(TableTestUtil.InTree("people") && TableTestUtil.InTree("customers"));
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Fact]
@@ -198,7 +196,7 @@ namespace DatabaseManager.Tests
                 });
                 Assert.StartsWith("CREATE TABLE \"people\"", TableTestUtil.Editor());
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         // Changing a type and dropping a column is more than SQLite's ALTER TABLE does: the table is rebuilt.
@@ -234,7 +232,7 @@ namespace DatabaseManager.Tests
                 TableTestUtil.Click(t, "btnSqlEditor_Click");
                 Assert.Contains("\"score\" INTEGER NOT NULL DEFAULT 0", TableTestUtil.Editor());
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Fact]
@@ -250,7 +248,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(0L, TableTestUtil.Sql("SELECT COUNT(*) FROM sqlite_master WHERE name IN ('orders', 'zeta')"));
                 Assert.False(TableTestUtil.InTree("zeta"));
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Fact]
@@ -272,7 +270,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal(3L, TableTestUtil.Count("customers_copy"));
                 Assert.Contains("customers_copy", TableTestUtil.Names(t));
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Fact]
@@ -291,7 +289,7 @@ namespace DatabaseManager.Tests
                 TableTestUtil.Click(t, "tableDefinitionToolStripMenuItem_Click");
                 Assert.StartsWith("CREATE TABLE customers", Clipboard.GetText());
             }
-            finally { TableTestUtil.Close(TableTestUtil.Frame); }
+            finally { TestUtil.Close(TableTestUtil.Frame); }
         }
 
         [Theory]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Cymevio.Database.Main;
@@ -21,6 +22,8 @@ namespace DatabaseManager.Tests
 {
     static class TestUtil
     {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
         // The program keeps its settings, default project and trial date in the user's application data:
         // every test run gets a fresh folder for it.
         [System.Runtime.CompilerServices.ModuleInitializer]
@@ -48,12 +51,12 @@ namespace DatabaseManager.Tests
         }
 
         // Starts the program with the default project and connects it as a user would.
-        public static MainFrame StartConnected(string kind, ConnectionData cd, string file, Action beforeConnect = null)
+        public static MainFrame StartConnected(string kind, ConnectionData cd, string file, Action<MainFrame> beforeConnect = null)
         {
             var frame = Program.CreateMainFrame(new string[0]);
             frame.OpenProject(null);
             Program.CloseSplashScreen();
-            beforeConnect?.Invoke();
+            beforeConnect?.Invoke(frame);
             if (cd == null) frame.Connect(file);
             else { cd.ConnectionName = kind; frame.Connect(cd); }
             var worker = (BackgroundWorker)typeof(ApplicationManager).GetField("connectionWorker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frame.AppManager);
@@ -65,12 +68,49 @@ namespace DatabaseManager.Tests
         }
 
         // Starts the MongoDB stand-in on a free port, runs the given JSON commands on database db, and starts the program connected to it.
-        public static MainFrame StartMongo(MongoServer.Server server, string db, params string[] commands)
+        public static MainFrame StartMongo(MongoServer.Server server, string db, params string[] commands) => StartMongo(server, db, null, commands);
+
+        public static MainFrame StartMongo(MongoServer.Server server, string db, Action<MainFrame> beforeConnect, params string[] commands)
         {
             server.Start();
             foreach (string c in commands) server.Execute(db, MongoDB.Bson.BsonDocument.Parse(c));
             Program.Connection = new ConnectionData();
-            return StartConnected("mongo", new ConnectionData { ProviderType = ProviderType.MongoDb, DefaultDatabase = db, ConnectionString = "mongodb://127.0.0.1:" + server.Port + "/" + db }, null);
+            return StartConnected("mongo", new ConnectionData { ProviderType = ProviderType.MongoDb, DefaultDatabase = db, ConnectionString = "mongodb://127.0.0.1:" + server.Port + "/" + db }, null, beforeConnect);
+        }
+
+        public static void Close(MainFrame frame)
+        {
+            frame.Disconnect();
+            frame.Dispose();
+        }
+
+        // Calls an event handler of target as (null, EventArgs.Empty).
+        public static void Click(object target, string handler) => target.GetType().GetMethod(handler, Any).Invoke(target, new object[] { null, EventArgs.Empty });
+
+        // Runs open(); each modal window is handed to the next step, one beyond them is closed. Returns every window's text
+        // with its controls' texts and its string fields (a message box keeps its text in a field).
+        // On a timer: Mono raises no Application.Idle in a dialog opened within Application.DoEvents.
+        public static List<string> Modal(Action open, params Action<Form>[] steps)
+        {
+            var seen = new List<Form>();
+            var texts = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) => {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !seen.Contains(f)).ToList())
+                    {
+                        seen.Add(f);
+                        texts.Add(f.Text + ": " + string.Join(" ", Find<Control>(f).Select(c => c.Text)) + " " + string.Join(" ",
+                            f.GetType().GetFields(Any | BindingFlags.DeclaredOnly).Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f))));
+                        // Later, not in the tick: a dialog the step opens needs the timer to tick again.
+                        var step = seen.Count <= steps.Length ? steps[seen.Count - 1] : x => x.Close();
+                        f.BeginInvoke((Action)(() => step(f)));
+                    }
+                };
+                timer.Start();
+                open();
+            }
+            return texts;
         }
 
         public static IEnumerable<T> Find<T>(Control root) where T : Control

@@ -47,12 +47,6 @@ namespace Cymevio.Database.Main.Controls
             if (o != null) action(o);
         });
 
-        protected void Try(Action action)
-        {
-            try { action(); }
-            catch (Exception ex) { ims.ShowErrorDialog(ex); }
-        }
-
         protected static string Prop(DbObject o, string column) => DatabaseProvider.Prop(o, column);
 
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
@@ -81,6 +82,13 @@ namespace Cymevio.Common.Framework.Controls
         }
 
         // Adds the control that fills the tab; the first one added becomes Controls[0], which MainFrame focuses.
+        // Runs action; an error shows in the program's error dialog.
+        protected void Try(Action action)
+        {
+            try { action(); }
+            catch (Exception ex) { ims.ShowErrorDialog(ex); }
+        }
+
         protected T AddChild<T>(T control) where T : Control
         {
             control.Dock = DockStyle.Fill;

@@ -46,12 +46,6 @@ namespace Cymevio.Database.Logic.Win.GridFS
             bar.Controls.Add(b);
         }
 
-        private void Try(Action action)
-        {
-            try { action(); }
-            catch (Exception ex) { ims.ShowErrorDialog(ex); }
-        }
-
         private GridFSBucket Bucket => new GridFSBucket(((MongoProvider)provider).Db, new GridFSBucketOptions { BucketName = bucketName });
 
         private GridFSFileInfo Selected() => listView.SelectedItems.Count > 0 ? (GridFSFileInfo)listView.SelectedItems[0].Tag : null;

@@ -72,12 +72,6 @@ namespace Cymevio.Database.Logic.Win
             Try(Fill);
         }
 
-        private void Try(Action action)
-        {
-            try { action(); }
-            catch (Exception ex) { ims.ShowErrorDialog(ex); }
-        }
-
         // The database's tables and foreign keys again; the boxes shown stay where they are.
         private void Fill()
         {

@@ -70,12 +70,6 @@ namespace Cymevio.Database.Shared.Win.Search
             bar.Controls.Add(b);
         }
 
-        protected void Try(Action action)
-        {
-            try { action(); }
-            catch (Exception ex) { ims.ShowErrorDialog(ex); }
-        }
-
         protected List<DbTable> Tables()
         {
             provider.LoadTableList(false);
