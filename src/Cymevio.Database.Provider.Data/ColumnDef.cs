@@ -8,10 +8,16 @@ namespace Cymevio.Database.Provider.Data
         public string Name = "", OldName, Type = "", Length = "", Default = "";
         public bool Nullable = true, PrimaryKey;
 
-        public string FullType => Length.Length > 0 ? Type + "(" + Length + ")" : Type;
+        public string FullType
+        {
+            get { return Length.Length > 0 ? Type + "(" + Length + ")" : Type; }
+        }
 
         // The column clause of CREATE/ALTER TABLE; the primary key is a table constraint.
-        public string Sql(DatabaseProvider p) => p.Quote(Name) + " " + FullType + (Nullable ? "" : " NOT NULL") + (Default.Length > 0 ? " DEFAULT " + Default : "");
+        public string Sql(DatabaseProvider p)
+        {
+            return p.Quote(Name) + " " + FullType + (Nullable ? "" : " NOT NULL") + (Default.Length > 0 ? " DEFAULT " + Default : "");
+        }
 
         public ColumnDef As(string name)
         {
@@ -20,6 +26,9 @@ namespace Cymevio.Database.Provider.Data
             return c;
         }
 
-        public bool SameAs(ColumnDef o) => string.Equals(FullType, o.FullType, StringComparison.OrdinalIgnoreCase) && Nullable == o.Nullable && Default == o.Default;
+        public bool SameAs(ColumnDef o)
+        {
+            return string.Equals(FullType, o.FullType, StringComparison.OrdinalIgnoreCase) && Nullable == o.Nullable && Default == o.Default;
+        }
     }
 }

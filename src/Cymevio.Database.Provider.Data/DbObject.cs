@@ -25,10 +25,28 @@ namespace Cymevio.Database.Provider.Data
         public string Catalog { get; set; }
         public DbObject ParentData { get; set; }
         public DbProperties Properties { get; set; }
-        public string DisplayText { get => displayText ?? Name; set => displayText = value; }
-        public bool HasChildItems { get => hasChildItems || SubItems.Count > 0; set => hasChildItems = value; }
-        public List<DbObject> SubItems => subItems ??= new List<DbObject>();
-        public override string ToString() => Name;
+        public string DisplayText
+        {
+            get { return displayText ?? Name; }
+            set { displayText = value; }
+        }
+        public bool HasChildItems
+        {
+            get { return hasChildItems || SubItems.Count > 0; }
+            set { hasChildItems = value; }
+        }
+        public List<DbObject> SubItems
+        {
+            get
+            {
+                if (subItems == null) subItems = new List<DbObject>();
+                return subItems;
+            }
+        }
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     public class DbObjectCategory : DbObject
@@ -49,8 +67,14 @@ namespace Cymevio.Database.Provider.Data
         public DataTable Columns { get; set; }
         public long CountAsNumber { get; set; } = -1;
         public long Size { get; set; } = -1;
-        public string Count => CountAsNumber < 0 ? "" : CountAsNumber.ToString("N0");
-        public string DataSize => Size < 0 ? "" : Size < 1024 ? Size + " B" : Size < 1048576 ? (Size / 1024.0).ToString("0.#") + " KB" : (Size / 1048576.0).ToString("0.#") + " MB";
+        public string Count
+        {
+            get { return CountAsNumber < 0 ? "" : CountAsNumber.ToString("N0"); }
+        }
+        public string DataSize
+        {
+            get { return Size < 0 ? "" : Size < 1024 ? Size + " B" : Size < 1048576 ? (Size / 1024.0).ToString("0.#") + " KB" : (Size / 1048576.0).ToString("0.#") + " MB"; }
+        }
     }
 
     public class DbView : DbObject
@@ -67,7 +91,8 @@ namespace Cymevio.Database.Provider.Data
         public Dictionary<DbObjectType, DbObjectCollection<DbObject>> DbObjects { get; } = new Dictionary<DbObjectType, DbObjectCollection<DbObject>>();
         public DbObjectCollection<DbObject> this[DbObjectType type] {
             get {
-                if (!DbObjects.TryGetValue(type, out var list)) DbObjects[type] = list = new DbObjectCollection<DbObject>();
+                DbObjectCollection<DbObject> list;
+                if (!DbObjects.TryGetValue(type, out list)) DbObjects[type] = list = new DbObjectCollection<DbObject>();
                 return list;
             }
         }
@@ -89,12 +114,14 @@ namespace Cymevio.Database.Provider.Data
         public new void Add(T item)
         {
             base.Add(item);
-            OnItemAdded?.Invoke(this, new BaseCollectionEventArgs<T>(item));
+            var handler = OnItemAdded;
+            if (handler != null) handler(this, new BaseCollectionEventArgs<T>(item));
         }
         public new bool Remove(T item)
         {
             if (!base.Remove(item)) return false;
-            OnItemRemoved?.Invoke(this, new BaseCollectionEventArgs<T>(item));
+            var handler = OnItemRemoved;
+            if (handler != null) handler(this, new BaseCollectionEventArgs<T>(item));
             return true;
         }
     }
@@ -114,23 +141,49 @@ namespace Cymevio.Database.Provider.Data
     {
         public DataRow Data { get; }
         public DbProperties(DataRow row) { Data = row; }
-        public override PropertyDescriptorCollection GetProperties() => GetProperties(null);
-        public override PropertyDescriptorCollection GetProperties(Attribute[] attributes) =>
-            new PropertyDescriptorCollection(Data.Table.Columns.Cast<DataColumn>().Select(c => (PropertyDescriptor)new ColumnDescriptor(c)).ToArray());
-        public override object GetPropertyOwner(PropertyDescriptor pd) => this;
+        public override PropertyDescriptorCollection GetProperties()
+        {
+            return GetProperties(null);
+        }
+        public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        {
+            return new PropertyDescriptorCollection(Data.Table.Columns.Cast<DataColumn>().Select(c => (PropertyDescriptor)new ColumnDescriptor(c)).ToArray());
+        }
+        public override object GetPropertyOwner(PropertyDescriptor pd)
+        {
+            return this;
+        }
 
         private class ColumnDescriptor : PropertyDescriptor
         {
             private readonly DataColumn col;
             public ColumnDescriptor(DataColumn c) : base(c.ColumnName, null) { col = c; }
-            public override Type ComponentType => typeof(DbProperties);
-            public override bool IsReadOnly => true;
-            public override Type PropertyType => typeof(string);
-            public override object GetValue(object component) => Convert.ToString(((DbProperties)component).Data[col]);
-            public override bool CanResetValue(object component) => false;
+            public override Type ComponentType
+            {
+                get { return typeof(DbProperties); }
+            }
+            public override bool IsReadOnly
+            {
+                get { return true; }
+            }
+            public override Type PropertyType
+            {
+                get { return typeof(string); }
+            }
+            public override object GetValue(object component)
+            {
+                return Convert.ToString(((DbProperties)component).Data[col]);
+            }
+            public override bool CanResetValue(object component)
+            {
+                return false;
+            }
             public override void ResetValue(object component) { }
             public override void SetValue(object component, object value) { }
-            public override bool ShouldSerializeValue(object component) => false;
+            public override bool ShouldSerializeValue(object component)
+            {
+                return false;
+            }
         }
     }
 }

@@ -17,21 +17,45 @@ namespace Cymevio.Database.Provider.DataFiles
 
         public FileProvider(ProviderType type) { ProviderType = type; }
 
-        public override bool SupportDataEdit => false;
-        public override bool SupportNewTable => false;
-        public override bool SupportDropTable => false;
-        public override bool SupportEditTable => false;
-        public override bool SupportsCopyTable => false;
-        public override bool SupportRelations => false;
-        public override bool SupportMaintenance => false;
-        public override string GetHostInformation() => Path.GetFileName(file);
+        public override bool SupportDataEdit
+        {
+            get { return false; }
+        }
+        public override bool SupportNewTable
+        {
+            get { return false; }
+        }
+        public override bool SupportDropTable
+        {
+            get { return false; }
+        }
+        public override bool SupportEditTable
+        {
+            get { return false; }
+        }
+        public override bool SupportsCopyTable
+        {
+            get { return false; }
+        }
+        public override bool SupportRelations
+        {
+            get { return false; }
+        }
+        public override bool SupportMaintenance
+        {
+            get { return false; }
+        }
+        public override string GetHostInformation()
+        {
+            return Path.GetFileName(file);
+        }
 
         // connectionString names the file as its Data Source.
         public override void Connect(string connectionString, bool open)
         {
             file = new SqliteConnectionStringBuilder(connectionString).DataSource;
             DataSet ds = DataFile.Read(file);
-            memory?.Dispose();
+            if (memory != null) memory.Dispose();
             string mem = new SqliteConnectionStringBuilder { DataSource = "file" + Guid.NewGuid().ToString("N"), Mode = SqliteOpenMode.Memory, Cache = SqliteCacheMode.Shared }.ToString();
             memory = new SqliteConnection(mem);
             memory.Open();
@@ -43,7 +67,7 @@ namespace Cymevio.Database.Provider.DataFiles
         public override void Dispose()
         {
             base.Dispose();
-            memory?.Dispose();
+            if (memory != null) memory.Dispose();
             memory = null;
         }
     }

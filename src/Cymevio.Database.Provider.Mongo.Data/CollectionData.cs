@@ -15,8 +15,14 @@ namespace Cymevio.Database.Provider.Mongo.Data
         public DatabaseProvider Provider { get; }
         public CollectionType CollectionType { get; set; }
         public long CountAsNumber { get; set; }
-        public string Count => CountAsNumber.ToString("N0");
+        public string Count
+        {
+            get { return CountAsNumber.ToString("N0"); }
+        }
         public string StorageSize { get; set; } = "";
-        public bool IsSystemCollection => CollectionType == CollectionType.System || (Name ?? "").StartsWith("system.");
+        public bool IsSystemCollection
+        {
+            get { return CollectionType == CollectionType.System || (Name ?? "").StartsWith("system."); }
+        }
     }
 }

@@ -28,49 +28,159 @@ namespace Cymevio.Database.Provider
         public ConnectionData ConnectionData { get; set; }
         public string ServerInfo { get; protected set; } = "";
         public List<DbObject> Databases { get; } = new List<DbObject>();
-        public DatabaseData CurrentDatabase => currentDatabase ??= new DatabaseData(connection?.Database ?? "");
-        public string CurrentDatabaseName => CurrentDatabase.Name;
+        public DatabaseData CurrentDatabase
+        {
+            get
+            {
+                if (currentDatabase == null) currentDatabase = new DatabaseData(connection == null ? "" : connection.Database ?? "");
+                return currentDatabase;
+            }
+        }
+        public string CurrentDatabaseName
+        {
+            get { return CurrentDatabase.Name; }
+        }
 
-        public virtual bool SupportDataEdit => true;
-        public virtual bool SupportPaging => true;
-        public virtual bool SupportUser => UsersSql != null;
-        public virtual bool SupportMaintenance => false;
-        public virtual bool SupportProcedure => ProceduresSql != null;
-        public virtual bool SupportView => ViewsSql != null;
-        public virtual bool SupportsLINQToEF => false;
-        public virtual bool SupportsBackup => false;
-        public virtual bool SupportsCopyTable => true;
-        public virtual bool SupportNewTable => true;
-        public virtual bool SupportRelations => true;
-        public virtual bool SupportDropTable => true;
-        public virtual bool SupportEditTable => true;
-        public virtual bool SupportIndexes => IndexesSql != null;
-        public virtual bool SupportTriggers => TriggersSql != null;
+        public virtual bool SupportDataEdit
+        {
+            get { return true; }
+        }
+        public virtual bool SupportPaging
+        {
+            get { return true; }
+        }
+        public virtual bool SupportUser
+        {
+            get { return UsersSql != null; }
+        }
+        public virtual bool SupportMaintenance
+        {
+            get { return false; }
+        }
+        public virtual bool SupportProcedure
+        {
+            get { return ProceduresSql != null; }
+        }
+        public virtual bool SupportView
+        {
+            get { return ViewsSql != null; }
+        }
+        public virtual bool SupportsLINQToEF
+        {
+            get { return false; }
+        }
+        public virtual bool SupportsBackup
+        {
+            get { return false; }
+        }
+        public virtual bool SupportsCopyTable
+        {
+            get { return true; }
+        }
+        public virtual bool SupportNewTable
+        {
+            get { return true; }
+        }
+        public virtual bool SupportRelations
+        {
+            get { return true; }
+        }
+        public virtual bool SupportDropTable
+        {
+            get { return true; }
+        }
+        public virtual bool SupportEditTable
+        {
+            get { return true; }
+        }
+        public virtual bool SupportIndexes
+        {
+            get { return IndexesSql != null; }
+        }
+        public virtual bool SupportTriggers
+        {
+            get { return TriggersSql != null; }
+        }
 
         protected abstract DbConnection CreateConnection(string connectionString);
-        protected virtual string DatabaseKeyword => "Database";
-        protected virtual string HostKeyword => "Server";
-        protected virtual int DefaultPort => 0;
-        protected virtual string DatabasesSql => null;
-        protected virtual string TablesSql => null;
-        protected virtual string ViewsSql => null;
-        protected virtual string ProceduresSql => null;
-        protected virtual string TriggersSql => null;
-        protected virtual string IndexesSql => null;
-        protected virtual string ColumnsSql => null;
-        protected virtual string ConstraintsSql => null;
-        protected virtual string UsersSql => null;
-        protected virtual string TableSizeSql => null;
-        public virtual string Quote(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
-        protected virtual string FullName(DbObject obj) => Quote(obj.Name);
-        protected virtual string PageSql(string sql, int offset, int limit) => sql + " LIMIT " + limit + " OFFSET " + offset;
+        protected virtual string DatabaseKeyword
+        {
+            get { return "Database"; }
+        }
+        protected virtual string HostKeyword
+        {
+            get { return "Server"; }
+        }
+        protected virtual int DefaultPort
+        {
+            get { return 0; }
+        }
+        protected virtual string DatabasesSql
+        {
+            get { return null; }
+        }
+        protected virtual string TablesSql
+        {
+            get { return null; }
+        }
+        protected virtual string ViewsSql
+        {
+            get { return null; }
+        }
+        protected virtual string ProceduresSql
+        {
+            get { return null; }
+        }
+        protected virtual string TriggersSql
+        {
+            get { return null; }
+        }
+        protected virtual string IndexesSql
+        {
+            get { return null; }
+        }
+        protected virtual string ColumnsSql
+        {
+            get { return null; }
+        }
+        protected virtual string ConstraintsSql
+        {
+            get { return null; }
+        }
+        protected virtual string UsersSql
+        {
+            get { return null; }
+        }
+        protected virtual string TableSizeSql
+        {
+            get { return null; }
+        }
+        public virtual string Quote(string name)
+        {
+            return "\"" + name.Replace("\"", "\"\"") + "\"";
+        }
+        protected virtual string FullName(DbObject obj)
+        {
+            return Quote(obj.Name);
+        }
+        protected virtual string PageSql(string sql, int offset, int limit)
+        {
+            return sql + " LIMIT " + limit + " OFFSET " + offset;
+        }
 
         #region Connection
-        protected DbConnection Conn => connection ?? throw new InvalidOperationException("There is no open connection.");
+        protected DbConnection Conn
+        {
+            get
+            {
+                if (connection == null) throw new InvalidOperationException("There is no open connection.");
+                return connection;
+            }
+        }
 
         public virtual void Connect(string connectionString, bool open)
         {
-            connection?.Dispose();
+            if (connection != null) connection.Dispose();
             this.connectionString = connectionString;
             if (tunnel != null)
             {
@@ -93,10 +203,13 @@ namespace Cymevio.Database.Provider
             var p = (sshConnectionString + "|||").Split('|');
             try
             {
-                ssh = new SshClient(p[0], int.TryParse(p[1], out int sshPort) ? sshPort : 22, p[2], p[3]);
+                int sshPort;
+                ssh = new SshClient(p[0], int.TryParse(p[1], out sshPort) ? sshPort : 22, p[2], p[3]);
                 ssh.Connect();
-                var b = new DbConnectionStringBuilder { ConnectionString = ConnectionData?.ConnectionString ?? "" };
-                tunnel = new ForwardedPortLocal("127.0.0.1", 0, hostName, (uint)(int.TryParse(b.TryGetValue("Port", out object port) ? port.ToString() : "", out int dbPort) ? dbPort : DefaultPort));
+                var b = new DbConnectionStringBuilder { ConnectionString = ConnectionData == null ? "" : ConnectionData.ConnectionString ?? "" };
+                object port;
+                int dbPort;
+                tunnel = new ForwardedPortLocal("127.0.0.1", 0, hostName, (uint)(int.TryParse(b.TryGetValue("Port", out port) ? port.ToString() : "", out dbPort) ? dbPort : DefaultPort));
                 ssh.AddForwardedPort(tunnel);
                 tunnel.Start();
                 return true;
@@ -111,22 +224,31 @@ namespace Cymevio.Database.Provider
 
         private void CloseTunnel()
         {
-            ssh?.Dispose();
+            if (ssh != null) ssh.Dispose();
             ssh = null;
             tunnel = null;
         }
 
         public void ForceOpenConnection() { if (Conn.State != ConnectionState.Open) Conn.Open(); }
-        public void ForceCloseConnection() => connection?.Close();
-        public void Disconnect() => connection?.Close();
+        public void ForceCloseConnection()
+        {
+            if (connection != null) connection.Close();
+        }
+        public void Disconnect()
+        {
+            if (connection != null) connection.Close();
+        }
         public virtual void Dispose()
         {
-            connection?.Dispose();
+            if (connection != null) connection.Dispose();
             connection = null;
             results.Clear();
             CloseTunnel();
         }
-        public virtual string GetHostInformation() => connection?.DataSource ?? "";
+        public virtual string GetHostInformation()
+        {
+            return connection == null ? "" : connection.DataSource ?? "";
+        }
 
         // Runs work on the connection, opening it for the call when it is closed.
         protected T Run<T>(Func<DbConnection, T> work)
@@ -152,10 +274,18 @@ namespace Cymevio.Database.Provider
             return cmd;
         }
 
-        public int ExecuteCommand(string sql, params object[] args) => Run(c => { using (var cmd = Command(c, sql, args)) return cmd.ExecuteNonQuery(); });
-        public object ExecuteScalar(string sql, params object[] args) => Run(c => { using (var cmd = Command(c, sql, args)) return cmd.ExecuteScalar(); });
-        public DataTable ExecuteQuery(string sql, params object[] args) =>
-            Run(c => { using (var cmd = Command(c, sql, args)) using (var r = cmd.ExecuteReader()) return Read(r); });
+        public int ExecuteCommand(string sql, params object[] args)
+        {
+            return Run(c => { using (var cmd = Command(c, sql, args)) return cmd.ExecuteNonQuery(); });
+        }
+        public object ExecuteScalar(string sql, params object[] args)
+        {
+            return Run(c => { using (var cmd = Command(c, sql, args)) return cmd.ExecuteScalar(); });
+        }
+        public DataTable ExecuteQuery(string sql, params object[] args)
+        {
+            return Run(c => { using (var cmd = Command(c, sql, args)) using (var r = cmd.ExecuteReader()) return Read(r); });
+        }
 
         // Runs SQL as the user typed it (one or more statements): the result sets it returns, and the rows the others changed.
         public List<DataTable> ExecuteSql(string sql, out int affected)
@@ -203,11 +333,14 @@ namespace Cymevio.Database.Provider
             return dt;
         }
 
-        protected static string Str(DataRow r, string col) => r.Table.Columns.Contains(col) ? Convert.ToString(r[col]) : "";
+        protected static string Str(DataRow r, string col)
+        {
+            return r.Table.Columns.Contains(col) ? Convert.ToString(r[col]) : "";
+        }
         protected static bool IsKey(DataRow r)
         {
             object v = r.Table.Columns.Contains("pk") ? r["pk"] : DBNull.Value;
-            return v is bool b ? b : v != DBNull.Value && Convert.ToInt64(v) > 0;
+            return v is bool ? (bool)v : v != DBNull.Value && Convert.ToInt64(v) > 0;
         }
         #endregion
 
@@ -223,15 +356,20 @@ namespace Cymevio.Database.Provider
             // Chosen as the server tree chooses: the saved default database, else the connection's, else the first.
             if (currentDatabase == null || !Databases.Contains(currentDatabase))
             {
-                var pick = FindDatabase(ConnectionData?.DefaultDatabase) ?? FindDatabase(Conn.Database) ?? Databases.FirstOrDefault() as DatabaseData;
+                var pick = FindDatabase(ConnectionData == null ? null : ConnectionData.DefaultDatabase) ?? FindDatabase(Conn.Database) ?? Databases.FirstOrDefault() as DatabaseData;
                 if (pick != null) ChangeDatabase(pick.Name);
             }
         }
 
-        public void RefreshDatabaseList() => LoadDatabaseList(true);
+        public void RefreshDatabaseList()
+        {
+            LoadDatabaseList(true);
+        }
 
-        private DatabaseData FindDatabase(string name) =>
-            Databases.OfType<DatabaseData>().FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+        private DatabaseData FindDatabase(string name)
+        {
+            return Databases.OfType<DatabaseData>().FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
 
         public virtual void ChangeDatabase(string dbName)
         {
@@ -266,13 +404,17 @@ namespace Cymevio.Database.Provider
         #endregion
 
         #region Schema objects
-        public List<DbObject> GetDbObjects(DbObject item, DbObject parent) => GetDbObjects(item, parent, false);
+        public List<DbObject> GetDbObjects(DbObject item, DbObject parent)
+        {
+            return GetDbObjects(item, parent, false);
+        }
 
         // Children of a folder node; parent is the table for the folders under a table. Other nodes have none.
         public virtual List<DbObject> GetDbObjects(DbObject item, DbObject parent, bool refresh)
         {
             if (!(item is DbObjectCategory)) return new List<DbObject>();
-            string table = (parent as DbTable)?.Name;
+            var parentTable = parent as DbTable;
+            string table = parentTable == null ? null : parentTable.Name;
             switch (item.DbObjectType)
             {
                 case DbObjectType.Table: LoadTableList(refresh); break;
@@ -298,9 +440,11 @@ namespace Cymevio.Database.Provider
                     // A reload keeps the objects the lists and the tree already hold.
                     var t = list.OfType<DbTable>().FirstOrDefault(x => x.Name == Str(r, "name") && x.Schema == Str(r, "schema")) ?? NewDbTable(Str(r, "name"), Str(r, "schema"));
                     t.Definition = Str(r, "definition"); t.Properties = new DbProperties(r); t.Columns = null;
-                    if (long.TryParse(Str(r, "rows"), out long rows)) t.CountAsNumber = rows;
+                    long rows;
+                    if (long.TryParse(Str(r, "rows"), out rows)) t.CountAsNumber = rows;
                     else if (NumberOfTablesToLoad <= 0 || tables.Count < NumberOfTablesToLoad) t.CountAsNumber = CountRows(t);
-                    if (long.TryParse(Str(r, "size"), out long size)) t.Size = size;
+                    long size;
+                    if (long.TryParse(Str(r, "size"), out size)) t.Size = size;
                     tables.Add(t);
                 }
                 list.Clear();
@@ -318,8 +462,14 @@ namespace Cymevio.Database.Provider
             return t;
         }
 
-        public void LoadViewList(bool refresh) => LoadList(DbObjectType.View, refresh, ViewsSql, Resources.view16, null);
-        public List<DbObject> GetProcedureList(bool refresh) => LoadList(DbObjectType.Procedure, refresh, ProceduresSql, Resources.procedure16, null);
+        public void LoadViewList(bool refresh)
+        {
+            LoadList(DbObjectType.View, refresh, ViewsSql, Resources.view16, null);
+        }
+        public List<DbObject> GetProcedureList(bool refresh)
+        {
+            return LoadList(DbObjectType.Procedure, refresh, ProceduresSql, Resources.procedure16, null);
+        }
 
         // Lists of the whole database are cached on it; lists of one table are not.
         private List<DbObject> LoadList(DbObjectType type, bool refresh, string sql, Image img, string table)
@@ -337,14 +487,22 @@ namespace Cymevio.Database.Provider
             return list;
         }
 
-        private List<DbObject> GetColumns(string table) =>
-            GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => new DbObject {
+        private List<DbObject> GetColumns(string table)
+        {
+            return GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => new DbObject {
                 Name = Str(r, "name"), DisplayText = Str(r, "name") + " (" + Str(r, "type") + ")", DbObjectType = DbObjectType.ColumnList,
                 Image = IsKey(r) ? Resources.key_yellow : Resources.Column_16, Properties = new DbProperties(r), Catalog = CurrentDatabaseName
             }).ToList<DbObject>();
+        }
 
-        public DataTable GetTableColumnInfo(string table) => ColumnsSql == null ? new DataTable() : ExecuteQuery(ColumnsSql, table);
-        public DataTable GetTableConstraints(DbTable table) => ConstraintsSql == null ? new DataTable() : ExecuteQuery(ConstraintsSql, table.Name);
+        public DataTable GetTableColumnInfo(string table)
+        {
+            return ColumnsSql == null ? new DataTable() : ExecuteQuery(ColumnsSql, table);
+        }
+        public DataTable GetTableConstraints(DbTable table)
+        {
+            return ConstraintsSql == null ? new DataTable() : ExecuteQuery(ConstraintsSql, table.Name);
+        }
 
         // The catalog's text when there is one, else CREATE TABLE made from the column list.
         public virtual string GetTableDefinition(DbTable table)
@@ -372,7 +530,10 @@ namespace Cymevio.Database.Provider
                 try { table.Size = Convert.ToInt64(ExecuteScalar(TableSizeSql, table.Name)); } catch (Exception) { }
         }
 
-        protected long CountRows(DbTable table) => Convert.ToInt64(ExecuteScalar("SELECT COUNT(*) FROM " + FullName(table)));
+        protected long CountRows(DbTable table)
+        {
+            return Convert.ToInt64(ExecuteScalar("SELECT COUNT(*) FROM " + FullName(table)));
+        }
 
         public string GetViewDefinition(DbView view)
         {
@@ -381,21 +542,48 @@ namespace Cymevio.Database.Provider
             return found != null && found.Definition.Length > 0 ? found.Definition : view.Definition;
         }
 
-        public virtual string GetProcedureCallSnytax(string procName) => "CALL " + Quote(procName) + "()";
+        public virtual string GetProcedureCallSnytax(string procName)
+        {
+            return "CALL " + Quote(procName) + "()";
+        }
         #endregion
 
         #region Users
         // The user manager's statements: {0} is the account as Account quotes it, {1} the password as Password gives it.
-        protected virtual string CreateUserSql => "CREATE USER {0} IDENTIFIED BY {1}";
-        protected virtual string ChangePasswordSql => "ALTER USER {0} IDENTIFIED BY {1}";
-        protected virtual string DropUserSql => "DROP USER {0}";
-        protected virtual string Account(string name) => Quote(name);
+        protected virtual string CreateUserSql
+        {
+            get { return "CREATE USER {0} IDENTIFIED BY {1}"; }
+        }
+        protected virtual string ChangePasswordSql
+        {
+            get { return "ALTER USER {0} IDENTIFIED BY {1}"; }
+        }
+        protected virtual string DropUserSql
+        {
+            get { return "DROP USER {0}"; }
+        }
+        protected virtual string Account(string name)
+        {
+            return Quote(name);
+        }
         // The password as the parameter @p0; a database whose statement takes no parameters gives a literal the server quoted.
-        protected virtual string Password(string password) => "@p0";
+        protected virtual string Password(string password)
+        {
+            return "@p0";
+        }
 
-        public void CreateUser(string name, string password) => UserCommand(CreateUserSql, name, password);
-        public void ChangePassword(string name, string password) => UserCommand(ChangePasswordSql, name, password);
-        public void DropUser(string name) => UserCommand(DropUserSql, name, null);
+        public void CreateUser(string name, string password)
+        {
+            UserCommand(CreateUserSql, name, password);
+        }
+        public void ChangePassword(string name, string password)
+        {
+            UserCommand(ChangePasswordSql, name, password);
+        }
+        public void DropUser(string name)
+        {
+            UserCommand(DropUserSql, name, null);
+        }
 
         private void UserCommand(string sql, string name, string password)
         {
@@ -406,18 +594,26 @@ namespace Cymevio.Database.Provider
 
         #region Table design
         // Column types the table designer offers.
-        public virtual string[] DataTypes => new[] { "integer", "bigint", "smallint", "serial", "varchar", "char", "text", "numeric", "real", "double precision", "boolean", "date", "timestamp", "bytea" };
+        public virtual string[] DataTypes
+        {
+            get { return new[] { "integer", "bigint", "smallint", "serial", "varchar", "char", "text", "numeric", "real", "double precision", "boolean", "date", "timestamp", "bytea" }; }
+        }
         // False where ALTER TABLE can only rename and add columns: the table manager rebuilds the table for other changes.
-        public virtual bool SupportAlterColumn => true;
+        public virtual bool SupportAlterColumn
+        {
+            get { return true; }
+        }
 
-        public List<ColumnDef> GetColumnDefs(string table) =>
-            GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => {
+        public List<ColumnDef> GetColumnDefs(string table)
+        {
+            return GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => {
                 var m = System.Text.RegularExpressions.Regex.Match(Str(r, "type"), @"^([^(]*)\(([^)]*)\)$");
                 string def = Str(r, "default_value");
                 return new ColumnDef { Name = Str(r, "name"), OldName = Str(r, "name"), Type = m.Success ? m.Groups[1].Value.Trim() : Str(r, "type"), Length = m.Success ? m.Groups[2].Value : "",
                     PrimaryKey = IsKey(r), Nullable = r.Table.Columns.Contains("notnull") ? Str(r, "notnull") == "0" : Str(r, "nullable") != "NO",
                     Default = def.Equals("NULL", StringComparison.OrdinalIgnoreCase) ? "" : def };
             }).ToList();
+        }
 
         // Changes a column (already under its new name) to its new type, nullability and default.
         public virtual IEnumerable<string> AlterColumnSql(string table, ColumnDef old, ColumnDef now)
@@ -435,40 +631,73 @@ namespace Cymevio.Database.Provider
         }
 
         // Runs the statements in one transaction.
-        public void ExecuteBatch(IEnumerable<string> statements) => Run(c => {
-            using (var tx = c.BeginTransaction())
-            {
-                foreach (string sql in statements)
-                    using (var cmd = Command(c, sql, new object[0])) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
-                tx.Commit();
-                return 0;
-            }
-        });
+        public void ExecuteBatch(IEnumerable<string> statements)
+        {
+            Run(c => {
+                using (var tx = c.BeginTransaction())
+                {
+                    foreach (string sql in statements)
+                        using (var cmd = Command(c, sql, new object[0])) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
+                    tx.Commit();
+                    return 0;
+                }
+            });
+        }
         #endregion
 
         #region Object managers
         // @p0 is a database name.
-        protected virtual string DatabaseSizeSql => null;
+        protected virtual string DatabaseSizeSql
+        {
+            get { return null; }
+        }
         // Foreign keys from and to table @p0 (all when NULL): name, tbl_name, columns, ref_table, ref_columns.
-        protected virtual string ForeignKeysSql => null;
-        public bool SupportCreateDatabase => DatabaseKeyword != null;
-        public virtual void DropDatabase(string name) => ExecuteCommand("DROP DATABASE " + Quote(name));
+        protected virtual string ForeignKeysSql
+        {
+            get { return null; }
+        }
+        public bool SupportCreateDatabase
+        {
+            get { return DatabaseKeyword != null; }
+        }
+        public virtual void DropDatabase(string name)
+        {
+            ExecuteCommand("DROP DATABASE " + Quote(name));
+        }
 
-        public static string Prop(DbObject o, string col) => o?.Properties == null ? "" : Str(o.Properties.Data, col);
+        public static string Prop(DbObject o, string col)
+        {
+            return o == null || o.Properties == null ? "" : Str(o.Properties.Data, col);
+        }
 
         // Bytes, or -1 where the database does not tell.
         public long GetDatabaseSize(string db)
         {
-            try { return DatabaseSizeSql != null && ExecuteScalar(DatabaseSizeSql, db) is object v && v != DBNull.Value ? Convert.ToInt64(v) : -1; }
+            try
+            {
+                if (DatabaseSizeSql == null) return -1;
+                object v = ExecuteScalar(DatabaseSizeSql, db);
+                return v != null && v != DBNull.Value ? Convert.ToInt64(v) : -1;
+            }
             catch (DbException) { return -1; }
         }
 
-        public List<DbObject> GetForeignKeys(string table) => ForeignKeysSql == null ? new List<DbObject>() :
-            ExecuteQuery(ForeignKeysSql, table).Rows.Cast<DataRow>().Select(r => new DbObject { Name = Str(r, "name"), Image = Resources.table_relationship,
-                Properties = new DbProperties(r), Catalog = CurrentDatabaseName }).ToList();
+        public List<DbObject> GetForeignKeys(string table)
+        {
+            return ForeignKeysSql == null ? new List<DbObject>() :
+                ExecuteQuery(ForeignKeysSql, table).Rows.Cast<DataRow>().Select(r => new DbObject { Name = Str(r, "name"), Image = Resources.table_relationship,
+                    Properties = new DbProperties(r), Catalog = CurrentDatabaseName }).ToList();
+        }
 
-        public virtual string GetDefinition(DbObject o) => o is DbView v ? GetViewDefinition(v) : Prop(o, "definition");
-        public virtual string GetDropSql(DbObject o) => "DROP " + o.DbObjectType.ToString().ToUpperInvariant() + " " + Quote(o.Name);
+        public virtual string GetDefinition(DbObject o)
+        {
+            var v = o as DbView;
+            return v != null ? GetViewDefinition(v) : Prop(o, "definition");
+        }
+        public virtual string GetDropSql(DbObject o)
+        {
+            return "DROP " + o.DbObjectType.ToString().ToUpperInvariant() + " " + Quote(o.Name);
+        }
 
         // What the SQL editor opens for a new view, procedure or trigger (on table).
         public virtual string GetTemplate(DbObjectType type, string table)
@@ -478,12 +707,22 @@ namespace Cymevio.Database.Provider
             return "CREATE TRIGGER " + Quote(table + "_trigger") + " AFTER INSERT ON " + Quote(table) + "\nFOR EACH ROW\nBEGIN\n  \nEND";
         }
 
-        protected string Cols(IEnumerable<string> cols) => string.Join(", ", cols.Select(Quote));
-        public void CreateIndex(string name, string table, IEnumerable<string> cols, bool unique) =>
+        protected string Cols(IEnumerable<string> cols)
+        {
+            return string.Join(", ", cols.Select(Quote));
+        }
+        public void CreateIndex(string name, string table, IEnumerable<string> cols, bool unique)
+        {
             ExecuteCommand("CREATE " + (unique ? "UNIQUE " : "") + "INDEX " + Quote(name) + " ON " + Quote(table) + " (" + Cols(cols) + ")");
-        public virtual void AddForeignKey(string name, string table, IEnumerable<string> cols, string refTable, IEnumerable<string> refCols) =>
+        }
+        public virtual void AddForeignKey(string name, string table, IEnumerable<string> cols, string refTable, IEnumerable<string> refCols)
+        {
             ExecuteCommand("ALTER TABLE " + Quote(table) + " ADD CONSTRAINT " + Quote(name) + " FOREIGN KEY (" + Cols(cols) + ") REFERENCES " + Quote(refTable) + " (" + Cols(refCols) + ")");
-        public virtual void DropForeignKey(DbObject fk) => ExecuteCommand("ALTER TABLE " + Quote(Prop(fk, "tbl_name")) + " DROP CONSTRAINT " + Quote(fk.Name));
+        }
+        public virtual void DropForeignKey(DbObject fk)
+        {
+            ExecuteCommand("ALTER TABLE " + Quote(Prop(fk, "tbl_name")) + " DROP CONSTRAINT " + Quote(fk.Name));
+        }
         #endregion
 
         #region Data
@@ -492,40 +731,53 @@ namespace Cymevio.Database.Provider
         {
             var inv = System.Globalization.CultureInfo.InvariantCulture;
             if (v == null || v == DBNull.Value) return "NULL";
-            if (v is bool b) return b ? "TRUE" : "FALSE";
-            if (v is byte[] a) return "X'" + BitConverter.ToString(a).Replace("-", "") + "'";
-            if (v is DateTime d) return "'" + d.ToString("yyyy-MM-dd HH:mm:ss.FFFFFF", inv) + "'";
+            if (v is bool) return (bool)v ? "TRUE" : "FALSE";
+            var a = v as byte[];
+            if (a != null) return "X'" + BitConverter.ToString(a).Replace("-", "") + "'";
+            if (v is DateTime) return "'" + ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss.FFFFFF", inv) + "'";
             if (v is double || v is float) return ((IFormattable)v).ToString("R", inv);
             var code = Type.GetTypeCode(v.GetType());
             return code >= TypeCode.SByte && code <= TypeCode.Decimal ? Convert.ToString(v, inv) : "'" + Convert.ToString(v, inv).Replace("'", "''") + "'";
         }
 
         // Inserts the rows into table in one transaction; the columns are data's, by name.
-        public int InsertRows(string table, DataTable data) => Run(c => {
-            var cols = data.Columns.Cast<DataColumn>();
-            string sql = "INSERT INTO " + Quote(table) + " (" + Cols(cols.Select(x => x.ColumnName)) + ") VALUES (" + string.Join(", ", cols.Select(x => "@p" + x.Ordinal)) + ")";
-            using (var tx = c.BeginTransaction())
-            {
-                foreach (DataRow r in data.Rows)
-                    using (var cmd = Command(c, sql, r.ItemArray)) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
-                tx.Commit();
-                return data.Rows.Count;
-            }
-        });
+        public int InsertRows(string table, DataTable data)
+        {
+            return Run(c => {
+                var cols = data.Columns.Cast<DataColumn>();
+                string sql = "INSERT INTO " + Quote(table) + " (" + Cols(cols.Select(x => x.ColumnName)) + ") VALUES (" + string.Join(", ", cols.Select(x => "@p" + x.Ordinal)) + ")";
+                using (var tx = c.BeginTransaction())
+                {
+                    foreach (DataRow r in data.Rows)
+                        using (var cmd = Command(c, sql, r.ItemArray)) { cmd.Transaction = tx; cmd.ExecuteNonQuery(); }
+                    tx.Commit();
+                    return data.Rows.Count;
+                }
+            });
+        }
 
-        public virtual string GetSelectCmd(string name, DbObject obj) => "SELECT * FROM " + (obj is DbTable || obj is DbView ? FullName(obj) : Quote(name));
+        public virtual string GetSelectCmd(string name, DbObject obj)
+        {
+            return "SELECT * FROM " + (obj is DbTable || obj is DbView ? FullName(obj) : Quote(name));
+        }
         // A column's value as text, for the searches' LIKE.
-        public virtual string AsText(string column) => "CAST(" + Quote(column) + " AS TEXT)";
+        public virtual string AsText(string column)
+        {
+            return "CAST(" + Quote(column) + " AS TEXT)";
+        }
         // The backup manager's file of the database, and the database put back from one. Here a script (the SQL export's) that
         // makes the tables missing, empties them and inserts their rows, the tables in the order their foreign keys need.
-        public virtual string BackupExtension => ".sql";
+        public virtual string BackupExtension
+        {
+            get { return ".sql"; }
+        }
         public virtual void Backup(string file)
         {
             LoadTableList(true);
             var fks = GetForeignKeys(null);
             var tables = CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList();
             var order = new List<DbTable>();
-            bool Ready(DbTable t) => fks.All(k => Prop(k, "tbl_name") != t.Name || Prop(k, "ref_table") == t.Name || order.Any(o => o.Name == Prop(k, "ref_table")) || tables.All(x => x.Name != Prop(k, "ref_table")));
+            Func<DbTable, bool> Ready = t => fks.All(k => Prop(k, "tbl_name") != t.Name || Prop(k, "ref_table") == t.Name || order.Any(o => o.Name == Prop(k, "ref_table")) || tables.All(x => x.Name != Prop(k, "ref_table")));
             while (order.Count < tables.Count)
             {
                 var next = tables.Except(order).Where(Ready).ToList();
@@ -548,9 +800,18 @@ namespace Cymevio.Database.Provider
                 throw new InvalidOperationException(string.Join("\n", failed));
         }
 
-        public DataSelectResult LoadData(string name, int page, int limit) => LoadData(name, GetSelectCmd(name, null), page, limit);
-        public DataSelectResult LoadData(string name, string sql) => Select(new DataSelectResult { Name = name, Sql = sql });
-        public DataSelectResult LoadData(string name, string sql, int page, int limit) => Select(new DataSelectResult { Name = name, Sql = sql, Page = Math.Max(page, 1), Limit = limit });
+        public DataSelectResult LoadData(string name, int page, int limit)
+        {
+            return LoadData(name, GetSelectCmd(name, null), page, limit);
+        }
+        public DataSelectResult LoadData(string name, string sql)
+        {
+            return Select(new DataSelectResult { Name = name, Sql = sql });
+        }
+        public DataSelectResult LoadData(string name, string sql, int page, int limit)
+        {
+            return Select(new DataSelectResult { Name = name, Sql = sql, Page = Math.Max(page, 1), Limit = limit });
+        }
         // Another page of an earlier result, found by its Id.
         public DataSelectResult LoadData(Guid id, int page)
         {
@@ -560,7 +821,10 @@ namespace Cymevio.Database.Provider
         }
 
         // Rows the whole select command returns, for the data views' last page.
-        public virtual long CountData(string sql) => Convert.ToInt64(ExecuteScalar("SELECT COUNT(*) FROM (" + sql.Trim().TrimEnd(';') + ") t"));
+        public virtual long CountData(string sql)
+        {
+            return Convert.ToInt64(ExecuteScalar("SELECT COUNT(*) FROM (" + sql.Trim().TrimEnd(';') + ") t"));
+        }
 
         protected virtual DataSelectResult Select(DataSelectResult r)
         {
@@ -595,8 +859,8 @@ namespace Cymevio.Database.Provider
         {
             var cols = row.Table.Columns.Cast<DataColumn>().ToList();
             var args = new List<object>();
-            string P(object v) { args.Add(v); return "@p" + (args.Count - 1); }
-            string Where() => " WHERE " + string.Join(" AND ", keys.Select(k => row[k, DataRowVersion.Original] == DBNull.Value
+            Func<object, string> P = v => { args.Add(v); return "@p" + (args.Count - 1); };
+            Func<string> Where = () => " WHERE " + string.Join(" AND ", keys.Select(k => row[k, DataRowVersion.Original] == DBNull.Value
                 ? Quote(k) + " IS NULL" : Quote(k) + " = " + P(row[k, DataRowVersion.Original])));
             string sql;
             if (row.RowState == DataRowState.Added)

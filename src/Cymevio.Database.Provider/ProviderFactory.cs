@@ -39,12 +39,16 @@ namespace Cymevio.Database.Provider
         public static DatabaseProvider CreateProvider(string databaseFile)
         {
             if (string.IsNullOrEmpty(databaseFile)) return CreateProvider(ProviderType.SqlitePCL);
-            if (fileTypes.TryGetValue(Path.GetExtension(databaseFile), out var type)) return DataFile.CanRead(databaseFile) ? new FileProvider(type) : CreateProvider(type);
+            ProviderType type;
+            if (fileTypes.TryGetValue(Path.GetExtension(databaseFile), out type)) return DataFile.CanRead(databaseFile) ? new FileProvider(type) : CreateProvider(type);
             if (IsSQLiteFile(databaseFile)) return CreateProvider(ProviderType.SqlitePCL);
             throw new NotSupportedException("No provider opens the file '" + Path.GetFileName(databaseFile) + "'.");
         }
 
-        public static string GetConnectionString(string filePath) => new SqliteConnectionStringBuilder { DataSource = filePath }.ToString();
+        public static string GetConnectionString(string filePath)
+        {
+            return new SqliteConnectionStringBuilder { DataSource = filePath }.ToString();
+        }
 
         private static bool IsSQLiteFile(string path)
         {
