@@ -21,7 +21,10 @@ namespace Cymevio.Database.Core.Collection
             return Run("drop", name);
         }
 
-        public bool CreateCollection(string name) => Run("create", name);
+        public bool CreateCollection(string name)
+        {
+            return Run("create", name);
+        }
 
         private bool Run(string command, string name)
         {

@@ -19,9 +19,15 @@ namespace Cymevio.Database.Core.Database.Table
             this.ims = ims;
         }
 
-        private DbObjectCollection<DbObject> Tables => provider.CurrentDatabase[DbObjectType.Table];
+        private DbObjectCollection<DbObject> Tables
+        {
+            get { return provider.CurrentDatabase[DbObjectType.Table]; }
+        }
 
-        private string Q(string name) => provider.Quote(name);
+        private string Q(string name)
+        {
+            return provider.Quote(name);
+        }
 
         // The cached list forgets the table without raising OnItemRemoved, which would drop it again.
         public bool DropDbObject(DbTable table)

@@ -16,11 +16,20 @@ namespace Cymevio.Database.Core.Database
             this.ims = ims;
         }
 
-        public bool CreateDatabase(string name) => Run("CREATE DATABASE " + provider.Quote(name));
+        public bool CreateDatabase(string name)
+        {
+            return Run("CREATE DATABASE " + provider.Quote(name));
+        }
 
-        public bool DropDatabase(string name) => Run(() => provider.DropDatabase(name));
+        public bool DropDatabase(string name)
+        {
+            return Run(() => provider.DropDatabase(name));
+        }
 
-        private bool Run(string sql) => Run(() => provider.ExecuteCommand(sql));
+        private bool Run(string sql)
+        {
+            return Run(() => provider.ExecuteCommand(sql));
+        }
 
         private bool Run(Action action)
         {

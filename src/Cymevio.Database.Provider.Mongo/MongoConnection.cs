@@ -24,14 +24,39 @@ namespace Cymevio.Database.Provider.Mongo
         }
 
         public override string ConnectionString { get; set; }
-        public override string Database => database;
-        public override string DataSource => string.Join(",", MongoUrl.Create(ConnectionString).Servers);
-        public override string ServerVersion => version;
-        public override ConnectionState State => state;
-        public MongoClient Client => client ?? throw new InvalidOperationException("The connection is not open.");
-        public IMongoDatabase Db => Client.GetDatabase(database);
+        public override string Database
+        {
+            get { return database; }
+        }
+        public override string DataSource
+        {
+            get { return string.Join(",", MongoUrl.Create(ConnectionString).Servers); }
+        }
+        public override string ServerVersion
+        {
+            get { return version; }
+        }
+        public override ConnectionState State
+        {
+            get { return state; }
+        }
+        public MongoClient Client
+        {
+            get
+            {
+                if (client == null) throw new InvalidOperationException("The connection is not open.");
+                return client;
+            }
+        }
+        public IMongoDatabase Db
+        {
+            get { return Client.GetDatabase(database); }
+        }
 
-        public override void ChangeDatabase(string databaseName) => database = databaseName;
+        public override void ChangeDatabase(string databaseName)
+        {
+            database = databaseName;
+        }
 
         public override void Open()
         {
@@ -40,10 +65,19 @@ namespace Cymevio.Database.Provider.Mongo
             state = ConnectionState.Open;
         }
 
-        public override void Close() => state = ConnectionState.Closed;
+        public override void Close()
+        {
+            state = ConnectionState.Closed;
+        }
 
-        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) => throw new NotSupportedException("MongoDB commands run without transactions here.");
-        protected override DbCommand CreateDbCommand() => new MongoCommand { Connection = this };
+        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+        {
+            throw new NotSupportedException("MongoDB commands run without transactions here.");
+        }
+        protected override DbCommand CreateDbCommand()
+        {
+            return new MongoCommand { Connection = this };
+        }
 
         protected override void Dispose(bool disposing)
         {
@@ -65,8 +99,14 @@ namespace Cymevio.Database.Provider.Mongo
         public override UpdateRowSource UpdatedRowSource { get; set; }
         protected override DbConnection DbConnection { get; set; }
         protected override DbTransaction DbTransaction { get; set; }
-        protected override DbParameterCollection DbParameterCollection => throw new NotSupportedException("MongoDB commands take no parameters.");
-        protected override DbParameter CreateDbParameter() => throw new NotSupportedException("MongoDB commands take no parameters.");
+        protected override DbParameterCollection DbParameterCollection
+        {
+            get { throw new NotSupportedException("MongoDB commands take no parameters."); }
+        }
+        protected override DbParameter CreateDbParameter()
+        {
+            throw new NotSupportedException("MongoDB commands take no parameters.");
+        }
         public override void Cancel() { }
         public override void Prepare() { }
 
@@ -83,13 +123,20 @@ namespace Cymevio.Database.Provider.Mongo
             return t.Rows.Count > 0 && t.Columns.Count > 0 ? t.Rows[0][0] : null;
         }
 
-        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Table().CreateDataReader();
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            return Table().CreateDataReader();
+        }
 
         public DataTable Table()
         {
             var res = Reply();
-            if (!(res.GetValue("cursor", null) is BsonDocument c))
-                return ToTable(res.Values.OfType<BsonArray>().FirstOrDefault(a => a.Count > 0 && a.All(x => x.IsBsonDocument))?.Cast<BsonDocument>() ?? new[] { res });
+            var c = res.GetValue("cursor", null) as BsonDocument;
+            if (c == null)
+            {
+                var array = res.Values.OfType<BsonArray>().FirstOrDefault(a => a.Count > 0 && a.All(x => x.IsBsonDocument));
+                return ToTable(array == null ? new[] { res } : array.Cast<BsonDocument>());
+            }
             return ToTable(c["firstBatch"].AsBsonArray.Cast<BsonDocument>());
         }
 
@@ -102,7 +149,8 @@ namespace Cymevio.Database.Provider.Mongo
             using (var session = conn.Client.StartSession())
             {
                 var res = db.RunCommand<BsonDocument>(session, CommandText);
-                if (!(res.GetValue("cursor", null) is BsonDocument c)) return res;
+                var c = res.GetValue("cursor", null) as BsonDocument;
+                if (c == null) return res;
                 var rows = c["firstBatch"].AsBsonArray;
                 string ns = c["ns"].AsString, coll = ns.Substring(ns.IndexOf('.') + 1);
                 for (long id = c["id"].ToInt64(); id != 0; id = c["id"].ToInt64())
@@ -153,29 +201,43 @@ namespace Cymevio.Database.Provider.Mongo
         private class JsonDocument : BsonDocument
         {
             public JsonDocument(BsonDocument d) : base((IEnumerable<BsonElement>)d) { }
-            protected override string IConvertibleToStringImplementation(IFormatProvider provider) => ToString();
+            protected override string IConvertibleToStringImplementation(IFormatProvider provider)
+            {
+                return ToString();
+            }
         }
 
         private class JsonArray : BsonArray
         {
             public JsonArray(BsonArray a) : base((IEnumerable<BsonValue>)a) { }
-            protected override string IConvertibleToStringImplementation(IFormatProvider provider) => ToString();
+            protected override string IConvertibleToStringImplementation(IFormatProvider provider)
+            {
+                return ToString();
+            }
         }
 
         private class PlainSerializer<T> : SerializerBase<T> where T : BsonValue
         {
             private readonly Func<T, BsonValue> plain;
             public PlainSerializer(Func<T, BsonValue> plain) { this.plain = plain; }
-            public override void Serialize(BsonSerializationContext context, BsonSerializationArgs args, T value) => BsonValueSerializer.Instance.Serialize(context, plain(value));
+            public override void Serialize(BsonSerializationContext context, BsonSerializationArgs args, T value)
+            {
+                BsonValueSerializer.Instance.Serialize(context, plain(value));
+            }
         }
 
         private class PlainSerializers : IBsonSerializationProvider
         {
-            public IBsonSerializer GetSerializer(Type type) =>
-                type == typeof(JsonDocument) ? new PlainSerializer<JsonDocument>(d => new BsonDocument((IEnumerable<BsonElement>)d))
-                : type == typeof(JsonArray) ? new PlainSerializer<JsonArray>(a => new BsonArray((IEnumerable<BsonValue>)a)) : (IBsonSerializer)null;
+            public IBsonSerializer GetSerializer(Type type)
+            {
+                return type == typeof(JsonDocument) ? new PlainSerializer<JsonDocument>(d => new BsonDocument((IEnumerable<BsonElement>)d))
+                    : type == typeof(JsonArray) ? new PlainSerializer<JsonArray>(a => new BsonArray((IEnumerable<BsonValue>)a)) : (IBsonSerializer)null;
+            }
         }
 
-        static MongoCommand() => BsonSerializer.RegisterSerializationProvider(new PlainSerializers());
+        static MongoCommand()
+        {
+            BsonSerializer.RegisterSerializationProvider(new PlainSerializers());
+        }
     }
 }

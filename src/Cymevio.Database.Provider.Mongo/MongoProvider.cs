@@ -17,10 +17,22 @@ namespace Cymevio.Database.Provider.Mongo
     {
         public MongoProvider() { ProviderType = ProviderType.MongoDb; }
 
-        protected override DbConnection CreateConnection(string connectionString) => new MongoConnection(connectionString);
-        protected override string DatabaseKeyword => null;
-        protected override int DefaultPort => 27017;
-        protected override string DatabasesSql => "{ \"listDatabases\" : 1, \"nameOnly\" : true }";
+        protected override DbConnection CreateConnection(string connectionString)
+        {
+            return new MongoConnection(connectionString);
+        }
+        protected override string DatabaseKeyword
+        {
+            get { return null; }
+        }
+        protected override int DefaultPort
+        {
+            get { return 27017; }
+        }
+        protected override string DatabasesSql
+        {
+            get { return "{ \"listDatabases\" : 1, \"nameOnly\" : true }"; }
+        }
 
         public IMongoDatabase Db
         {
@@ -31,19 +43,30 @@ namespace Cymevio.Database.Provider.Mongo
             }
         }
 
-        private IMongoCollection<BsonDocument> Collection(string name) => Db.GetCollection<BsonDocument>(name);
+        private IMongoCollection<BsonDocument> Collection(string name)
+        {
+            return Db.GetCollection<BsonDocument>(name);
+        }
         // The driver's LINQ queryable of a collection's documents (the LINQ to MongoDB scripts' collections).
-        public IQueryable<BsonDocument> Queryable(string name) => Collection(name).AsQueryable();
-        private static string Json(BsonDocument command) => command.ToJson();
+        public IQueryable<BsonDocument> Queryable(string name)
+        {
+            return Collection(name).AsQueryable();
+        }
+        private static string Json(BsonDocument command)
+        {
+            return command.ToJson();
+        }
 
         public override void ChangeDatabase(string dbName)
         {
             base.ChangeDatabase(dbName);
-            connection?.ChangeDatabase(dbName);
+            if (connection != null) connection.ChangeDatabase(dbName);
         }
 
-        public override List<DbObjectCategory> GetSchemaObjects() =>
-            new List<DbObjectCategory> { new DbObjectCategory("Collections", DbObjectType.Collection, Resources.Collection) };
+        public override List<DbObjectCategory> GetSchemaObjects()
+        {
+            return new List<DbObjectCategory> { new DbObjectCategory("Collections", DbObjectType.Collection, Resources.Collection) };
+        }
 
         public override List<DbObject> GetDbObjects(DbObject item, DbObject parent, bool refresh)
         {
@@ -86,14 +109,24 @@ namespace Cymevio.Database.Provider.Mongo
         }
 
         // Field paths of the collection's first 100 documents, nested documents' fields included.
-        public List<string> GetFields(string collection) =>
-            Collection(collection).Find(FilterDefinition<BsonDocument>.Empty).Limit(100).ToList().SelectMany(d => Paths(d, "")).Distinct().ToList();
+        public List<string> GetFields(string collection)
+        {
+            return Collection(collection).Find(FilterDefinition<BsonDocument>.Empty).Limit(100).ToList().SelectMany(d => Paths(d, "")).Distinct().ToList();
+        }
 
-        private static IEnumerable<string> Paths(BsonDocument d, string prefix) =>
-            d.SelectMany(e => new[] { prefix + e.Name }.Concat(e.Value is BsonDocument x ? Paths(x, prefix + e.Name + ".") : Enumerable.Empty<string>()));
+        private static IEnumerable<string> Paths(BsonDocument d, string prefix)
+        {
+            return d.SelectMany(e => {
+                var x = e.Value as BsonDocument;
+                return new[] { prefix + e.Name }.Concat(x != null ? Paths(x, prefix + e.Name + ".") : Enumerable.Empty<string>());
+            });
+        }
 
         // A JSON command's whole reply, its cursor's documents all in its firstBatch.
-        public BsonDocument RunCommand(string json) => Run(c => { using (var cmd = (MongoCommand)c.CreateCommand()) { cmd.CommandText = json; return cmd.Reply(); } });
+        public BsonDocument RunCommand(string json)
+        {
+            return Run(c => { using (var cmd = (MongoCommand)c.CreateCommand()) { cmd.CommandText = json; return cmd.Reply(); } });
+        }
 
         #region Indexes
         public void CreateIndex(string collection, IEnumerable<string> fields, bool descending, bool unique, string name)
@@ -104,7 +137,10 @@ namespace Cymevio.Database.Provider.Mongo
                 new CreateIndexOptions { Unique = unique ? true : (bool?)null, Name = string.IsNullOrWhiteSpace(name) ? null : name.Trim() }));
         }
 
-        public void DropIndex(string collection, string name) => Collection(collection).Indexes.DropOne(name);
+        public void DropIndex(string collection, string name)
+        {
+            Collection(collection).Indexes.DropOne(name);
+        }
 
         public string DropAllIndexes(CollectionData collection)
         {
@@ -120,7 +156,10 @@ namespace Cymevio.Database.Provider.Mongo
         #endregion
 
         #region Data
-        public override string GetSelectCmd(string name, DbObject obj) => Json(new BsonDocument("find", name));
+        public override string GetSelectCmd(string name, DbObject obj)
+        {
+            return Json(new BsonDocument("find", name));
+        }
 
         // A page in _id order unless the command sorts, so that the pages hold each document once.
         protected override string PageSql(string sql, int offset, int limit)
@@ -168,7 +207,10 @@ namespace Cymevio.Database.Provider.Mongo
             return n;
         }
 
-        private static BsonValue Bson(object v) => v as BsonValue ?? BsonValue.Create(v == DBNull.Value ? null : v);
+        private static BsonValue Bson(object v)
+        {
+            return v as BsonValue ?? BsonValue.Create(v == DBNull.Value ? null : v);
+        }
         #endregion
     }
 }
