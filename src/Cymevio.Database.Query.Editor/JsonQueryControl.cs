@@ -17,15 +17,23 @@ namespace Cymevio.Database.Query.Editor
             AddRunPane();
         }
 
-        protected override string FileExt => ".json";
+        protected override string FileExt
+        {
+            get { return ".json"; }
+        }
 
         protected override string Execute(string text)
         {
-            var mongo = provider as MongoProvider ?? throw new InvalidOperationException("JSON commands run on a MongoDB connection.");
+            var mongo = provider as MongoProvider;
+            if (mongo == null)
+            {
+                throw new InvalidOperationException("JSON commands run on a MongoDB connection.");
+            }
             var watch = Stopwatch.StartNew();
             var reply = mongo.RunCommand(text);
             string head = "";
-            if (reply.GetValue("cursor", null) is BsonDocument c)
+            var c = reply.GetValue("cursor", null) as BsonDocument;
+            if (c != null)
             {
                 var docs = c["firstBatch"].AsBsonArray;
                 string ns = c.GetValue("ns", "").ToString();

@@ -12,7 +12,10 @@ namespace Cymevio.Database.Query.Editor
             AddRunPane();
         }
 
-        protected override string FileExt => ".cs";
+        protected override string FileExt
+        {
+            get { return ".cs"; }
+        }
 
         protected override string Execute(string script)
         {
@@ -30,7 +33,10 @@ namespace Cymevio.Database.Query.Editor
     // C# LINQ over the current MongoDB database's collections, each the driver's queryable of its documents; runs as LINQ to DataSet does.
     public class LinqToMongoDBControl : LinqToDSQueryControl
     {
-        protected override string FileExt => ".csLMonscript";
+        protected override string FileExt
+        {
+            get { return ".csLMonscript"; }
+        }
     }
 
     // No Entity Framework provider can be had for the databases served here: scripts edit and save, but do not run.
@@ -41,7 +47,10 @@ namespace Cymevio.Database.Query.Editor
             AddRunPane();
         }
 
-        protected override string FileExt => ".csLEFscript";
+        protected override string FileExt
+        {
+            get { return ".csLEFscript"; }
+        }
 
         protected override string Execute(string script)
         {

@@ -27,7 +27,10 @@ namespace Cymevio.Database.Query.Editor
 
         public string CurrentFile { get; protected set; } = "";
 
-        protected virtual string FileExt => ".sql";
+        protected virtual string FileExt
+        {
+            get { return ".sql"; }
+        }
 
         public override void Init(Form parent, DatabaseProvider provider, DockContainerItem docItem, IFrameworkServiceProvider ifsp, string filePath, string content)
         {
@@ -87,7 +90,10 @@ namespace Cymevio.Database.Query.Editor
         }
 
         // Runs text, shows its results with ShowResult and returns the message to show.
-        protected virtual string Execute(string text) => "";
+        protected virtual string Execute(string text)
+        {
+            return "";
+        }
 
         protected void ShowResult(DataTable table, string title)
         {
@@ -96,8 +102,10 @@ namespace Cymevio.Database.Query.Editor
             AddPage(title + " (" + table.Rows.Count + ")", grid);
         }
 
-        protected void ShowMessage(string text) =>
+        protected void ShowMessage(string text)
+        {
             AddPage("Messages", new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, Text = text });
+        }
 
         protected void AddPage(string title, Control c)
         {
@@ -106,7 +114,10 @@ namespace Cymevio.Database.Query.Editor
             results.TabPages.Add(page);
         }
 
-        public void SaveEditor() => Save(false);
+        public void SaveEditor()
+        {
+            Save(false);
+        }
 
         // A project path ("../Scripts/x.sql") goes back into the project. A generated name ("SQL Query 3") or Save As opens the
         // location dialog (project folder or disk); with no connection there is no project storage, so a file dialog.

@@ -23,7 +23,8 @@ namespace Cymevio.Database.Query.Editor
         protected override string Execute(string sql)
         {
             var watch = Stopwatch.StartNew();
-            var tables = provider.ExecuteSql(sql, out int affected);
+            int affected;
+            var tables = provider.ExecuteSql(sql, out affected);
             for (int i = 0; i < tables.Count; i++)
             {
                 ShowResult(tables[i], "Result " + (i + 1));
@@ -106,7 +107,8 @@ namespace Cymevio.Database.Query.Editor
             }
             try
             {
-                var tables = provider.ExecuteSql(sql, out int affected);
+                int affected;
+                var tables = provider.ExecuteSql(sql, out affected);
                 return tables.Count == 0 ? Math.Max(affected, 0) + " row(s) affected." : string.Join(Environment.NewLine, tables.Select(Format));
             }
             catch (Exception ex)

@@ -82,8 +82,11 @@ namespace Cymevio.Database.Query.Engine.Linq
             }
 
             // The C# name of a type: IQueryable`1 of BsonDocument gives "System.Linq.IQueryable<MongoDB.Bson.BsonDocument>".
-            static string Name(Type t) => !t.IsGenericType ? t.FullName
-                : t.GetGenericTypeDefinition().FullName.Split('`')[0] + "<" + string.Join(", ", t.GetGenericArguments().Select(Name)) + ">";
+            static string Name(Type t)
+            {
+                return !t.IsGenericType ? t.FullName
+                    : t.GetGenericTypeDefinition().FullName.Split('`')[0] + "<" + string.Join(", ", t.GetGenericArguments().Select(Name)) + ">";
+            }
         }
     }
 
@@ -114,13 +117,15 @@ namespace Cymevio.Database.Query.Engine.Linq
         public DataTable Run(string script)
         {
             Init();
-            if (Provider is MongoProvider mongo)
+            var mongo = Provider as MongoProvider;
+            if (mongo != null)
             {
                 return ToTable(engine.Execute(script, tables.Select(t => t.Name), mongo.Queryable, typeof(IMongoDatabase), typeof(MongoQueryable)));
             }
             var loaded = new Dictionary<string, DataTable>();
             Func<string, DataTable> load = name => {
-                if (!loaded.TryGetValue(name, out var dt))
+                DataTable dt;
+                if (!loaded.TryGetValue(name, out dt))
                 {
                     var t = tables.First(x => x.Name == name);
                     loaded[name] = dt = Provider.ExecuteQuery(Provider.GetSelectCmd(name, t));
@@ -135,9 +140,12 @@ namespace Cymevio.Database.Query.Engine.Linq
         // one "Value" column.
         static DataTable ToTable(object value)
         {
-            if (value is DataTable table) return table;
-            if (value is BsonDocument doc) return MongoCommand.ToTable(new[] { doc });
-            var items = value is IEnumerable e && !(value is string) ? e.Cast<object>().ToList() : new List<object> { value };
+            var table = value as DataTable;
+            if (table != null) return table;
+            var doc = value as BsonDocument;
+            if (doc != null) return MongoCommand.ToTable(new[] { doc });
+            var e = value as IEnumerable;
+            var items = e != null && !(value is string) ? e.Cast<object>().ToList() : new List<object> { value };
             if (items.Count > 0 && items.All(x => x is DataRow))
             {
                 var rows = items.Cast<DataRow>().ToList();
@@ -166,6 +174,10 @@ namespace Cymevio.Database.Query.Engine.Linq
             return dt;
         }
 
-        static object Cell(object x) => x is BsonValue v ? MongoCommand.Value(v) : x;
+        static object Cell(object x)
+        {
+            var v = x as BsonValue;
+            return v != null ? MongoCommand.Value(v) : x;
+        }
     }
 }

@@ -105,19 +105,26 @@ namespace Cymevio.Database.Shared.QueryBuilder
             var mongo = (MongoProvider)provider;
             var docs = mongo.RunCommand(new BsonDocument { { "find", collection }, { "limit", 100 } }.ToJson())["cursor"]["firstBatch"].AsBsonArray;
             return mongo.GetFields(collection).ToDictionary(f => f, f => {
-                var vals = docs.Select(d => f.Split('.').Aggregate(d, (v, p) => v is BsonDocument x && x.TryGetValue(p, out var y) ? y : null))
-                    .Where(v => v != null && !v.IsBsonNull).ToList();
+                var vals = docs.Select(d => f.Split('.').Aggregate(d, (v, p) => {
+                    var x = v as BsonDocument;
+                    BsonValue y;
+                    return x != null && x.TryGetValue(p, out y) ? y : null;
+                })).Where(v => v != null && !v.IsBsonNull).ToList();
                 var kinds = vals.Select(v => MongoCommand.Value(v).GetType()).Distinct().ToList();
                 return kinds.Count == 1 ? kinds[0] : vals.Count > 0 && vals.All(v => v.IsNumeric) ? typeof(double) : typeof(object);
             });
         }
 
-        string Query() => json ? BuildJson() : BuildSql(null);
+        string Query()
+        {
+            return json ? BuildJson() : BuildSql(null);
+        }
 
         // The find command: conditions as a filter (LIKE as an anchored regex), checked fields as the projection, sort and limit.
         public string BuildJson()
         {
-            if (!(tables.SelectedItem is DbObject t))
+            var t = tables.SelectedItem as DbObject;
+            if (t == null)
             {
                 return "";
             }
@@ -133,7 +140,8 @@ namespace Cymevio.Database.Shared.QueryBuilder
                 string text = Convert.ToString(r.Cells[2].Value);
                 BsonValue v = op.EndsWith("NULL") ? BsonNull.Value
                     : op == "LIKE" ? new BsonRegularExpression("^" + Regex.Escape(text).Replace("%", ".*").Replace("_", ".") + "$") : BsonValue.Create(Value(col, op, text));
-                conds.Add(new BsonElement(col, MongoOperators.TryGetValue(op, out string mop) ? new BsonDocument(mop, v) : v));
+                string mop;
+                conds.Add(new BsonElement(col, MongoOperators.TryGetValue(op, out mop) ? new BsonDocument(mop, v) : v));
             }
             if (conds.Count > 0)
             {
@@ -149,7 +157,8 @@ namespace Cymevio.Database.Shared.QueryBuilder
             {
                 cmd["sort"] = new BsonDocument((string)order.SelectedItem, descending.Checked ? -1 : 1);
             }
-            if (int.TryParse(limit.Text, out int n) && n > 0)
+            int n;
+            if (int.TryParse(limit.Text, out n) && n > 0)
             {
                 cmd["limit"] = n;
             }
@@ -186,7 +195,8 @@ namespace Cymevio.Database.Shared.QueryBuilder
                 sql += " ORDER BY " + provider.Quote((string)order.SelectedItem) + (descending.Checked ? " DESC" : "");
             }
             // Text, not Value: typed digits reach Value only when the box loses focus.
-            if (int.TryParse(limit.Text, out int n) && n > 0)
+            int n;
+            if (int.TryParse(limit.Text, out n) && n > 0)
             {
                 sql += " LIMIT " + n;
             }
@@ -201,7 +211,8 @@ namespace Cymevio.Database.Shared.QueryBuilder
 
         object Value(string col, string op, string text)
         {
-            if (op != "LIKE" && types.TryGetValue(col, out var type) && type != typeof(object) && type != typeof(string))
+            Type type;
+            if (op != "LIKE" && types.TryGetValue(col, out type) && type != typeof(object) && type != typeof(string))
             {
                 try
                 {

@@ -16,12 +16,12 @@ namespace Cymevio.Database.Shared.Win.DataView
     // A view with a toolbar (first / previous / next / last page) over its body and a status line below it.
     public abstract class PagedDataView : UserControl
     {
-        protected readonly ToolStrip bar = new() { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top };
-        protected readonly Label status = new() { Dock = DockStyle.Bottom, Height = 22, AutoEllipsis = true };
+        protected readonly ToolStrip bar = new ToolStrip() { GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top };
+        protected readonly Label status = new Label() { Dock = DockStyle.Bottom, Height = 22, AutoEllipsis = true };
         protected readonly DatabaseProvider provider;
         protected readonly IMessageService ims;
         protected readonly bool paging;
-        private readonly ToolStripLabel pageInfo = new();
+        private readonly ToolStripLabel pageInfo = new ToolStripLabel();
         private readonly ToolStripButton[] nav;
         protected int page = 1, pageSize;
         protected long total;
@@ -29,7 +29,7 @@ namespace Cymevio.Database.Shared.Win.DataView
         protected PagedDataView(DatabaseProvider provider, IFrameworkServiceProvider ifsp, bool supportsPaging, Control body)
         {
             this.provider = provider;
-            ims = ifsp?.GetService<IMessageService>();
+            ims = ifsp == null ? null : ifsp.GetService<IMessageService>();
             paging = supportsPaging;
             body.Dock = DockStyle.Fill;
             Controls.Add(body);
@@ -39,9 +39,20 @@ namespace Cymevio.Database.Shared.Win.DataView
             bar.Items.Add(pageInfo);
         }
 
-        public int CurrentPage => page;
-        public long TotalRows => total;
-        public int LastPage => paging && pageSize > 0 ? (int)Math.Max(1, (total + pageSize - 1) / pageSize) : 1;
+        public int CurrentPage
+        {
+            get { return page; }
+        }
+
+        public long TotalRows
+        {
+            get { return total; }
+        }
+
+        public int LastPage
+        {
+            get { return paging && pageSize > 0 ? (int)Math.Max(1, (total + pageSize - 1) / pageSize) : 1; }
+        }
 
         protected ToolStripButton Button(string text, Action click)
         {
@@ -60,7 +71,7 @@ namespace Cymevio.Database.Shared.Win.DataView
                 LoadPage(p);
                 page = p;
             }
-            catch (Exception ex) { ims?.ShowErrorDialog(ex); }
+            catch (Exception ex) { if (ims != null) ims.ShowErrorDialog(ex); }
             UpdateBar();
         }
 
@@ -89,14 +100,22 @@ namespace Cymevio.Database.Shared.Win.DataView
         private readonly IApplicationService iapp;
         private readonly DockContainerItem tab;
         private readonly ToolStripButton save, add;
-        private readonly ToolStripComboBox objects = new() { DropDownStyle = ComboBoxStyle.DropDownList, Width = 180 };
+        private readonly ToolStripComboBox objects = new ToolStripComboBox() { DropDownStyle = ComboBoxStyle.DropDownList, Width = 180 };
         private DbObject current;
         private string selectCmd;
         private bool editable;
 
         public Guid DataAdapterId { get; set; }
-        public DataTable Table => grid.DataSource as DataTable;
-        public bool Editable => editable;
+
+        public DataTable Table
+        {
+            get { return grid.DataSource as DataTable; }
+        }
+
+        public bool Editable
+        {
+            get { return editable; }
+        }
 
         public DefaultDataView(IApplicationService iapp, DatabaseProvider provider, DockContainerItem tab, IFrameworkServiceProvider ifsp,
             bool supportsPaging, int pageSize, DbObject current, List<DbObject> siblingObjects)
@@ -116,7 +135,11 @@ namespace Cymevio.Database.Shared.Win.DataView
             bar.Items.Add(objects);
             objects.Items.AddRange(siblingObjects.ToArray());
             objects.SelectedItem = current;
-            objects.SelectedIndexChanged += (s, e) => { if (objects.SelectedItem is DbObject o && o != this.current) SwitchTo(o); };
+            objects.SelectedIndexChanged += (s, e) =>
+            {
+                var o = objects.SelectedItem as DbObject;
+                if (o != null && o != this.current) SwitchTo(o);
+            };
         }
 
         public void PopulateData(DataTable dt, string selectCmd, bool editable, int page, int pageSize)
@@ -125,7 +148,7 @@ namespace Cymevio.Database.Shared.Win.DataView
             this.editable = editable && provider != null && provider.SupportDataEdit && DataAdapterId != Guid.Empty;
             this.page = page;
             this.pageSize = pageSize;
-            Count(selectCmd, dt?.Rows.Count ?? 0);
+            Count(selectCmd, dt == null ? 0 : dt.Rows.Count);
             Show(dt);
         }
 
@@ -135,11 +158,14 @@ namespace Cymevio.Database.Shared.Win.DataView
             grid.ReadOnly = !editable;
             grid.AllowUserToAddRows = false;
             grid.AllowUserToDeleteRows = add.Visible = save.Visible = editable;
-            status.Text = (dt?.Rows.Count ?? 0) + " rows shown   " + selectCmd;
+            status.Text = (dt == null ? 0 : dt.Rows.Count) + " rows shown   " + selectCmd;
             UpdateBar();
         }
 
-        protected override void LoadPage(int p) => Show((DataTable)provider.LoadData(DataAdapterId, p).Data);
+        protected override void LoadPage(int p)
+        {
+            Show((DataTable)provider.LoadData(DataAdapterId, p).Data);
+        }
 
         // Writes the grid's edits, new and deleted rows to the table, then reloads the page.
         // A database error shows and leaves the grid as the user left it.
@@ -147,14 +173,15 @@ namespace Cymevio.Database.Shared.Win.DataView
         {
             if (!editable || Table == null) return false;
             grid.EndEdit();
-            BindingContext?[Table].EndCurrentEdit();
+            var context = BindingContext;
+            if (context != null) context[Table].EndCurrentEdit();
             try
             {
                 provider.UpdateData(DataAdapterId, Table);
             }
             catch (Exception ex)
             {
-                ims?.ShowErrorDialog(ex);
+                if (ims != null) ims.ShowErrorDialog(ex);
                 return false;
             }
             Count(selectCmd, Table.Rows.Count);
@@ -171,11 +198,11 @@ namespace Cymevio.Database.Shared.Win.DataView
                 var r = paging ? provider.LoadData(o.Name, sql, 1, pageSize) : provider.LoadData(o.Name, sql);
                 current = o;
                 tab.Name = o.Name;
-                tab.Text = iapp?.FormatDataViewTitle(o.Name) ?? o.Name;
+                tab.Text = (iapp == null ? null : iapp.FormatDataViewTitle(o.Name)) ?? o.Name;
                 DataAdapterId = r.Id;
                 PopulateData((DataTable)r.Data, sql, editable, 1, pageSize);
             }
-            catch (Exception ex) { ims?.ShowErrorDialog(ex); }
+            catch (Exception ex) { if (ims != null) ims.ShowErrorDialog(ex); }
             objects.SelectedItem = current;
         }
     }
@@ -190,8 +217,8 @@ namespace Cymevio.Database.Shared.Win.DataView
             : base(iapp, provider, tab, ifsp, supportsPaging, pageSize, current, siblingObjects)
         {
             var side = new TabControl { Dock = DockStyle.Right, Width = Math.Max(dockWidth, 200) };
-            if (settings?.ShowRecordPanel != false) AddPage(side, "Record", fields);
-            if (settings?.ShowColumnSummary != false) AddPage(side, "Column", summary);
+            if (settings == null || settings.ShowRecordPanel) AddPage(side, "Record", fields);
+            if (settings == null || settings.ShowColumnSummary) AddPage(side, "Column", summary);
             if (side.TabPages.Count == 0) return;
             Controls.Add(new Splitter { Dock = DockStyle.Right });
             Controls.Add(side);
@@ -223,16 +250,22 @@ namespace Cymevio.Database.Shared.Win.DataView
 
         private void ShowCurrent()
         {
-            var row = (grid.CurrentRow?.DataBoundItem as DataRowView)?.Row;
+            var currentRow = grid.CurrentRow;
+            var rowView = currentRow == null ? null : currentRow.DataBoundItem as DataRowView;
+            var row = rowView == null ? null : rowView.Row;
             var dt = Table;
             if (dt == null) return;
             Fill(fields, row == null ? new string[0][] : dt.Columns.Cast<DataColumn>().Select(c => new[] { c.ColumnName, Str(row[c]) }));
-            int ci = grid.CurrentCell?.ColumnIndex ?? -1;
+            var cell = grid.CurrentCell;
+            int ci = cell == null ? -1 : cell.ColumnIndex;
             string name = ci >= 0 ? grid.Columns[ci].DataPropertyName : null;
             Fill(summary, name != null && dt.Columns.Contains(name) ? Summary(dt.Columns[name]) : new string[0][]);
         }
 
-        private static string Str(object v) => v == null || v is DBNull ? "(null)" : Convert.ToString(v);
+        private static string Str(object v)
+        {
+            return v == null || v is DBNull ? "(null)" : Convert.ToString(v);
+        }
 
         // Count, nulls, distinct values, lowest and highest, then the most frequent values.
         public static IEnumerable<string[]> Summary(DataColumn c)
@@ -264,7 +297,10 @@ namespace Cymevio.Database.Shared.Win.DataView
             tree = (TreeView)Controls[0];
         }
 
-        public TreeView Tree => tree;
+        public TreeView Tree
+        {
+            get { return tree; }
+        }
 
         public void PopulateData(object data, string name, bool editable, int page, int pageSize)
         {
@@ -272,19 +308,24 @@ namespace Cymevio.Database.Shared.Win.DataView
             this.page = page;
             this.pageSize = pageSize;
             Show(data);
-            Count(provider?.GetSelectCmd(name, null), shown);
+            Count(provider == null ? null : provider.GetSelectCmd(name, null), shown);
             UpdateBar();
         }
 
-        protected override void LoadPage(int p) => Show(provider.LoadData(name, p, pageSize).Data);
+        protected override void LoadPage(int p)
+        {
+            Show(provider.LoadData(name, p, pageSize).Data);
+        }
 
         private void Show(object data)
         {
             tree.BeginUpdate();
             tree.Nodes.Clear();
             int n = 0;
-            if (data is DataTable dt) foreach (DataRow r in dt.Rows) Add(tree.Nodes, "[" + n++ + "]", r);
-            else if (data is IEnumerable e && data is not string && data is not BsonDocument) foreach (object o in e) Add(tree.Nodes, "[" + n++ + "]", o);
+            var dt = data as DataTable;
+            var e = data as IEnumerable;
+            if (dt != null) foreach (DataRow r in dt.Rows) Add(tree.Nodes, "[" + n++ + "]", r);
+            else if (e != null && !(data is string) && !(data is BsonDocument)) foreach (object o in e) Add(tree.Nodes, "[" + n++ + "]", o);
             else if (data != null) { Add(tree.Nodes, name, data); n = 1; }
             tree.EndUpdate();
             shown = n;
@@ -293,34 +334,41 @@ namespace Cymevio.Database.Shared.Win.DataView
 
         private static void Add(TreeNodeCollection nodes, string name, object v)
         {
-            if (v is BsonValue b && !b.IsBsonDocument && !b.IsBsonArray) v = b.IsBsonNull ? null : b.ToString();
+            var b = v as BsonValue;
+            if (b != null && !b.IsBsonDocument && !b.IsBsonArray) v = b.IsBsonNull ? null : b.ToString();
             var node = nodes.Add(name);
             node.Tag = v;
             int i = 0;
-            switch (v)
-            {
-                case BsonDocument d: foreach (BsonElement el in d) Add(node.Nodes, el.Name, el.Value); break;
-                case DataRow r: foreach (DataColumn c in r.Table.Columns) Add(node.Nodes, c.ColumnName, r[c]); break;
-                case IDictionary m: foreach (DictionaryEntry en in m) Add(node.Nodes, en.Key + "", en.Value); break;
-                case IEnumerable l when v is not string && v is not byte[]: foreach (object o in l) Add(node.Nodes, "[" + i++ + "]", o); break;
-                default: node.Text = name + ": " + (v is DBNull || v == null ? "null" : v); break;
-            }
+            var d = v as BsonDocument;
+            var r = v as DataRow;
+            var m = v as IDictionary;
+            var l = v as IEnumerable;
+            if (d != null) foreach (BsonElement el in d) Add(node.Nodes, el.Name, el.Value);
+            else if (r != null) foreach (DataColumn c in r.Table.Columns) Add(node.Nodes, c.ColumnName, r[c]);
+            else if (m != null) foreach (DictionaryEntry en in m) Add(node.Nodes, en.Key + "", en.Value);
+            else if (l != null && !(v is string) && !(v is byte[])) foreach (object o in l) Add(node.Nodes, "[" + i++ + "]", o);
+            else node.Text = name + ": " + (v is DBNull || v == null ? "null" : v);
         }
     }
 
     // The tree with a side panel that shows the selected node's path and value in full.
     public class TreeAdvancedDataView : TreeDataView
     {
-        private readonly TextBox detail = new() { Dock = DockStyle.Right, Width = 260, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both };
+        private readonly TextBox detail = new TextBox() { Dock = DockStyle.Right, Width = 260, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both };
 
         public TreeAdvancedDataView(DatabaseProvider provider, IFrameworkServiceProvider ifsp, bool supportsPaging, bool licensed)
             : base(provider, ifsp, supportsPaging, licensed)
         {
             Controls.Add(new Splitter { Dock = DockStyle.Right });
             Controls.Add(detail);
-            tree.AfterSelect += (s, e) => detail.Text = e.Node.FullPath + "\r\n\r\n" + (e.Node.Tag is DataRow r
-                ? string.Join("\r\n", r.Table.Columns.Cast<DataColumn>().Select(c => c.ColumnName + ": " + r[c]))
-                : e.Node.Tag is BsonValue bv ? bv.ToJson() : e.Node.Tag + "");
+            tree.AfterSelect += (s, e) =>
+            {
+                var r = e.Node.Tag as DataRow;
+                var bv = e.Node.Tag as BsonValue;
+                detail.Text = e.Node.FullPath + "\r\n\r\n" + (r != null
+                    ? string.Join("\r\n", r.Table.Columns.Cast<DataColumn>().Select(c => c.ColumnName + ": " + r[c]))
+                    : bv != null ? bv.ToJson() : e.Node.Tag + "");
+            };
         }
     }
 }

@@ -37,7 +37,8 @@ namespace Cymevio.Database.Shared.Win.MapReduce
         {
             string output = outBox.Text.Trim();
             var cmd = new BsonDocument { { "mapReduce", collectionBox.Text }, { "map", new BsonJavaScript(mapBox.Text) }, { "reduce", new BsonJavaScript(reduceBox.Text) } };
-            if (Json("query", queryBox) is BsonDocument q) cmd["query"] = q;
+            var q = Json("query", queryBox);
+            if (q != null) cmd["query"] = q;
             cmd["out"] = output.Length == 0 ? new BsonDocument("inline", 1) : (BsonValue)output;
             var reply = Command(cmd);
             var docs = Show(output.Length == 0 ? reply["results"] : Command(new BsonDocument("find", output))["cursor"]["firstBatch"]);

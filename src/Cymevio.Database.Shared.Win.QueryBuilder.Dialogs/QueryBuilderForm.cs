@@ -13,7 +13,9 @@ namespace Cymevio.Database.Shared.Win.QueryBuilder.Dialogs
         public string SqlStatement { get; private set; } = "";
 
         public QueryBuilderForm(IFrameworkServiceProvider ifsp, DatabaseProvider provider, string initialSql) : base("Query Builder")
-            => sql = Fill(new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, Text = initialSql });
+        {
+            sql = Fill(new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, Text = initialSql });
+        }
 
         protected override bool Commit()
         {

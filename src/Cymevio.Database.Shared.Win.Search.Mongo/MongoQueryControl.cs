@@ -41,7 +41,10 @@ namespace Cymevio.Database.Shared.Win.Search.Mongo
             bar.Controls.Add(message);
         }
 
-        protected BsonDocument Command(BsonDocument command) => ((MongoProvider)provider).RunCommand(command.ToJson());
+        protected BsonDocument Command(BsonDocument command)
+        {
+            return ((MongoProvider)provider).RunCommand(command.ToJson());
+        }
 
         // The box's JSON document; null when it is empty. Bad JSON fails with the box's name.
         protected static BsonDocument Json(string name, TextBox box)
@@ -80,8 +83,12 @@ namespace Cymevio.Database.Shared.Win.Search.Mongo
         private string Run()
         {
             var find = new BsonDocument("find", collectionBox.Text);
-            foreach (var (name, box) in new[] { ("filter", filterBox), ("projection", projectionBox), ("sort", sortBox) })
-                if (Json(name, box) is BsonDocument d) find[name] = d;
+            foreach (var entry in new[] { new KeyValuePair<string, TextBox>("filter", filterBox), new KeyValuePair<string, TextBox>("projection", projectionBox),
+                new KeyValuePair<string, TextBox>("sort", sortBox) })
+            {
+                var d = Json(entry.Key, entry.Value);
+                if (d != null) find[entry.Key] = d;
+            }
             if (limitBox.Text.Trim().Length > 0) find["limit"] = int.Parse(limitBox.Text);
             var docs = Show(Command(find)["cursor"]["firstBatch"]);
             tree.PopulateData(docs, collectionBox.Text, false, 1, 0);

@@ -54,7 +54,10 @@ namespace Cymevio.Database.Shared.Win.Search
             file = hint as string ?? "";
         }
 
-        protected virtual string TableOfRow(int row) => Convert.ToString(resultGrid.Rows[row].Cells["Table"].Value);
+        protected virtual string TableOfRow(int row)
+        {
+            return Convert.ToString(resultGrid.Rows[row].Cells["Table"].Value);
+        }
 
         protected T AddInput<T>(string label, T c) where T : Control
         {
@@ -76,17 +79,28 @@ namespace Cymevio.Database.Shared.Win.Search
             return provider.CurrentDatabase[DbObjectType.Table].OfType<DbTable>().ToList();
         }
 
-        protected List<string> Keys(DbTable t) => provider.GetColumnDefs(t.Name).Where(c => c.PrimaryKey).Select(c => c.Name).ToList();
+        protected List<string> Keys(DbTable t)
+        {
+            return provider.GetColumnDefs(t.Name).Where(c => c.PrimaryKey).Select(c => c.Name).ToList();
+        }
 
-        protected static string Text(object v) => Convert.ToString(v, CultureInfo.InvariantCulture);
+        protected static string Text(object v)
+        {
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
 
         // LIKE's pattern for a value that the text equals (mode 0), contains (1) or starts with (2); '!' escapes.
-        protected static string Like(string value, int mode) => (mode == 1 ? "%" : "") + Regex.Replace(value.ToLowerInvariant(), "[!%_]", "!$0") + (mode > 0 ? "%" : "");
+        protected static string Like(string value, int mode)
+        {
+            return (mode == 1 ? "%" : "") + Regex.Replace(value.ToLowerInvariant(), "[!%_]", "!$0") + (mode > 0 ? "%" : "");
+        }
 
         // The rows of t where one of cols is like every pattern.
-        protected DataTable Find(DbTable t, string select, IEnumerable<string> cols, params string[] patterns) =>
-            provider.ExecuteQuery("SELECT " + select + " FROM (" + provider.GetSelectCmd(t.Name, t) + ") q WHERE " + string.Join(" OR ", cols.Select(c =>
+        protected DataTable Find(DbTable t, string select, IEnumerable<string> cols, params string[] patterns)
+        {
+            return provider.ExecuteQuery("SELECT " + select + " FROM (" + provider.GetSelectCmd(t.Name, t) + ") q WHERE " + string.Join(" OR ", cols.Select(c =>
                 "(" + string.Join(" AND ", patterns.Select((p, i) => "LOWER(" + provider.AsText(c) + ") LIKE @p" + i + " ESCAPE '!'")) + ")")), patterns);
+        }
 
         // One hit per row where column col matches: its key and its text.
         protected void AddHits(DbTable t, string col, params string[] patterns)
@@ -147,7 +161,10 @@ namespace Cymevio.Database.Shared.Win.Search
             });
         }
 
-        private IEnumerable<TreeNode> Checked => tree.Nodes.Cast<TreeNode>().SelectMany(t => t.Nodes.Cast<TreeNode>()).Where(n => n.Checked).ToList();
+        private IEnumerable<TreeNode> Checked
+        {
+            get { return tree.Nodes.Cast<TreeNode>().SelectMany(t => t.Nodes.Cast<TreeNode>()).Where(n => n.Checked).ToList(); }
+        }
 
         private void Search()
         {
@@ -198,9 +215,20 @@ namespace Cymevio.Database.Shared.Win.Search
             Try(() => tableBox.Items.AddRange(Tables().ToArray()));
         }
 
-        private DbTable Table => (DbTable)tableBox.SelectedItem;
-        private List<string> Cols => columns.CheckedItems.Cast<string>().ToList();
-        protected override string TableOfRow(int row) => Table.Name;
+        private DbTable Table
+        {
+            get { return (DbTable)tableBox.SelectedItem; }
+        }
+
+        private List<string> Cols
+        {
+            get { return columns.CheckedItems.Cast<string>().ToList(); }
+        }
+
+        protected override string TableOfRow(int row)
+        {
+            return Table.Name;
+        }
 
         private void Find()
         {
@@ -225,7 +253,7 @@ namespace Cymevio.Database.Shared.Win.Search
                 if (set.Count == 0)
                     continue;
                 var args = new List<object>();
-                string P(object v) { args.Add(v); return "@p" + (args.Count - 1); }
+                Func<object, string> P = v => { args.Add(v); return "@p" + (args.Count - 1); };
                 string sql = "UPDATE " + provider.Quote(Table.Name) + " SET " + string.Join(", ", set.Select(c => provider.Quote(c) + " = " +
                     P(Convert.ChangeType(match.Replace(Text(r[c]), m => replaceBox.Text), rows.Columns[c].DataType, CultureInfo.InvariantCulture)))) +
                     " WHERE " + string.Join(" AND ", keys.Select(k => provider.Quote(k) + (r[k] == DBNull.Value ? " IS NULL" : " = " + P(r[k]))));
