@@ -28,13 +28,25 @@ namespace Cymevio.Database.Main
         public const int TrialDays = 30;
         public static readonly string FirstRunFile = Path.Combine(ConfigManager.ApplicationDataFolder, "firstrun.dat");
 
-        public static bool IsLicensed => EvaluationMonitor.IsLicensed;
+        public static bool IsLicensed
+        {
+            get { return EvaluationMonitor.IsLicensed; }
+        }
 
-        public static bool IsEnterpriseLicense => false;
+        public static bool IsEnterpriseLicense
+        {
+            get { return false; }
+        }
 
-        public static LicenseStatus License => IsLicensed ? LicenseStatus.Licensed : DaysLeft > 0 ? LicenseStatus.TrialMode : LicenseStatus.TrialModeFinished;
+        public static LicenseStatus License
+        {
+            get { return IsLicensed ? LicenseStatus.Licensed : DaysLeft > 0 ? LicenseStatus.TrialMode : LicenseStatus.TrialModeFinished; }
+        }
 
-        public static bool TrialVersion => License == LicenseStatus.TrialMode;
+        public static bool TrialVersion
+        {
+            get { return License == LicenseStatus.TrialMode; }
+        }
 
         // Days of the trial still left; an unreadable date or one in the future counts as used up.
         public static int DaysLeft
@@ -56,9 +68,15 @@ namespace Cymevio.Database.Main
             }
         }
 
-        public static string LicenseInfo => License == LicenseStatus.TrialMode ? "Trial version, " + DaysLeft + " days left" : "Trial period has ended";
+        public static string LicenseInfo
+        {
+            get { return License == LicenseStatus.TrialMode ? "Trial version, " + DaysLeft + " days left" : "Trial period has ended"; }
+        }
 
-        public static Dictionary<string, string> LicenseInfoDic => new Dictionary<string, string> { { "Status", License.ToString() }, { "Days left", DaysLeft.ToString() } };
+        public static Dictionary<string, string> LicenseInfoDic
+        {
+            get { return new Dictionary<string, string> { { "Status", License.ToString() }, { "Days left", DaysLeft.ToString() } }; }
+        }
     }
 
     /// <summary>

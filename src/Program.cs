@@ -52,13 +52,13 @@ namespace Cymevio.Database.Main
 
         public static void CloseSplashScreen()
         {
-            splash?.Close();
+            if (splash != null) splash.Close();
             splash = null;
         }
 
         public static T GetService<T>() where T : class
         {
-            return mainFrame?.GetService<T>();
+            return mainFrame == null ? null : mainFrame.GetService<T>();
         }
     }
 }

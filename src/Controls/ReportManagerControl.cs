@@ -23,7 +23,10 @@ namespace Cymevio.Database.Main.Controls
             Try(Reload);
         }
 
-        private ReportData Report(DbObject o) => ReportFactory.GetReport(provider.ProviderType, o.DbObjectType);
+        private ReportData Report(DbObject o)
+        {
+            return ReportFactory.GetReport(provider.ProviderType, o.DbObjectType);
+        }
 
         protected override void Reload()
         {
@@ -33,8 +36,14 @@ namespace Cymevio.Database.Main.Controls
             FillItems(types.SelectMany(t => t == DbObjectType.Database ? new DbObject[] { provider.CurrentDatabase } : provider.CurrentDatabase[t].ToArray()).Where(o => Report(o) != null));
         }
 
-        protected override string[] Cells(DbObject o) => new[] { o.Name, o.DbObjectType.ToString(), Report(o).ReportName };
+        protected override string[] Cells(DbObject o)
+        {
+            return new[] { o.Name, o.DbObjectType.ToString(), Report(o).ReportName };
+        }
 
-        protected override void Open(DbObject o) => mainService.ShowReport(Report(o), o.Name);
+        protected override void Open(DbObject o)
+        {
+            mainService.ShowReport(Report(o), o.Name);
+        }
     }
 }

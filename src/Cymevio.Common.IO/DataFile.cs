@@ -14,7 +14,10 @@ namespace Cymevio.Common.IO
     // and writes a table as CSV, HTML or XML (with its schema).
     public static class DataFile
     {
-        public static bool CanRead(string path) => ".csv .xml .xsd .xls .xlsx .xlsb .xlsm".Split(' ').Contains(Path.GetExtension(path ?? "").ToLowerInvariant());
+        public static bool CanRead(string path)
+        {
+            return ".csv .xml .xsd .xls .xlsx .xlsb .xlsm".Split(' ').Contains(Path.GetExtension(path ?? "").ToLowerInvariant());
+        }
 
         public static DataSet Read(string path)
         {
@@ -81,7 +84,7 @@ namespace Cymevio.Common.IO
             rows = rows.Where(r => r.Any(v => v != null && v != DBNull.Value && !"".Equals(v))).ToList();
             if (rows.Count == 0) return t;
             int n = rows.Max(r => r.Length);
-            object At(object[] r, int i) => i < r.Length && r[i] != null && r[i] != DBNull.Value ? r[i] : null;
+            Func<object[], int, object> At = (r, i) => i < r.Length && r[i] != null && r[i] != DBNull.Value ? r[i] : null;
             for (int i = 0; i < n; i++)
             {
                 string h = Convert.ToString(At(rows[0], i), CultureInfo.InvariantCulture).Trim(), c = h.Length > 0 ? h : "Column" + (i + 1);
@@ -90,15 +93,27 @@ namespace Cymevio.Common.IO
                 t.Columns.Add(c, types.Count == 1 ? types[0] : typeof(string));
             }
             foreach (var r in rows.Skip(1))
-                t.Rows.Add(Enumerable.Range(0, n).Select(i => At(r, i) is object v ? t.Columns[i].DataType == typeof(string) ? Text(v) : v : DBNull.Value).ToArray());
+                t.Rows.Add(Enumerable.Range(0, n).Select(i => {
+                    object v = At(r, i);
+                    return v != null ? t.Columns[i].DataType == typeof(string) ? Text(v) : v : DBNull.Value;
+                }).ToArray());
             t.AcceptChanges();
             return t;
         }
 
         // A value as text: dates in ISO form, binary data in base64, numbers in the invariant culture.
-        public static string Text(object v) => v is byte[] b ? Convert.ToBase64String(b)
-            : v is DateTime dt ? dt.ToString(dt.TimeOfDay.Ticks == 0 ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture)
-            : Convert.ToString(v, CultureInfo.InvariantCulture);
+        public static string Text(object v)
+        {
+            byte[] b = v as byte[];
+            if (b != null)
+                return Convert.ToBase64String(b);
+            if (v is DateTime)
+            {
+                DateTime dt = (DateTime)v;
+                return dt.ToString(dt.TimeOfDay.Ticks == 0 ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture);
+            }
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
 
         // By the file's extension: .csv, .xml, else HTML.
         public static void Write(DataTable t, string path)
@@ -126,6 +141,9 @@ namespace Cymevio.Common.IO
                 }
         }
 
-        private static string Csv(string s) => s.IndexOfAny(new[] { ',', ';', '\t', '"', '\r', '\n' }) < 0 ? s : "\"" + s.Replace("\"", "\"\"") + "\"";
+        private static string Csv(string s)
+        {
+            return s.IndexOfAny(new[] { ',', ';', '\t', '"', '\r', '\n' }) < 0 ? s : "\"" + s.Replace("\"", "\"\"") + "\"";
+        }
     }
 }

@@ -11,8 +11,22 @@ namespace Cymevio.Common.Reflection
             this.assembly = assembly;
         }
 
-        public string AssemblyProduct => assembly.GetCustomAttribute<AssemblyProductAttribute>()?.Product ?? "";
+        public string AssemblyProduct
+        {
+            get
+            {
+                var attribute = assembly.GetCustomAttribute<AssemblyProductAttribute>();
+                return (attribute == null ? null : attribute.Product) ?? "";
+            }
+        }
 
-        public string AssemblyCopyright => assembly.GetCustomAttribute<AssemblyCopyrightAttribute>()?.Copyright ?? "";
+        public string AssemblyCopyright
+        {
+            get
+            {
+                var attribute = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>();
+                return (attribute == null ? null : attribute.Copyright) ?? "";
+            }
+        }
     }
 }

@@ -39,10 +39,17 @@ namespace Cymevio.Database.Logic.Report
         public DataSet GetReportDataSet(DatabaseProvider provider, object hint)
         {
             string name = Convert.ToString(hint);
-            IEnumerable<DbObject> objects = ObjectType == DbObjectType.Database ? provider.Databases : (IEnumerable<DbObject>)provider.CurrentDatabase?[ObjectType];
-            DbObject obj = objects?.FirstOrDefault(o => o.Name == name);
+            IEnumerable<DbObject> objects;
+            if (ObjectType == DbObjectType.Database)
+                objects = provider.Databases;
+            else
+            {
+                var database = provider.CurrentDatabase;
+                objects = database == null ? null : (IEnumerable<DbObject>)database[ObjectType];
+            }
+            DbObject obj = objects == null ? null : objects.FirstOrDefault(o => o.Name == name);
             var ds = new DataSet(name);
-            DataRow row = obj?.Properties?.Data;
+            DataRow row = obj == null || obj.Properties == null ? null : obj.Properties.Data;
             if (row != null)
             {
                 DataTable props = row.Table.Clone();
@@ -62,7 +69,8 @@ namespace Cymevio.Database.Logic.Report
             if (ObjectType == DbObjectType.Database && name == provider.CurrentDatabaseName)
             {
                 provider.LoadTableList(false);
-                DataTable tables = provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault()?.Properties?.Data.Table.Copy();
+                DbObject first = provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault();
+                DataTable tables = first == null || first.Properties == null ? null : first.Properties.Data.Table.Copy();
                 if (tables != null)
                 {
                     tables.TableName = "Tables";

@@ -30,16 +30,19 @@ namespace Cymevio.Database.Reporting
     // Every table as it is; in a key-value report a one-row table becomes Name/Value rows.
     public class FlatTableReport : BaseReport
     {
-        public override List<DataTable> GetTables(DataSet ds) => ds.Tables.Cast<DataTable>().Select(dt => {
-            if (!IsKeyValueReport || dt.Rows.Count != 1)
-                return dt;
-            var kv = new DataTable(dt.TableName);
-            kv.Columns.Add("Name");
-            kv.Columns.Add("Value");
-            foreach (DataColumn c in dt.Columns)
-                kv.Rows.Add(c.ColumnName, Convert.ToString(dt.Rows[0][c]));
-            return kv;
-        }).ToList();
+        public override List<DataTable> GetTables(DataSet ds)
+        {
+            return ds.Tables.Cast<DataTable>().Select(dt => {
+                if (!IsKeyValueReport || dt.Rows.Count != 1)
+                    return dt;
+                var kv = new DataTable(dt.TableName);
+                kv.Columns.Add("Name");
+                kv.Columns.Add("Value");
+                foreach (DataColumn c in dt.Columns)
+                    kv.Rows.Add(c.ColumnName, Convert.ToString(dt.Rows[0][c]));
+                return kv;
+            }).ToList();
+        }
     }
 
     // Lays the tables out on pages under the title: each table's name and header row, then its rows in ruled cells; the header
@@ -122,7 +125,8 @@ namespace Cymevio.Database.Reporting
         // Column widths from the header and the first rows, shrunk together to the page's width.
         private float[] Widths(DataTable dt, int width)
         {
-            if (!widths.TryGetValue(dt, out var w))
+            float[] w;
+            if (!widths.TryGetValue(dt, out w))
             {
                 w = dt.Columns.Cast<DataColumn>().Select(c => dt.Rows.Cast<DataRow>().Take(100).Select(r => g.MeasureString(Convert.ToString(r[c]), font).Width)
                     .Concat(new[] { g.MeasureString(c.ColumnName, bold).Width }).Max() + 8).ToArray();

@@ -31,7 +31,8 @@ namespace Cymevio.Framework.Compress
         {
             using (var zip = ZipFile.Read(zipPath))
             {
-                ZipEntry entry = zip[entryPath] ?? throw new FileNotFoundException("Entry not found in " + zipPath, entryPath);
+                ZipEntry entry = zip[entryPath];
+                if (entry == null) throw new FileNotFoundException("Entry not found in " + zipPath, entryPath);
                 var ms = new MemoryStream();
                 if (string.IsNullOrEmpty(password)) entry.Extract(ms);
                 else entry.ExtractWithPassword(ms, password);

@@ -7,8 +7,8 @@ namespace Cymevio.Database.Main.Dialogs
     // Shared dialog frame: a content panel above a right-aligned button row; Commit() runs on OK.
     public class BaseDialog : Form
     {
-        protected Panel content = new() { Dock = DockStyle.Fill, Padding = new Padding(8) };
-        protected FlowLayoutPanel buttons = new() { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 38, Padding = new Padding(4) };
+        protected Panel content = new Panel() { Dock = DockStyle.Fill, Padding = new Padding(8) };
+        protected FlowLayoutPanel buttons = new FlowLayoutPanel() { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 38, Padding = new Padding(4) };
         private TableLayoutPanel fields;
 
         public BaseDialog(string title, bool cancel = true)
@@ -54,7 +54,10 @@ namespace Cymevio.Database.Main.Dialogs
             return c;
         }
 
-        protected TextBox Edit(string label, string value) => Field(label, new TextBox { Text = value ?? "" });
+        protected TextBox Edit(string label, string value)
+        {
+            return Field(label, new TextBox { Text = value ?? "" });
+        }
 
         protected T Fill<T>(T c) where T : Control
         {
@@ -64,13 +67,25 @@ namespace Cymevio.Database.Main.Dialogs
             return c;
         }
 
-        protected TextBox Memo(string text) => Fill(new TextBox { Multiline = true, TabStop = false, ReadOnly = true, ScrollBars = ScrollBars.Both, Text = text ?? "" });
+        protected TextBox Memo(string text)
+        {
+            return Fill(new TextBox { Multiline = true, TabStop = false, ReadOnly = true, ScrollBars = ScrollBars.Both, Text = text ?? "" });
+        }
 
-        protected DataGridView Grid(object data) => Fill(new DataGridView { ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, DataSource = data });
+        protected DataGridView Grid(object data)
+        {
+            return Fill(new DataGridView { ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, DataSource = data });
+        }
 
-        protected void NotAvailable(string job) => Memo(job + "\r\n\r\nThis function is not available in this version.");
+        protected void NotAvailable(string job)
+        {
+            Memo(job + "\r\n\r\nThis function is not available in this version.");
+        }
 
-        protected virtual bool Commit() => true;
+        protected virtual bool Commit()
+        {
+            return true;
+        }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {

@@ -63,7 +63,8 @@ namespace Cymevio.Database.Main.Dialogs
                 var types = provider.ExecuteQuery("SELECT * FROM (" + provider.GetSelectCmd(t.Name, t) + ") q WHERE 1 = 0").Columns;
                 var cols = provider.GetColumnDefs(t.Name);
                 var lines = text.Split('\n').SelectMany(l => !Regex.IsMatch(l, @"\{(PropertyType|PropertyName|ColumnName)\}") ? new[] { l } : cols.Select(c => {
-                    Type type = types[c.Name]?.DataType ?? typeof(object);
+                    var column = types[c.Name];
+                    Type type = (column == null ? null : column.DataType) ?? typeof(object);
                     return l.Replace("{PropertyType}", code.GetTypeOutput(new CodeTypeReference(type)) + (type.IsValueType && c.Nullable && !c.PrimaryKey ? "?" : ""))
                         .Replace("{PropertyName}", Ident(c.Name)).Replace("{ColumnName}", c.Name);
                 }));

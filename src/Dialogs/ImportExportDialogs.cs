@@ -42,7 +42,10 @@ namespace Cymevio.Database.Main.Dialogs
             foreach (var t in all) tables.Items.Add(t, names == null || names.Contains(t.Name));
         }
 
-        protected List<DbObject> Chosen => tables.CheckedItems.Cast<DbObject>().ToList();
+        protected List<DbObject> Chosen
+        {
+            get { return tables.CheckedItems.Cast<DbObject>().ToList(); }
+        }
 
         // mode 0: a file to open, 1: a file to save, 2: a folder.
         protected TextBox FileField(string label, string filter, int mode)
@@ -63,9 +66,16 @@ namespace Cymevio.Database.Main.Dialogs
             return box;
         }
 
-        protected static string Need(TextBox box) => box.Text.Trim().Length > 0 ? box.Text.Trim() : throw new InvalidOperationException("Choose a file.");
+        protected static string Need(TextBox box)
+        {
+            if (box.Text.Trim().Length == 0) throw new InvalidOperationException("Choose a file.");
+            return box.Text.Trim();
+        }
 
-        protected CheckBox Check(string text, bool value) => Field("", new CheckBox { Text = text, Checked = value, AutoSize = true });
+        protected CheckBox Check(string text, bool value)
+        {
+            return Field("", new CheckBox { Text = text, Checked = value, AutoSize = true });
+        }
 
         protected ComboBox Choice(string label, params object[] items)
         {
@@ -78,7 +88,9 @@ namespace Cymevio.Database.Main.Dialogs
         // The project's connections other than the current one.
         protected ComboBox Connections(string label)
         {
-            var c = Choice(label, (ProjectManager.CurrentProject?.Connections.AsEnumerable() ?? new ConnectionData[0]).Where(x => x != provider?.ConnectionData).ToArray());
+            var project = ProjectManager.CurrentProject;
+            var connections = project == null ? null : project.Connections.AsEnumerable();
+            var c = Choice(label, (connections ?? new ConnectionData[0]).Where(x => x != (provider == null ? null : provider.ConnectionData)).ToArray());
             c.DisplayMember = "ConnectionName";
             return c;
         }
@@ -87,7 +99,8 @@ namespace Cymevio.Database.Main.Dialogs
         protected DatabaseProvider Open(ConnectionData cd)
         {
             if (cd == null) throw new InvalidOperationException("The project has no other connection.");
-            if (ims is ApplicationManager am && !am.CanConnectToProvider(cd.ProviderType))
+            var am = ims as ApplicationManager;
+            if (am != null && !am.CanConnectToProvider(cd.ProviderType))
                 throw new Exception("This connection or feature is available only for the Enterprise Edition!");
             var p = cd.ProviderType == ProviderType.SQLite ? ProviderFactory.CreateProvider(cd.DatabaseFile) : ProviderFactory.CreateProvider(cd.ProviderType);
             p.ConnectionData = cd;
@@ -123,7 +136,7 @@ namespace Cymevio.Database.Main.Dialogs
             schema = Check("Schema (CREATE TABLE)", settings.ExportSchema);
             data = Check("Data (INSERT)", settings.ExportData);
             drop = Check("DROP TABLE before CREATE", settings.DropTables);
-            TableList(objects?.Where(o => o != null).Select(o => o.Name).ToList());
+            TableList(objects == null ? null : objects.Where(o => o != null).Select(o => o.Name).ToList());
         }
 
         protected override bool Commit()
@@ -167,10 +180,25 @@ namespace Cymevio.Database.Main.Dialogs
             using (var d = new DataExportDialog(provider, ims, table, toDatabase)) d.ShowDialog(owner);
         }
 
-        public static void Show(Form parent, DatabaseProvider provider, IMessageService ims) => Run(parent, provider, ims, null, false);
-        public static void Show(Form parent, DatabaseProvider provider, IMessageService ims, bool toDatabase) => Run(parent, provider, ims, null, toDatabase);
-        public static void Show(DatabaseProvider provider, Form parent, DbTable table, IMessageService ims) => Run(parent, provider, ims, table?.Name, false);
-        public static void Show(DatabaseProvider provider, IMessageService ims, Form parent, string collection, bool edit) => Run(parent, provider, ims, collection, false);
+        public static void Show(Form parent, DatabaseProvider provider, IMessageService ims)
+        {
+            Run(parent, provider, ims, null, false);
+        }
+
+        public static void Show(Form parent, DatabaseProvider provider, IMessageService ims, bool toDatabase)
+        {
+            Run(parent, provider, ims, null, toDatabase);
+        }
+
+        public static void Show(DatabaseProvider provider, Form parent, DbTable table, IMessageService ims)
+        {
+            Run(parent, provider, ims, table == null ? null : table.Name, false);
+        }
+
+        public static void Show(DatabaseProvider provider, IMessageService ims, Form parent, string collection, bool edit)
+        {
+            Run(parent, provider, ims, collection, false);
+        }
 
         protected override bool Commit()
         {
@@ -214,7 +242,7 @@ namespace Cymevio.Database.Main.Dialogs
             this.settings = settings;
             file = FileField("Package file", PackageFilter, 1);
             data = Check("Include data", settings.IncludeData);
-            TableList(objects?.Where(o => o != null).Select(o => o.Name).ToList());
+            TableList(objects == null ? null : objects.Where(o => o != null).Select(o => o.Name).ToList());
         }
 
         protected override bool Commit()
@@ -266,7 +294,9 @@ namespace Cymevio.Database.Main.Dialogs
     public class DataImportDialog : BaseDialog
     {
         public DataImportDialog(DatabaseProvider provider, IMessageService ims) : base("CSV Import", false)
-            => NotAvailable("Import a CSV file into a table.");
+        {
+            NotAvailable("Import a CSV file into a table.");
+        }
     }
 
     // The tables of a file (or of another connection of the project when the file is ""), each mapped to a new or
@@ -348,7 +378,7 @@ namespace Cymevio.Database.Main.Dialogs
         private void Select(DataTable t)
         {
             current = null;
-            targetTable.Text = t?.ExtendedProperties["target"] as string ?? "";
+            targetTable.Text = (t == null ? null : t.ExtendedProperties["target"] as string) ?? "";
             grid.DataSource = t == null ? null : maps[t];
             current = t;
         }
@@ -374,9 +404,10 @@ namespace Cymevio.Database.Main.Dialogs
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    var t = list[i].ExtendedProperties["table"] is DbObject o ? SqlScript.ReadTable(from, o) : list[i];
+                    var o = list[i].ExtendedProperties["table"] as DbObject;
+                    var t = o != null ? SqlScript.ReadTable(from, o) : list[i];
                     var target = (string)list[i].ExtendedProperties["target"];
-                    var pairs = maps[list[i]].Rows.Cast<DataRow>().Where(r => r[1] is string s && s.Trim().Length > 0).ToList();
+                    var pairs = maps[list[i]].Rows.Cast<DataRow>().Where(r => { var s = r[1] as string; return s != null && s.Trim().Length > 0; }).ToList();
                     var data = t.DefaultView.ToTable(false, pairs.Select(r => (string)r[0]).ToArray());
                     foreach (var r in pairs) data.Columns[(string)r[0]].ColumnName = ((string)r[1]).Trim();
                     var keys = t.PrimaryKey.Select(k => pairs.FindIndex(r => (string)r[0] == k.ColumnName)).ToList();
@@ -388,7 +419,7 @@ namespace Cymevio.Database.Main.Dialogs
             finally
             {
                 ips.Stop();
-                from?.Dispose();
+                if (from != null) from.Dispose();
             }
             provider.LoadTableList(true);
             Done(list.Count + " table(s) with " + rows + " row(s) imported.");
@@ -399,7 +430,9 @@ namespace Cymevio.Database.Main.Dialogs
     public class XmlImportDialog : BaseDialog
     {
         public XmlImportDialog(DatabaseProvider provider, IMessageService ims) : base("XML Import", false)
-            => NotAvailable("Import XML/XSD schema and data.");
+        {
+            NotAvailable("Import XML/XSD schema and data.");
+        }
     }
 
     // Runs a script file statement by statement; failed statements are listed and the rest run.

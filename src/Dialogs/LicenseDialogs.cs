@@ -12,7 +12,7 @@ namespace Cymevio.Database.Main.Dialogs
 {
     public class AboutDialog : BaseDialog
     {
-        private readonly PictureBox logo = new() { Dock = DockStyle.Left, Width = 140, SizeMode = PictureBoxSizeMode.Zoom };
+        private readonly PictureBox logo = new PictureBox() { Dock = DockStyle.Left, Width = 140, SizeMode = PictureBoxSizeMode.Zoom };
         private readonly Label product, version, license, copyright;
 
         public AboutDialog() : base("About", false)
@@ -24,12 +24,35 @@ namespace Cymevio.Database.Main.Dialogs
             copyright = Field("Copyright", new Label { AutoSize = true });
         }
 
-        public void SetTitle(string title) => Text = "About " + title;
-        public void SetLogo(Image image) => logo.Image = image;
-        public void SetProductName(string name) => product.Text = name;
-        public void SetVersion(string v) => version.Text = v;
-        public void SetLicenseInfo(object info) => license.Text = info?.ToString() ?? "";
-        public void Copyright(string text) => copyright.Text = text;
+        public void SetTitle(string title)
+        {
+            Text = "About " + title;
+        }
+
+        public void SetLogo(Image image)
+        {
+            logo.Image = image;
+        }
+
+        public void SetProductName(string name)
+        {
+            product.Text = name;
+        }
+
+        public void SetVersion(string v)
+        {
+            version.Text = v;
+        }
+
+        public void SetLicenseInfo(object info)
+        {
+            license.Text = (info == null ? null : info.ToString()) ?? "";
+        }
+
+        public void Copyright(string text)
+        {
+            copyright.Text = text;
+        }
     }
 
     public class LicenseInfoDialog : BaseDialog
@@ -48,8 +71,8 @@ namespace Cymevio.Database.Main.Dialogs
     public class TrialForm : BaseDialog
     {
         public const string OrderPage = "http://www.vendor.example";
-        protected readonly PictureBox logo = new() { Dock = DockStyle.Left, Width = 120, SizeMode = PictureBoxSizeMode.Zoom };
-        protected readonly Label state = new() { Dock = DockStyle.Top, Height = 28 };
+        protected readonly PictureBox logo = new PictureBox() { Dock = DockStyle.Left, Width = 120, SizeMode = PictureBoxSizeMode.Zoom };
+        protected readonly Label state = new Label() { Dock = DockStyle.Top, Height = 28 };
         protected readonly TextBox msg;
 
         public TrialForm(ApplicationManager app, bool showLicRequest) : base("Trial Version", false)
@@ -87,8 +110,15 @@ namespace Cymevio.Database.Main.Dialogs
             state.Text = "Your trial period has expired. Please purchase a license to continue using this function.";
         }
 
-        public void SetText(string text) => msg.Text = (text ?? "").Replace("\n", "\r\n");
-        public void SetLogo(Bitmap image) => logo.Image = image;
+        public void SetText(string text)
+        {
+            msg.Text = (text ?? "").Replace("\n", "\r\n");
+        }
+
+        public void SetLogo(Bitmap image)
+        {
+            logo.Image = image;
+        }
     }
 
     // Hands the chosen licence file to the licensing runtime; only a licence it accepts is kept in the application folder.
@@ -96,7 +126,7 @@ namespace Cymevio.Database.Main.Dialogs
     {
         private readonly string appPath;
         private readonly TextBox file;
-        private readonly Label result = new() { Dock = DockStyle.Bottom, Height = 40 };
+        private readonly Label result = new Label() { Dock = DockStyle.Bottom, Height = 40 };
         private string filter = "All Files (*.*)|*.*", success = "";
 
         public LicenseActivator(string appPath) : base("License Activation")
@@ -106,8 +136,10 @@ namespace Cymevio.Database.Main.Dialogs
             file = Edit("License file", "");
             AddButton("Browse...", DialogResult.None, (s, e) =>
             {
-                using var ofd = new OpenFileDialog { Filter = filter };
-                if (ofd.ShowDialog(this) == DialogResult.OK) file.Text = ofd.FileName;
+                using (var ofd = new OpenFileDialog { Filter = filter })
+                {
+                    if (ofd.ShowDialog(this) == DialogResult.OK) file.Text = ofd.FileName;
+                }
             });
         }
 
@@ -140,7 +172,11 @@ namespace Cymevio.Database.Main.Dialogs
     public class UpdateInfoForm : BaseDialog
     {
         public UpdateInfoForm() : base("Update Available", false) { }
-        public void SetInfo(Version current, Version newer) => Memo("A newer version " + newer + " is available. Installed version: " + current + ".");
+
+        public void SetInfo(Version current, Version newer)
+        {
+            Memo("A newer version " + newer + " is available. Installed version: " + current + ".");
+        }
     }
 
     // Asks the update address in the settings for the newest version (plain text) and compares it with this one.

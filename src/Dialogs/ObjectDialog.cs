@@ -10,11 +10,20 @@ namespace Cymevio.Database.Main.Dialogs
     {
         public ObjectDialog(string title) : base(title) { }
 
-        public TextBox AddText(string label, string value) => Edit(label, value);
+        public TextBox AddText(string label, string value)
+        {
+            return Edit(label, value);
+        }
 
-        public CheckBox AddCheck(string label, bool value) => Field(label, new CheckBox { Checked = value });
+        public CheckBox AddCheck(string label, bool value)
+        {
+            return Field(label, new CheckBox { Checked = value });
+        }
 
-        public T Add<T>(string label, T control) where T : Control => Field(label, control);
+        public T Add<T>(string label, T control) where T : Control
+        {
+            return Field(label, control);
+        }
 
         // A choice of the database's tables and the columns of the chosen one to check.
         public CheckedListBox AddColumns(string tableLabel, string columnsLabel, DatabaseProvider provider, string table, out ComboBox tables)
@@ -30,6 +39,9 @@ namespace Cymevio.Database.Main.Dialogs
             return cols;
         }
 
-        public static string[] Checked(CheckedListBox list) => list.CheckedItems.Cast<string>().ToArray();
+        public static string[] Checked(CheckedListBox list)
+        {
+            return list.CheckedItems.Cast<string>().ToArray();
+        }
     }
 }

@@ -49,15 +49,20 @@ namespace Cymevio.Database.Main.Dialogs
             return c;
         }
 
-        private void Num(string label, string prop) => Bind(label, prop, new NumericUpDown { Maximum = 1000000 });
+        private void Num(string label, string prop)
+        {
+            Bind(label, prop, new NumericUpDown { Maximum = 1000000 });
+        }
 
         private void Bind(string label, string prop, Control c)
         {
             c.Name = prop;
             object v = typeof(GeneralSettings).GetProperty(prop).GetValue(app.GeneralSettings);
-            if (c is NumericUpDown n) n.Value = Math.Max(0, (int)v);
-            else if (c is ComboBox b) b.SelectedItem = v.ToString();
-            else c.Text = v?.ToString();
+            var n = c as NumericUpDown;
+            var b = c as ComboBox;
+            if (n != null) n.Value = Math.Max(0, (int)v);
+            else if (b != null) b.SelectedItem = v.ToString();
+            else c.Text = v == null ? null : v.ToString();
             edits.Add(Field(label, c));
         }
 
@@ -78,7 +83,8 @@ namespace Cymevio.Database.Main.Dialogs
             foreach (var c in edits)
             {
                 var p = typeof(GeneralSettings).GetProperty(c.Name);
-                string text = c is NumericUpDown n ? ((int)n.Value).ToString() : c.Text;
+                var n = c as NumericUpDown;
+                string text = n != null ? ((int)n.Value).ToString() : c.Text;
                 p.SetValue(g, p.PropertyType.IsEnum ? Enum.Parse(p.PropertyType, text) : Convert.ChangeType(text, p.PropertyType));
             }
             object[] live = { app.EditorSettings, app.SqlExportSettings, app.PackageExportSettings };
@@ -87,7 +93,8 @@ namespace Cymevio.Database.Main.Dialogs
                     if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0) p.SetValue(live[i], p.GetValue(copies[i]));
             if (StyleManager.Style != g.AppStyle) StyleManager.ChangeStyle(g.AppStyle, g.AppColor);
             // MainFrame stores the explorer's dock side and width from the control when it closes.
-            if (Owner?.Controls.Find("dockSiteRight", true) is { Length: > 0 } sites)
+            Control[] sites = Owner == null ? null : Owner.Controls.Find("dockSiteRight", true);
+            if (sites != null && sites.Length > 0)
             {
                 sites[0].Dock = g.DockStyle == "Right" ? DockStyle.Right : DockStyle.Left;
                 sites[0].Width = Math.Max(300, g.ExplorerWidth);

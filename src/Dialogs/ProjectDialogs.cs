@@ -18,7 +18,7 @@ namespace Cymevio.Database.Main.Dialogs
     {
         private readonly IProjectService ips;
         private readonly IEnumerable connections;
-        private readonly ListBox list = new() { DisplayMember = "ConnectionName" };
+        private readonly ListBox list = new ListBox() { DisplayMember = "ConnectionName" };
 
         public ConnectDialog(IProjectService ips, IEnumerable connections, IConnectionService ics, IMessageService ims) : base("Connect")
         {
@@ -37,7 +37,8 @@ namespace Cymevio.Database.Main.Dialogs
 
         protected override bool Commit()
         {
-            if (list.SelectedItem is ConnectionData cd) ips.Connect(cd);
+            var cd = list.SelectedItem as ConnectionData;
+            if (cd != null) ips.Connect(cd);
             return true;
         }
     }
@@ -49,32 +50,36 @@ namespace Cymevio.Database.Main.Dialogs
         private readonly IConnectionService ics;
         private readonly bool edit;
         private readonly TextBox name, file;
-        private readonly ComboBox engine = new() { DropDownStyle = ComboBoxStyle.DropDownList };
+        private readonly ComboBox engine = new ComboBox() { DropDownStyle = ComboBoxStyle.DropDownList };
 
         private ProjectSetupDialog(IConnectionService ics, ApplicationManager app, bool edit, int lastEngine) : base(edit ? "Edit Project" : "New Project")
         {
             this.ics = ics;
             this.edit = edit;
             ProjectData p = edit ? ics.ProjectCurrent : null;
-            name = Edit("Project name", p?.ProjectName ?? "New Project");
-            file = Edit("Project file", p?.ProjectFullPath ?? Path.Combine(app?.WorkSpace ?? "", "New Project.dmproj"));
+            name = Edit("Project name", (p == null ? null : p.ProjectName) ?? "New Project");
+            file = Edit("Project file", (p == null ? null : p.ProjectFullPath) ?? Path.Combine((app == null ? null : app.WorkSpace) ?? "", "New Project.dmproj"));
             file.ReadOnly = edit;
             Field("Database engine", engine);
             foreach (ProviderType pt in ApplicationManager.Providers) engine.Items.Add(pt);
             if (engine.Items.Count > 0) engine.SelectedIndex = lastEngine >= 0 && lastEngine < engine.Items.Count ? lastEngine : 0;
             if (!edit) AddButton("Browse...", DialogResult.None, (s, e) =>
             {
-                using var sfd = new SaveFileDialog { Filter = "Project File (*.dmproj)|*.dmproj", FileName = file.Text };
-                if (sfd.ShowDialog(this) == DialogResult.OK) file.Text = sfd.FileName;
+                using (var sfd = new SaveFileDialog { Filter = "Project File (*.dmproj)|*.dmproj", FileName = file.Text })
+                {
+                    if (sfd.ShowDialog(this) == DialogResult.OK) file.Text = sfd.FileName;
+                }
             });
         }
 
         public static DialogResult Show(Form parent, IConnectionService ics, ApplicationManager app, bool edit, int lastEngine)
         {
-            using var d = new ProjectSetupDialog(ics, app, edit, lastEngine);
-            DialogResult r = d.ShowDialog(parent);
-            lastSelectedItem = Math.Max(0, d.engine.SelectedIndex);
-            return r;
+            using (var d = new ProjectSetupDialog(ics, app, edit, lastEngine))
+            {
+                DialogResult r = d.ShowDialog(parent);
+                lastSelectedItem = Math.Max(0, d.engine.SelectedIndex);
+                return r;
+            }
         }
 
         protected override bool Commit()
@@ -89,7 +94,8 @@ namespace Cymevio.Database.Main.Dialogs
             if (edit)
             {
                 // The explorer's project node takes the new name and the project is marked changed.
-                if (ics is MainFrame mf)
+                var mf = ics as MainFrame;
+                if (mf != null)
                 {
                     mf.projectControl.Controls.OfType<DevComponents.AdvTree.AdvTree>().First().Nodes[0].Text = string.Format(Resources.Project, p.ProjectName);
                     p.IsChanged = false;
@@ -124,7 +130,9 @@ namespace Cymevio.Database.Main.Dialogs
                 if (list.Items.Count > 0) list.SelectedIndex = 0;
                 d.AddButton("New...", DialogResult.OK, (s, e) => action = 2);
                 d.AddButton("Browse...", DialogResult.OK, (s, e) => action = 1);
-                if (d.ShowDialog(parent) != DialogResult.OK || parent is not IProjectService ips) return;
+                if (d.ShowDialog(parent) != DialogResult.OK) return;
+                var ips = parent as IProjectService;
+                if (ips == null) return;
                 sel = list.SelectedItem as string;
                 if (action == 1) ips.OpenProject();
                 else if (action == 2) ips.NewProject();
@@ -151,8 +159,10 @@ namespace Cymevio.Database.Main.Dialogs
             path = Edit("Path", "");
             AddButton("Browse...", DialogResult.None, (s, e) =>
             {
-                using var sfd = new SaveFileDialog { Filter = filter, DefaultExt = ext, FileName = name.Text };
-                if (sfd.ShowDialog(this) == DialogResult.OK) { path.Text = sfd.FileName; toDisk.Checked = true; }
+                using (var sfd = new SaveFileDialog { Filter = filter, DefaultExt = ext, FileName = name.Text })
+                {
+                    if (sfd.ShowDialog(this) == DialogResult.OK) { path.Text = sfd.FileName; toDisk.Checked = true; }
+                }
             });
         }
 

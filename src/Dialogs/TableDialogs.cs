@@ -55,14 +55,17 @@ namespace Cymevio.Database.Main.Dialogs
             return grid.Rows[grid.Rows.Add(column, type, length, nullable, key, dflt)];
         }
 
-        private static string Cell(DataGridViewRow r, int i) => Convert.ToString(r.Cells[i].Value).Trim();
+        private static string Cell(DataGridViewRow r, int i)
+        {
+            return Convert.ToString(r.Cells[i].Value).Trim();
+        }
 
         protected override bool Commit()
         {
             grid.EndEdit();
             var cols = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow && Cell(r, 0).Length > 0).Select(r => new ColumnDef {
                 Name = Cell(r, 0), OldName = r.Tag as string, Type = Cell(r, 1), Length = Cell(r, 2),
-                Nullable = r.Cells[3].Value is true, PrimaryKey = r.Cells[4].Value is true, Default = Cell(r, 5) }).ToList();
+                Nullable = r.Cells[3].Value is bool && (bool)r.Cells[3].Value, PrimaryKey = r.Cells[4].Value is bool && (bool)r.Cells[4].Value, Default = Cell(r, 5) }).ToList();
             string table = name.Text.Trim();
             if (table.Length == 0 || cols.Count == 0)
             {
@@ -73,13 +76,14 @@ namespace Cymevio.Database.Main.Dialogs
             if (currentDbTable == null)
             {
                 currentDbTable = manager.CreateTable(table, cols);
-                if (currentDbTable != null)
-                    OnAddTable?.Invoke(currentDbTable);
+                if (currentDbTable != null && OnAddTable != null)
+                    OnAddTable(currentDbTable);
                 return currentDbTable != null;
             }
             if (!manager.AlterTable(currentDbTable, table, cols))
                 return false;
-            OnAlterTable?.Invoke(table);
+            if (OnAlterTable != null)
+                OnAlterTable(table);
             return true;
         }
     }
@@ -101,18 +105,29 @@ namespace Cymevio.Database.Main.Dialogs
             Field("", data);
         }
 
-        protected override bool Commit() => name.Text.Trim().Length > 0 && manager.CopyTable(table, name.Text.Trim(), data.Checked);
+        protected override bool Commit()
+        {
+            return name.Text.Trim().Length > 0 && manager.CopyTable(table, name.Text.Trim(), data.Checked);
+        }
     }
 
     public class ColumnInfoForm : BaseDialog
     {
         public ColumnInfoForm(string tableName) : base("Columns - " + tableName, false) { }
-        public void PopulateData(DataTable dt) => Grid(dt);
+
+        public void PopulateData(DataTable dt)
+        {
+            Grid(dt);
+        }
     }
 
     public class TableConstraintsForm : BaseDialog
     {
         public TableConstraintsForm() : base("Table Constraints", false) { }
-        public void SetData(object data) => Grid(data);
+
+        public void SetData(object data)
+        {
+            Grid(data);
+        }
     }
 }

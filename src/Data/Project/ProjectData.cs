@@ -28,14 +28,20 @@ namespace Cymevio.Database.Main.Data.Project
 
     public class FolderData : BaseProjectItem
     {
-        public override ProjectItemType ItemType => ProjectItemType.Folder;
+        public override ProjectItemType ItemType
+        {
+            get { return ProjectItemType.Folder; }
+        }
         public string FolderName { get; set; } = "";
         public List<BaseProjectItem> SubItems { get; set; } = new List<BaseProjectItem>();
     }
 
     public class FileData : BaseProjectItem
     {
-        public override ProjectItemType ItemType => ProjectItemType.File;
+        public override ProjectItemType ItemType
+        {
+            get { return ProjectItemType.File; }
+        }
         public string FileName { get; set; } = "";
         public string FullPath { get; set; } = "";
     }

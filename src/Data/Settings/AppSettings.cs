@@ -25,7 +25,11 @@ namespace Cymevio.Database.Main.Data.Settings
         public eStyle AppStyle { get; set; } = eStyle.Office2010Silver;
         [XmlIgnore] public Color AppColor { get; set; } = Color.Empty;
         // XmlSerializer cannot write Color; 0 stands for Color.Empty.
-        public int AppColorArgb { get => AppColor.IsEmpty ? 0 : AppColor.ToArgb(); set => AppColor = value == 0 ? Color.Empty : Color.FromArgb(value); }
+        public int AppColorArgb
+        {
+            get { return AppColor.IsEmpty ? 0 : AppColor.ToArgb(); }
+            set { AppColor = value == 0 ? Color.Empty : Color.FromArgb(value); }
+        }
         public int AppHeight { get; set; } = 768;
         public int AppWidth { get; set; } = 1024;
         public int ExplorerWidth { get; set; } = 300;
