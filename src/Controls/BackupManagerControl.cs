@@ -32,12 +32,21 @@ namespace Cymevio.Database.Main.Controls
             Try(Reload);
         }
 
-        private string Prefix => Regex.Replace(provider.GetHostInformation() + "_" + provider.CurrentDatabaseName, @"[^\w.-]", "_") + "_";
+        private string Prefix
+        {
+            get { return Regex.Replace(provider.GetHostInformation() + "_" + provider.CurrentDatabaseName, @"[^\w.-]", "_") + "_"; }
+        }
 
         // The folder is written with backslashes, which SQLite's own file access takes literally elsewhere.
-        private static string Folder => ApplicationManager.BackupPath.Replace('\\', Path.DirectorySeparatorChar);
+        private static string Folder
+        {
+            get { return ApplicationManager.BackupPath.Replace('\\', Path.DirectorySeparatorChar); }
+        }
 
-        private static string FilePath(DbObject o) => Path.Combine(Folder, o.Name);
+        private static string FilePath(DbObject o)
+        {
+            return Path.Combine(Folder, o.Name);
+        }
 
         protected override void Reload()
         {

@@ -33,7 +33,10 @@ namespace Cymevio.Database.Main.Controls
             AddAction("Properties", ShowProperties).Alignment = ToolStripItemAlignment.Right;
         }
 
-        protected DbObject SelectedObject => listView.SelectedItems.Count > 0 ? listView.SelectedItems[0].Tag as DbObject : null;
+        protected DbObject SelectedObject
+        {
+            get { return listView.SelectedItems.Count > 0 ? listView.SelectedItems[0].Tag as DbObject : null; }
+        }
 
         protected ToolStripItem AddAction(string text, Action action)
         {
@@ -42,12 +45,18 @@ namespace Cymevio.Database.Main.Controls
             return item;
         }
 
-        protected ToolStripItem AddAction(string text, Action<DbObject> action) => AddAction(text, () => {
-            var o = SelectedObject;
-            if (o != null) action(o);
-        });
+        protected ToolStripItem AddAction(string text, Action<DbObject> action)
+        {
+            return AddAction(text, () => {
+                var o = SelectedObject;
+                if (o != null) action(o);
+            });
+        }
 
-        protected static string Prop(DbObject o, string column) => DatabaseProvider.Prop(o, column);
+        protected static string Prop(DbObject o, string column)
+        {
+            return DatabaseProvider.Prop(o, column);
+        }
 
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)
         {
@@ -61,7 +70,10 @@ namespace Cymevio.Database.Main.Controls
             FillItems(items);
         }
 
-        protected virtual string[] Cells(DbObject o) => new[] { o.DisplayText };
+        protected virtual string[] Cells(DbObject o)
+        {
+            return new[] { o.DisplayText };
+        }
 
         protected void FillItems(IEnumerable<DbObject> items)
         {
@@ -87,7 +99,10 @@ namespace Cymevio.Database.Main.Controls
                 FillItems(category.DbObjectType == DbObjectType.File ? ifsp.GetService<IProjectService>().GetItemsFromProject(category, true) : provider.GetDbObjects(category, null, true));
         }
 
-        protected void ShowProperties(DbObject o) => mainService.ShowProperties(o.DbObjectType.ToString(), o, o.Name);
+        protected void ShowProperties(DbObject o)
+        {
+            mainService.ShowProperties(o.DbObjectType.ToString(), o, o.Name);
+        }
 
         // A project file opens in the editor its EditorType names, as in the server explorer; other objects show their properties.
         protected virtual void Open(DbObject o)
@@ -124,10 +139,13 @@ namespace Cymevio.Database.Main.Controls
         }
 
         // explorer: the server explorer shows the object and forgets it through DropDbObject, as the Tables manager does.
-        protected void DropObject(DbObject o, bool explorer) => Drop(o, () => {
-            provider.ExecuteCommand(provider.GetDropSql(o));
-            if (explorer) mainService.DropDbObject(o);
-        });
+        protected void DropObject(DbObject o, bool explorer)
+        {
+            Drop(o, () => {
+                provider.ExecuteCommand(provider.GetDropSql(o));
+                if (explorer) mainService.DropDbObject(o);
+            });
+        }
     }
 
     // Objects of one table (the hint: its name or DbTable), or of the whole database when the hint names no table.
@@ -144,7 +162,8 @@ namespace Cymevio.Database.Main.Controls
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)
         {
             base.InitEditor(provider, parentForm, ifsp, hint);
-            string name = (hint as DbObject)?.Name ?? hint as string;
+            DbObject hintObject = hint as DbObject;
+            string name = (hintObject == null ? null : hintObject.Name) ?? hint as string;
             Try(() => {
                 provider.LoadTableList(false);
                 table = Tables.Contains(name) ? name : null;
@@ -152,12 +171,24 @@ namespace Cymevio.Database.Main.Controls
             });
         }
 
-        protected string[] Tables => provider.CurrentDatabase[DbObjectType.Table].Select(t => t.Name).ToArray();
+        protected string[] Tables
+        {
+            get { return provider.CurrentDatabase[DbObjectType.Table].Select(t => t.Name).ToArray(); }
+        }
 
-        protected string FirstTable => table ?? Tables.FirstOrDefault();
+        protected string FirstTable
+        {
+            get { return table ?? Tables.FirstOrDefault(); }
+        }
 
-        protected virtual List<DbObject> Load() => provider.GetDbObjects(new DbObjectCategory("", type, null), table == null ? null : new DbTable { Name = table }, true);
+        protected virtual List<DbObject> Load()
+        {
+            return provider.GetDbObjects(new DbObjectCategory("", type, null), table == null ? null : new DbTable { Name = table }, true);
+        }
 
-        protected override void Reload() => FillItems(Load());
+        protected override void Reload()
+        {
+            FillItems(Load());
+        }
     }
 }

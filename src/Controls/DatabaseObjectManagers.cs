@@ -64,7 +64,10 @@ namespace Cymevio.Database.Main.Controls
         {
             AddAction("View data", Open);
             AddAction("Edit", o => mainService.EditView((DbView)o));
-            AddAction("New view", () => mainService.AddSqlQueryEditor(provider.GetTemplate(DbObjectType.View, provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault()?.Name)));
+            AddAction("New view", () => {
+                var first = provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault();
+                mainService.AddSqlQueryEditor(provider.GetTemplate(DbObjectType.View, first == null ? null : first.Name));
+            });
             AddAction("Drop", o => DropObject(o, true));
         }
 
@@ -73,11 +76,20 @@ namespace Cymevio.Database.Main.Controls
             FillItems(provider.CurrentDatabase[DbObjectType.View]);
         }
 
-        protected override string[] Cells(DbObject o) => new[] { o.Name, ((DbView)o).Definition.Replace('\n', ' ') };
+        protected override string[] Cells(DbObject o)
+        {
+            return new[] { o.Name, ((DbView)o).Definition.Replace('\n', ' ') };
+        }
 
-        protected override void Open(DbObject o) => mainService.SelectData(o.Name, DataViewType.UseExisting, o);
+        protected override void Open(DbObject o)
+        {
+            mainService.SelectData(o.Name, DataViewType.UseExisting, o);
+        }
 
-        protected override void Reload() => mainService.PopulateDbObjects(new DbObjectCategory("Views", DbObjectType.View, Resources.view16), null, true);
+        protected override void Reload()
+        {
+            mainService.PopulateDbObjects(new DbObjectCategory("Views", DbObjectType.View, Resources.view16), null, true);
+        }
     }
 
     // Procedures and functions; IProcedureService is its contract.
@@ -96,20 +108,33 @@ namespace Cymevio.Database.Main.Controls
             FillItems(provider.CurrentDatabase[DbObjectType.Procedure]);
         }
 
-        protected override string[] Cells(DbObject o) => new[] { o.Name, Prop(o, "type") + Prop(o, "result"), Prop(o, "arguments") };
+        protected override string[] Cells(DbObject o)
+        {
+            return new[] { o.Name, Prop(o, "type") + Prop(o, "result"), Prop(o, "arguments") };
+        }
 
-        protected override void Reload() => mainService.PopulateDbObjects(new DbObjectCategory("Procedures", DbObjectType.Procedure, Resources.procedure16), null, true);
+        protected override void Reload()
+        {
+            mainService.PopulateDbObjects(new DbObjectCategory("Procedures", DbObjectType.Procedure, Resources.procedure16), null, true);
+        }
 
-        public void NewProcedure() => mainService.AddSqlQueryEditor(provider.GetTemplate(DbObjectType.Procedure, null));
+        public void NewProcedure()
+        {
+            mainService.AddSqlQueryEditor(provider.GetTemplate(DbObjectType.Procedure, null));
+        }
 
         // The selected one, or the first of that name.
         public void EditProcedure(string procedureName)
         {
-            var o = SelectedObject?.Name == procedureName ? SelectedObject : provider.CurrentDatabase[DbObjectType.Procedure].FirstOrDefault(p => p.Name == procedureName);
+            var selected = SelectedObject;
+            var o = (selected == null ? null : selected.Name) == procedureName ? selected : provider.CurrentDatabase[DbObjectType.Procedure].FirstOrDefault(p => p.Name == procedureName);
             if (o != null)
                 mainService.AddSqlQueryEditor(provider.GetDefinition(o));
         }
 
-        public void SelectProcedure(string procedureName, string arguments) => mainService.SelectProcedure(procedureName);
+        public void SelectProcedure(string procedureName, string arguments)
+        {
+            mainService.SelectProcedure(procedureName);
+        }
     }
 }

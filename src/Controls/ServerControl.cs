@@ -1034,8 +1034,12 @@ namespace Cymevio.Database.Main.Controls
         // The Database Manager's "Make current": as a double-click on the database's node.
         public void ChangeDatabase(string dbName)
         {
-            if (ConnectedTreeNode != null && FindNode(ConnectedTreeNode, dbName) is CustomTreeNode node)
-                ChangeDatabase(node);
+            if (ConnectedTreeNode != null)
+            {
+                CustomTreeNode node = FindNode(ConnectedTreeNode, dbName) as CustomTreeNode;
+                if (node != null)
+                    ChangeDatabase(node);
+            }
         }
         /// <summary>
         /// This switches the active database. Selecting the database that is already current does

@@ -14,8 +14,8 @@ namespace Cymevio.Database.Main.Controls
         {
             listView.MultiSelect = false;
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
-            foreach (var b in new[] { ("New User...", (EventHandler)((s, e) => Edit(null, provider.CreateUser))),
-                ("Change Password...", (s, e) => { if (Selected != null) Edit(Selected, provider.ChangePassword); }), ("Drop User", (s, e) => Drop()) })
+            foreach (var b in new[] { Tuple.Create("New User...", (EventHandler)((s, e) => Edit(null, provider.CreateUser))),
+                Tuple.Create("Change Password...", (EventHandler)((s, e) => { if (Selected != null) Edit(Selected, provider.ChangePassword); })), Tuple.Create("Drop User", (EventHandler)((s, e) => Drop())) })
             {
                 var button = new Button { Text = b.Item1, AutoSize = true };
                 button.Click += b.Item2;
@@ -24,7 +24,10 @@ namespace Cymevio.Database.Main.Controls
             Controls.Add(bar);
         }
 
-        private string Selected => listView.SelectedItems.Count > 0 ? listView.SelectedItems[0].Text : null;
+        private string Selected
+        {
+            get { return listView.SelectedItems.Count > 0 ? listView.SelectedItems[0].Text : null; }
+        }
 
         // Tools › User manager opens the tab without filling it.
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)

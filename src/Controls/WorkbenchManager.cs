@@ -195,7 +195,7 @@ namespace Cymevio.Database.Main.Controls
             DockContainerItem docContainer = new DockContainerItem(queryType, name);
             docContainer.Image = img;
             docContainer.AccessibleRole = System.Windows.Forms.AccessibleRole.Document;
-            baseEditor.Init(parent, Program.Connection?.Provider, docContainer, ifsp, filePath, content);
+            baseEditor.Init(parent, Program.Connection == null ? null : Program.Connection.Provider, docContainer, ifsp, filePath, content);
             baseEditor.Dock = DockStyle.Fill;
             baseEditor.BorderStyle = BorderStyle.None;
             docContainer.Control = baseEditor;

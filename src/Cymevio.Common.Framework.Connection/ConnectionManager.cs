@@ -90,9 +90,15 @@ namespace Cymevio.Common.Framework.Connection
             Fill(data);
         }
 
-        private ProviderType Selected => provider.SelectedItem == null ? default(ProviderType) : (ProviderType)provider.SelectedItem;
+        private ProviderType Selected
+        {
+            get { return provider.SelectedItem == null ? default(ProviderType) : (ProviderType)provider.SelectedItem; }
+        }
 
-        private bool IsFile => fileProviders.Contains(Selected);
+        private bool IsFile
+        {
+            get { return fileProviders.Contains(Selected); }
+        }
 
         private void Row(string caption, Control input, List<Control> group)
         {
@@ -101,7 +107,7 @@ namespace Cymevio.Common.Framework.Connection
             input.Width = 246;
             Controls.Add(label);
             Controls.Add(input);
-            group?.AddRange(new[] { label, input });
+            if (group != null) group.AddRange(new[] { label, input });
             y += 28;
         }
 
@@ -119,7 +125,8 @@ namespace Cymevio.Common.Framework.Connection
             sshUser.Text = ssh[2];
             sshPassword.Text = ssh[3];
             string cs = cd.ConnectionString ?? "";
-            if (cs.StartsWith("mongodb://", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(cs, UriKind.Absolute, out Uri uri))
+            Uri uri;
+            if (cs.StartsWith("mongodb://", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(cs, UriKind.Absolute, out uri))
             {
                 host.Text = uri.Host;
                 port.Text = uri.Port > 0 ? uri.Port.ToString() : "";
@@ -138,7 +145,8 @@ namespace Cymevio.Common.Framework.Connection
             {
                 string[] hp = server.Split(',');
                 host.Text = hp[0];
-                port.Text = Value(b, "Port") is string p && p.Length > 0 ? p : hp.Length > 1 ? hp[1] : port.Text;
+                string p = Value(b, "Port");
+                port.Text = p != null && p.Length > 0 ? p : hp.Length > 1 ? hp[1] : port.Text;
             }
             user.Text = Value(b, "User ID", "Username", "User", "Uid");
             password.Text = Value(b, "Password", "Pwd");
@@ -149,8 +157,9 @@ namespace Cymevio.Common.Framework.Connection
 
         private static string Value(DbConnectionStringBuilder b, params string[] keys)
         {
+            object v;
             foreach (string k in keys)
-                if (b.TryGetValue(k, out object v))
+                if (b.TryGetValue(k, out v))
                     return Convert.ToString(v);
             return "";
         }

@@ -14,7 +14,7 @@ namespace Cymevio.Common.Gui
 
         public void Show(IProgressService cancelService, string title, string msg, Control parent)
         {
-            Open(title, msg, parent?.FindForm());
+            Open(title, msg, parent == null ? null : parent.FindForm());
         }
 
         public void Start(IProgressService cancelService, string title, string msg, Form parent)

@@ -12,7 +12,7 @@ namespace Cymevio.Database.Enterprise.Converter.NetDataSet
 
         public DataSet ConvertDataSet(DatabaseProvider provider, DataSet ds)
         {
-            var result = new DataSet(ds?.DataSetName ?? "Report");
+            var result = new DataSet((ds == null ? null : ds.DataSetName) ?? "Report");
             if (ds == null)
                 return result;
             foreach (DataTable src in ds.Tables)
@@ -30,7 +30,8 @@ namespace Cymevio.Database.Enterprise.Converter.NetDataSet
         {
             if (v == null || v is DBNull || target != typeof(string) || v is string)
                 return v ?? DBNull.Value;
-            if (v is byte[] bytes)
+            byte[] bytes = v as byte[];
+            if (bytes != null)
                 return bytes.Length <= 32 ? "0x" + BitConverter.ToString(bytes).Replace("-", "") : "<" + bytes.Length + " bytes>";
             return Convert.ToString(v);
         }

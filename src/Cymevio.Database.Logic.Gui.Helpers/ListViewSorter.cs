@@ -25,7 +25,8 @@ namespace Cymevio.Database.Logic.Gui.Helpers
         public int Compare(object x, object y)
         {
             string a = Text(x as ListViewItem), b = Text(y as ListViewItem);
-            int r = ToNumber(a, out double na) && ToNumber(b, out double nb) ? na.CompareTo(nb) : string.Compare(a, b, StringComparison.CurrentCultureIgnoreCase);
+            double na, nb;
+            int r = ToNumber(a, out na) && ToNumber(b, out nb) ? na.CompareTo(nb) : string.Compare(a, b, StringComparison.CurrentCultureIgnoreCase);
             return Order == SortOrder.Descending ? -r : r;
         }
 

@@ -62,7 +62,10 @@ namespace Cymevio.Database.Logic.Gui.Snippet
                 list.SelectedIndex = 0;
             }
 
-            public string SelectedFile => files[Math.Max(0, list.SelectedIndex)];
+            public string SelectedFile
+            {
+                get { return files[Math.Max(0, list.SelectedIndex)]; }
+            }
         }
     }
 }

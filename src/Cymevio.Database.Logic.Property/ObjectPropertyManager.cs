@@ -13,7 +13,8 @@ namespace Cymevio.Database.Logic.Property
     {
         public BasePropertyContainer GetPropertyContainer(DatabaseProvider provider, string proType, object obj, string name)
         {
-            DataRow row = (obj as DbObject)?.Properties?.Data;
+            DbObject dbObject = obj as DbObject;
+            DataRow row = dbObject == null || dbObject.Properties == null ? null : dbObject.Properties.Data;
             if (row == null)
                 return null;
             var pc = new BasePropertyContainer();
@@ -64,14 +65,38 @@ namespace Cymevio.Database.Logic.Property
                 this.value = value;
             }
 
-            public override Type ComponentType => typeof(BasePropertyContainer);
-            public override bool IsReadOnly => true;
-            public override Type PropertyType => value?.GetType() ?? typeof(string);
-            public override bool CanResetValue(object component) => false;
-            public override object GetValue(object component) => value;
+            public override Type ComponentType
+            {
+                get { return typeof(BasePropertyContainer); }
+            }
+
+            public override bool IsReadOnly
+            {
+                get { return true; }
+            }
+
+            public override Type PropertyType
+            {
+                get { return value == null ? typeof(string) : value.GetType(); }
+            }
+
+            public override bool CanResetValue(object component)
+            {
+                return false;
+            }
+
+            public override object GetValue(object component)
+            {
+                return value;
+            }
+
             public override void ResetValue(object component) { }
             public override void SetValue(object component, object value) { }
-            public override bool ShouldSerializeValue(object component) => false;
+
+            public override bool ShouldSerializeValue(object component)
+            {
+                return false;
+            }
         }
     }
 }

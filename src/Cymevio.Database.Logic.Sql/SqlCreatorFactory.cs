@@ -53,7 +53,8 @@ namespace Cymevio.Database.Logic.Sql
         private static bool IsKey(object v)
         {
             string s = Convert.ToString(v).Trim().ToUpperInvariant();
-            return long.TryParse(s, out long n) ? n > 0 : s == "TRUE" || s == "T" || s == "YES" || s == "PRI";
+            long n;
+            return long.TryParse(s, out n) ? n > 0 : s == "TRUE" || s == "T" || s == "YES" || s == "PRI";
         }
     }
 }

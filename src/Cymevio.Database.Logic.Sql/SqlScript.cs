@@ -104,7 +104,7 @@ namespace Cymevio.Database.Logic.Sql
                 {
                     try { p.ExecuteCommand(statements[i]); }
                     catch (Exception ex) { failed.Add(statements[i] + "\r\n    -> " + ex.Message); }
-                    progress?.Invoke((i + 1) * 100 / statements.Count);
+                    if (progress != null) progress((i + 1) * 100 / statements.Count);
                 }
             }
             finally { p.ForceCloseConnection(); }
@@ -169,12 +169,14 @@ namespace Cymevio.Database.Logic.Sql
 
         private static object Convert(object v, Type t)
         {
-            if (v == null || v == DBNull.Value || (v is string s && s.Length == 0 && t != typeof(string))) return DBNull.Value;
+            string s = v as string;
+            if (v == null || v == DBNull.Value || (s != null && s.Length == 0 && t != typeof(string))) return DBNull.Value;
             if (t == typeof(object) || t.IsInstanceOfType(v)) return v;
             try
             {
+                string b = v as string;
                 return t == typeof(string) ? DataFile.Text(v) : t == typeof(Guid) ? Guid.Parse(v.ToString()) : t == typeof(byte[]) ? System.Convert.FromBase64String(v.ToString())
-                    : t == typeof(bool) && v is string b && (b == "0" || b == "1") ? b == "1" : System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
+                    : t == typeof(bool) && b != null && (b == "0" || b == "1") ? b == "1" : System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
             }
             catch (Exception) { return v; }
         }

@@ -35,7 +35,9 @@ namespace Cymevio.Database.Logic.Win.GridFS
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)
         {
             base.InitEditor(provider, parentForm, ifsp, hint);
-            if ((hint as List<object>)?[0] is string c && c.Length > 0) bucketName = Regex.Replace(c, @"\.(files|chunks)$", "");
+            List<object> hintList = hint as List<object>;
+            string c = hintList == null ? null : hintList[0] as string;
+            if (c != null && c.Length > 0) bucketName = Regex.Replace(c, @"\.(files|chunks)$", "");
             Try(LoadFiles);
         }
 
@@ -46,9 +48,15 @@ namespace Cymevio.Database.Logic.Win.GridFS
             bar.Controls.Add(b);
         }
 
-        private GridFSBucket Bucket => new GridFSBucket(((MongoProvider)provider).Db, new GridFSBucketOptions { BucketName = bucketName });
+        private GridFSBucket Bucket
+        {
+            get { return new GridFSBucket(((MongoProvider)provider).Db, new GridFSBucketOptions { BucketName = bucketName }); }
+        }
 
-        private GridFSFileInfo Selected() => listView.SelectedItems.Count > 0 ? (GridFSFileInfo)listView.SelectedItems[0].Tag : null;
+        private GridFSFileInfo Selected()
+        {
+            return listView.SelectedItems.Count > 0 ? (GridFSFileInfo)listView.SelectedItems[0].Tag : null;
+        }
 
         // The file to upload (open) or where to save a download; null when cancelled.
         private string AskFile(bool open, string name)

@@ -38,23 +38,41 @@ namespace Cymevio.Database.Logic.Win.Host
 
     public class MySQLServerInfoControl : ServerInfoControl
     {
-        protected override string VersionSql => "SELECT VERSION()";
-        protected override string[,] Queries => new[,] {
-            { "Variables", "SHOW GLOBAL VARIABLES" },
-            { "Databases", "SELECT s.SCHEMA_NAME AS name, COUNT(t.TABLE_NAME) AS tables, COALESCE(SUM(t.DATA_LENGTH + t.INDEX_LENGTH), 0) AS size " +
-                "FROM information_schema.SCHEMATA s LEFT JOIN information_schema.TABLES t ON t.TABLE_SCHEMA = s.SCHEMA_NAME GROUP BY s.SCHEMA_NAME ORDER BY s.SCHEMA_NAME" },
-            { "Connections", "SELECT ID AS id, USER AS user, HOST AS host, DB AS db, COMMAND AS command, TIME AS time, STATE AS state, INFO AS query FROM information_schema.PROCESSLIST ORDER BY ID" },
-        };
+        protected override string VersionSql
+        {
+            get { return "SELECT VERSION()"; }
+        }
+        protected override string[,] Queries
+        {
+            get
+            {
+                return new[,] {
+                    { "Variables", "SHOW GLOBAL VARIABLES" },
+                    { "Databases", "SELECT s.SCHEMA_NAME AS name, COUNT(t.TABLE_NAME) AS tables, COALESCE(SUM(t.DATA_LENGTH + t.INDEX_LENGTH), 0) AS size " +
+                        "FROM information_schema.SCHEMATA s LEFT JOIN information_schema.TABLES t ON t.TABLE_SCHEMA = s.SCHEMA_NAME GROUP BY s.SCHEMA_NAME ORDER BY s.SCHEMA_NAME" },
+                    { "Connections", "SELECT ID AS id, USER AS user, HOST AS host, DB AS db, COMMAND AS command, TIME AS time, STATE AS state, INFO AS query FROM information_schema.PROCESSLIST ORDER BY ID" },
+                };
+            }
+        }
     }
 
     public class PostgreServerInfoForm : ServerInfoControl
     {
-        protected override string VersionSql => "SELECT version()";
-        protected override string[,] Queries => new[,] {
-            { "Settings", "SELECT name, setting, unit, category, short_desc AS description FROM pg_settings ORDER BY name" },
-            { "Databases", "SELECT datname AS name, pg_get_userbyid(datdba) AS owner, pg_database_size(datname) AS size, pg_size_pretty(pg_database_size(datname)) AS size_text " +
-                "FROM pg_database WHERE NOT datistemplate ORDER BY datname" },
-            { "Connections", "SELECT pid, usename AS user, client_addr::text AS client, datname AS database, state, backend_start, query FROM pg_stat_activity WHERE datname IS NOT NULL ORDER BY pid" },
-        };
+        protected override string VersionSql
+        {
+            get { return "SELECT version()"; }
+        }
+        protected override string[,] Queries
+        {
+            get
+            {
+                return new[,] {
+                    { "Settings", "SELECT name, setting, unit, category, short_desc AS description FROM pg_settings ORDER BY name" },
+                    { "Databases", "SELECT datname AS name, pg_get_userbyid(datdba) AS owner, pg_database_size(datname) AS size, pg_size_pretty(pg_database_size(datname)) AS size_text " +
+                        "FROM pg_database WHERE NOT datistemplate ORDER BY datname" },
+                    { "Connections", "SELECT pid, usename AS user, client_addr::text AS client, datname AS database, state, backend_start, query FROM pg_stat_activity WHERE datname IS NOT NULL ORDER BY pid" },
+                };
+            }
+        }
     }
 }

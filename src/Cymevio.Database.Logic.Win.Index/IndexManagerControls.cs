@@ -31,7 +31,8 @@ namespace Cymevio.Database.Logic.Win.Index
             using (var d = new ObjectDialog("New index"))
             {
                 var name = d.AddText("Name", "");
-                var cols = d.AddColumns("Table", "Columns", provider, FirstTable, out ComboBox tables);
+                ComboBox tables;
+                var cols = d.AddColumns("Table", "Columns", provider, FirstTable, out tables);
                 tables.Enabled = table == null;
                 var unique = d.AddCheck("Unique", false);
                 if (d.ShowDialog(this) != DialogResult.OK)

@@ -22,18 +22,24 @@ namespace Cymevio.Database.Logic.Win.Index
             AddAction("Drop", o => Drop(o, () => Mongo.DropIndex(collection, o.Name)));
         }
 
-        private MongoProvider Mongo => (MongoProvider)provider;
+        private MongoProvider Mongo
+        {
+            get { return (MongoProvider)provider; }
+        }
 
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)
         {
             base.InitEditor(provider, parentForm, ifsp, hint);
-            collection = (hint as DbObject)?.Name ?? hint as string;
+            DbObject hintObject = hint as DbObject;
+            collection = (hintObject == null ? null : hintObject.Name) ?? hint as string;
             toolBar.Items.Add(new ToolStripLabel(collection) { Alignment = ToolStripItemAlignment.Right });
             Try(Reload);
         }
 
-        protected override void Reload() =>
+        protected override void Reload()
+        {
             FillItems(provider.GetDbObjects(new DbObjectCategory("Indexes", DbObjectType.Index, null), new DbObject { Name = collection }, true));
+        }
 
         protected override string[] Cells(DbObject o)
         {

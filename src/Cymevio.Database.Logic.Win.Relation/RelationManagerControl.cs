@@ -15,17 +15,25 @@ namespace Cymevio.Database.Logic.Win.Relation
             AddAction("Drop", o => Drop(o, () => provider.DropForeignKey(o)));
         }
 
-        protected override List<DbObject> Load() => provider.GetForeignKeys(table);
+        protected override List<DbObject> Load()
+        {
+            return provider.GetForeignKeys(table);
+        }
 
-        protected override string[] Cells(DbObject o) => new[] { o.Name, Prop(o, "tbl_name"), Prop(o, "columns"), Prop(o, "ref_table"), Prop(o, "ref_columns") };
+        protected override string[] Cells(DbObject o)
+        {
+            return new[] { o.Name, Prop(o, "tbl_name"), Prop(o, "columns"), Prop(o, "ref_table"), Prop(o, "ref_columns") };
+        }
 
         private void NewRelation()
         {
             using (var d = new ObjectDialog("New relation"))
             {
                 var name = d.AddText("Name", "");
-                var cols = d.AddColumns("Table", "Columns", provider, FirstTable, out ComboBox from);
-                var refCols = d.AddColumns("Referenced table", "Referenced columns", provider, FirstTable, out ComboBox to);
+                ComboBox from;
+                var cols = d.AddColumns("Table", "Columns", provider, FirstTable, out from);
+                ComboBox to;
+                var refCols = d.AddColumns("Referenced table", "Referenced columns", provider, FirstTable, out to);
                 if (d.ShowDialog(this) != DialogResult.OK)
                     return;
                 provider.AddForeignKey(name.Text, (string)from.SelectedItem, ObjectDialog.Checked(cols), (string)to.SelectedItem, ObjectDialog.Checked(refCols));

@@ -21,7 +21,8 @@ namespace Cymevio.Database.Logic.Win.Table
             base.InitEditor(provider, parentForm, ifsp, hint);
             string name = hint as string;
             var table = provider.CurrentDatabase[DbObjectType.Table].FirstOrDefault(t => t.Name == name) ?? new DbTable { Name = name };
-            int limit = ifsp.GetSettings<GeneralSettings>()?.SqlPagingCount ?? 100;
+            var settings = ifsp.GetSettings<GeneralSettings>();
+            int limit = settings == null ? 100 : settings.SqlPagingCount;
             View = AddChild(new DefaultDataView(iapp, provider, null, ifsp, provider.SupportPaging, limit, table, null));
             try
             {
@@ -30,7 +31,7 @@ namespace Cymevio.Database.Logic.Win.Table
                 View.DataAdapterId = r.Id;
                 View.PopulateData((DataTable)r.Data, sql, true, 1, limit);
             }
-            catch (Exception ex) { ims?.ShowErrorDialog(ex); }
+            catch (Exception ex) { if (ims != null) ims.ShowErrorDialog(ex); }
         }
     }
 }

@@ -28,7 +28,10 @@ namespace Cymevio.Database.Logic.Win.Table
             return base.Load();
         }
 
-        private ColumnDef Def(DbObject o) => defs.First(c => c.Name == o.Name);
+        private ColumnDef Def(DbObject o)
+        {
+            return defs.First(c => c.Name == o.Name);
+        }
 
         protected override string[] Cells(DbObject o)
         {

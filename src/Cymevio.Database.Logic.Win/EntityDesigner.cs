@@ -47,8 +47,9 @@ namespace Cymevio.Database.Logic.Win
             bar.Items.Add("Refresh", null, (s, e) => Try(Fill));
             Controls.Add(bar);
             canvas.Paint += (s, e) => {
+                Label a, b;
                 foreach (var fk in keys)
-                    if (boxes.TryGetValue(DatabaseProvider.Prop(fk, "tbl_name"), out var a) && boxes.TryGetValue(DatabaseProvider.Prop(fk, "ref_table"), out var b))
+                    if (boxes.TryGetValue(DatabaseProvider.Prop(fk, "tbl_name"), out a) && boxes.TryGetValue(DatabaseProvider.Prop(fk, "ref_table"), out b))
                         e.Graphics.DrawLine(Pens.Black, Center(a), Center(b));
             };
             tables.ItemCheck += (s, e) => {
@@ -56,7 +57,10 @@ namespace Cymevio.Database.Logic.Win
             };
         }
 
-        private static Point Center(Control c) => new Point(c.Left + c.Width / 2, c.Top + c.Height / 2);
+        private static Point Center(Control c)
+        {
+            return new Point(c.Left + c.Width / 2, c.Top + c.Height / 2);
+        }
 
         public override void InitEditor(DatabaseProvider provider, Form parentForm, IFrameworkServiceProvider ifsp, object hint)
         {
@@ -92,7 +96,8 @@ namespace Cymevio.Database.Logic.Win
         // Shows a table's box at a place of the diagram (a free one when null), or takes it away.
         private void Show(string table, bool show, Point? at)
         {
-            if (boxes.TryGetValue(table, out var box))
+            Label box;
+            if (boxes.TryGetValue(table, out box))
             {
                 boxes.Remove(table);
                 canvas.Controls.Remove(box);

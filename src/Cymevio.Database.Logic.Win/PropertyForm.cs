@@ -10,15 +10,22 @@ namespace Cymevio.Database.Logic.Win
     // Read-only property grid of an object (a DbObject shows its Properties when it has them).
     public class PropertyForm : BaseDialog
     {
-        private readonly PropertyGrid grid = new() { ToolbarVisible = false };
+        private readonly PropertyGrid grid = new PropertyGrid() { ToolbarVisible = false };
 
-        public PropertyForm() : base("Properties", false) => Fill(grid);
+        public PropertyForm() : base("Properties", false)
+        {
+            Fill(grid);
+        }
 
-        public void SetTitle(string title) => Text = title;
+        public void SetTitle(string title)
+        {
+            Text = title;
+        }
 
         public void SetObject(object obj)
         {
-            if (obj is DbObject d && d.Properties != null) obj = d.Properties;
+            DbObject d = obj as DbObject;
+            if (d != null && d.Properties != null) obj = d.Properties;
             grid.SelectedObject = obj == null ? null : new ReadOnlyView(obj);
         }
 
@@ -26,12 +33,26 @@ namespace Cymevio.Database.Logic.Win
         private sealed class ReadOnlyView : CustomTypeDescriptor
         {
             private readonly object o;
-            public ReadOnlyView(object o) => this.o = o;
-            public override string GetClassName() => TypeDescriptor.GetClassName(o);
-            public override PropertyDescriptorCollection GetProperties() => GetProperties(null);
-            public override PropertyDescriptorCollection GetProperties(Attribute[] a) =>
-                new(TypeDescriptor.GetProperties(o, a).Cast<PropertyDescriptor>().Select(p => (PropertyDescriptor)new Ro(p, o)).ToArray());
-            public override object GetPropertyOwner(PropertyDescriptor pd) => this;
+            public ReadOnlyView(object o)
+            {
+                this.o = o;
+            }
+            public override string GetClassName()
+            {
+                return TypeDescriptor.GetClassName(o);
+            }
+            public override PropertyDescriptorCollection GetProperties()
+            {
+                return GetProperties(null);
+            }
+            public override PropertyDescriptorCollection GetProperties(Attribute[] a)
+            {
+                return new PropertyDescriptorCollection(TypeDescriptor.GetProperties(o, a).Cast<PropertyDescriptor>().Select(p => (PropertyDescriptor)new Ro(p, o)).ToArray());
+            }
+            public override object GetPropertyOwner(PropertyDescriptor pd)
+            {
+                return this;
+            }
         }
 
         private sealed class Ro : PropertyDescriptor
@@ -39,14 +60,32 @@ namespace Cymevio.Database.Logic.Win
             private readonly PropertyDescriptor p;
             private readonly object o;
             public Ro(PropertyDescriptor p, object o) : base(p) { this.p = p; this.o = o; }
-            public override bool IsReadOnly => true;
-            public override Type ComponentType => p.ComponentType;
-            public override Type PropertyType => p.PropertyType;
-            public override object GetValue(object c) => p.GetValue(o);
+            public override bool IsReadOnly
+            {
+                get { return true; }
+            }
+            public override Type ComponentType
+            {
+                get { return p.ComponentType; }
+            }
+            public override Type PropertyType
+            {
+                get { return p.PropertyType; }
+            }
+            public override object GetValue(object c)
+            {
+                return p.GetValue(o);
+            }
             public override void SetValue(object c, object v) { }
-            public override bool CanResetValue(object c) => false;
+            public override bool CanResetValue(object c)
+            {
+                return false;
+            }
             public override void ResetValue(object c) { }
-            public override bool ShouldSerializeValue(object c) => false;
+            public override bool ShouldSerializeValue(object c)
+            {
+                return false;
+            }
         }
     }
 }

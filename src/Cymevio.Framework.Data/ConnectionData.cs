@@ -10,7 +10,10 @@ namespace Cymevio.Framework.Data
     {
         private Image image;
 
-        public override ProjectItemType ItemType => ProjectItemType.Connection;
+        public override ProjectItemType ItemType
+        {
+            get { return ProjectItemType.Connection; }
+        }
         public string ConnectionName { get; set; } = "";
         public string ConnectionString { get; set; } = "";
         public string DatabaseFile { get; set; } = "";
@@ -23,11 +26,15 @@ namespace Cymevio.Framework.Data
         public string HostName { get; set; } = "";
         [XmlIgnore] public DatabaseProvider Provider { get; set; }
         [XmlIgnore] public bool IsConnected { get; set; }
-        [XmlIgnore] public Image Image { get => image ?? Resources.connect16; set => image = value; }
+        [XmlIgnore] public Image Image
+        {
+            get { return image ?? Resources.connect16; }
+            set { image = value; }
+        }
 
         public string GetConnectionName(object hostInfo)
         {
-            string host = hostInfo?.ToString();
+            string host = hostInfo == null ? null : hostInfo.ToString();
             return string.IsNullOrEmpty(host) ? ConnectionName : ConnectionName + " (" + host + ")";
         }
     }

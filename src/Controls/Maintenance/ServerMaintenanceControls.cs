@@ -40,7 +40,10 @@ namespace Cymevio.Database.Main.Controls.Maintenance
         public MySqlControl() : base("CHECK", "OPTIMIZE", "ANALYZE", "REPAIR") { }
 
         // Each answers with rows of Table, Op, Msg_type and Msg_text.
-        protected override DataTable Run(string command, DbTable table) => provider.ExecuteQuery(command + " TABLE " + provider.Quote(table.Name));
+        protected override DataTable Run(string command, DbTable table)
+        {
+            return provider.ExecuteQuery(command + " TABLE " + provider.Quote(table.Name));
+        }
     }
 
     public class PostgreControl : TableMaintenanceControl
