@@ -693,6 +693,7 @@ namespace Cymevio.Database.Main
                 switch (Program.Connection.Provider.ProviderType)
                 {
                     case ProviderType.MySqlMono:
+                    case ProviderType.MariaDb:
                         ifc = new MySQLServerInfoControl();
                         break;
                    
@@ -833,9 +834,9 @@ namespace Cymevio.Database.Main
 
         public void Maintenance(WorkbenchManager editorManager, Form parent)
         {
-            // Maintenance views exist only for these three providers. For any other provider
+            // Maintenance views exist only for MySQL/MariaDB, SQLite and PostgreSQL. For any other provider
             // nothing happens and the user gets no message.
-            if (Program.Connection.Provider.ProviderType == ProviderType.MySqlMono)
+            if (Program.Connection.Provider.ProviderType == ProviderType.MySqlMono || Program.Connection.Provider.ProviderType == ProviderType.MariaDb)
             {
                 editorManager.CreateEditor(typeof(MySqlControl), parent, Resources.Toolbox1, "Maintenance", Resources.Maintenance, false, null);
             }

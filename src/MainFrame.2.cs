@@ -346,7 +346,12 @@ namespace Cymevio.Database.Main
 
     public void EditConnection(Control parent, ConnectionData condata)
     {
-      conManager.EditConnection(parent, condata, ApplicationManager.Providers);      
+      if (!conManager.EditConnection(parent, condata, ApplicationManager.Providers))
+      {
+        return;
+      }
+      projectControl.ConnectionEdited(condata);
+      ProjectCurrent.IsChanged = true;
     }
 
     public void RemoveConnection(ConnectionData condata) {

@@ -113,12 +113,19 @@ namespace DatabaseManager.Tests
                 Assert.Equal(DockStyle.Left, AppTestUtil.Get<Control>(frame, "dockSiteRight").Dock);
                 Assert.Equal(eStyle.Office2007Black, StyleManager.Style);
 
+                // The dialog shows the style in use, picked on the ribbon after the settings were saved; it has no Editor page.
+                AppTestUtil.Click(AppTestUtil.Get<BaseItem>(frame, "buttonItem62"));
+                object style = null, pages = null;
                 AppTestUtil.Modal(() => AppTestUtil.Call(frame, "miOptions_Click", null, EventArgs.Empty), f =>
                 {
+                    style = ((ComboBox)f.Controls.Find("AppStyle", true)[0]).SelectedItem;
+                    pages = string.Join("|", TestUtil.Find<TabPage>(f).Select(p => p.Text));
                     Set(f, "SqlPagingCount", 9);
                     AppTestUtil.Press(f, "Cancel");
                 });
                 Assert.Equal(7, g.SqlPagingCount);
+                Assert.Equal("Windows7Blue", style);
+                Assert.Equal("SQL export|Package export", pages);
             }
             finally { frame.Dispose(); }
         });

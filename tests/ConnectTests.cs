@@ -261,6 +261,9 @@ namespace DatabaseManager.Tests
                 Assert.Equal(new[] { "city", "person", "zoo" }, tables.Nodes.Select(n => n.Text));
 
                 var person = tables.Nodes[1];
+                Assert.Same(U.F(frame.serverControl, "cmsTable"), person.ContextMenu);
+                Assert.Equal(eNodeExpandVisibility.Visible, person.ExpandVisibility);
+                Assert.Contains(person.Nodes, n => n.Text == "Columns");
                 U.Menu(frame, person, "copyToolStripMenuItem_Click");
                 Assert.Equal("person", Clipboard.GetText());
                 object shown = null;

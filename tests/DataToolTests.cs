@@ -146,8 +146,10 @@ namespace DatabaseManager.Tests
             try
             {
                 var b = D.Open<BulkEditControl>(frame, "btnReplace_Click");
+                Assert.Contains("Check the tables or columns to search.", TestUtil.Modal(() => D.Press(b, "Find")).Single());
                 var table = TestUtil.Find<ComboBox>(b).First();
                 table.SelectedItem = table.Items.Cast<DbTable>().First(t => t.Name == "c");
+                Assert.Contains("Check the tables or columns to search.", TestUtil.Modal(() => D.Press(b, "Find")).Single());
                 var cols = TestUtil.Find<CheckedListBox>(b).Single();
                 cols.SetItemChecked(cols.Items.IndexOf("note"), true);
                 var boxes = TestUtil.Find<TextBox>(b).ToList();

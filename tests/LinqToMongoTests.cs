@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DatabaseManager.Tests
 {
-    // LINQ to MongoDB scripts against the MongoDB stand-in's database "db" (people: 6 documents, one without n).
+    // LINQ to MongoDB scripts against the MongoDB stand-in's database "my_db" (people: 6 documents, one without n).
     public class LinqToMongoTests : IDisposable
     {
         readonly MongoServer.Server server = new MongoServer.Server(0);
@@ -17,7 +17,7 @@ namespace DatabaseManager.Tests
 
         public LinqToMongoTests()
         {
-            frame = TestUtil.StartMongo(server, "db", "{ insert: 'people', documents: [ { name: 'eve', n: 31 }, { name: 'bob', n: 20 }, { name: 'ann', n: 42.5 },"
+            frame = TestUtil.StartMongo(server, "my_db", "{ insert: 'people', documents: [ { name: 'eve', n: 31 }, { name: 'bob', n: 20 }, { name: 'ann', n: 42.5 },"
                 + " { name: 'dan', n: 7 }, { name: 'cid', n: 25, city: 'x' }, { name: 'fay' } ] }");
         }
 
@@ -36,12 +36,22 @@ namespace DatabaseManager.Tests
             QueryEditorTestUtil.Editor(linq).Text = "from p in people\nwhere p[\"n\"] > 20\norderby p[\"name\"] descending\nselect new { Name = p[\"name\"], N = p[\"n\"] }";
             linq.RunEditor();
 
-            var expected = server.Execute("db", BsonDocument.Parse("{ find: 'people', filter: { n: { $gt: 20 } }, sort: { name: -1 } }"))["cursor"]["firstBatch"].AsBsonArray;
+            var expected = server.Execute("my_db", BsonDocument.Parse("{ find: 'people', filter: { n: { $gt: 20 } }, sort: { name: -1 } }"))["cursor"]["firstBatch"].AsBsonArray;
             Assert.Equal(3, expected.Count);
             Assert.Equal(new[] { "Result (3)", "Messages" }, QueryEditorTestUtil.Pages(linq));
             var rows = QueryEditorTestUtil.Grid(linq).Rows.Cast<DataRow>().ToList();
             Assert.Equal(expected.Select(d => (object)d["name"].AsString), rows.Select(r => r["Name"]));
             Assert.Equal(expected.Select(d => d["n"].ToDouble()), rows.Select(r => Convert.ToDouble(r["N"])));
+
+            // Stored into the project's Scripts, it is listed there (the database's name holds a '_') and opens in the same editor.
+            TableTestUtil.Modal(linq.SaveEditor, f => TableTestUtil.Press(f, "OK"));
+            Assert.EndsWith(".lmoncs", linq.CurrentFile);
+            var tree = TestUtil.Find<DevComponents.AdvTree.AdvTree>(frame.serverControl).First();
+            var scripts = tree.Nodes[0].Nodes[0].Nodes.Cast<DevComponents.AdvTree.Node>().Single(n => n.Text == "my_db").Nodes.Cast<DevComponents.AdvTree.Node>().Single(n => n.Text == "Scripts");
+            QueryEditorTestUtil.Call(frame.serverControl, "RetrieveDBObjectItems", scripts, true);
+            QueryEditorTestUtil.Call(frame.serverControl, "mainTreeView_NodeDoubleClick", tree, new DevComponents.AdvTree.TreeNodeMouseEventArgs(scripts.Nodes.Single()));
+            Assert.Equal(QueryEditorTestUtil.Editor(linq).Text, QueryEditorTestUtil.Editor(QueryEditorTestUtil.Last<LinqToMongoDBControl>(frame)).Text);
+            Assert.Equal(2, TestUtil.Find<LinqToMongoDBControl>(frame).Count());
         }
 
         [Fact]

@@ -115,12 +115,13 @@ namespace DatabaseManager.Tests
         {
             var cm = Manager();
             Assert.Equal("25", cm.listView.Items["people"].SubItems[1].Text);
-            var filter = Get<TextBoxItem>(cm, "tbFilter");
+            // The filter box is laid out at its width; typing in it filters.
+            _ = Get<Bar>(cm, "bar1").Handle;
+            var filter = (ToolStripItem)typeof(BaseItem).GetField("ts", Any).GetValue(Get<TextBoxItem>(cm, "tbFilter"));
+            Assert.Equal(80, filter.Bounds.Width);
             filter.Text = "PEO";
-            TestUtil.Click(cm, "tbFilter_TextChanged");
             Assert.Equal(new[] { "people" }, Texts(cm.listView));
             filter.Text = "";
-            TestUtil.Click(cm, "tbFilter_TextChanged");
 
             // An empty name and a taken one are refused; the dialog stays open for another name.
             Action<Form> name(string n) => f => { TestUtil.Find<TextBox>(f).Single().Text = n; Press(f, "OK"); };

@@ -47,7 +47,7 @@ namespace DatabaseManager.Tests
 
         static readonly Dictionary<string, string> Setup = new Dictionary<string, string> {
             ["sqlite"] = "CREATE TRIGGER t# AFTER INSERT ON a# BEGIN UPDATE a# SET name = 'x' WHERE id = NEW.id; END",
-            ["mysql"] = "CREATE TRIGGER t# BEFORE INSERT ON a# FOR EACH ROW SET NEW.name = 'x'|CREATE PROCEDURE p#() SELECT 1",
+            ["mysql"] = "CREATE TRIGGER t# BEFORE INSERT ON a# FOR EACH ROW SET NEW.name = 'x'|CREATE PROCEDURE p#(IN n INT) SELECT 1",
             ["pg"] = "CREATE FUNCTION f#() RETURNS trigger AS 'BEGIN RETURN NEW; END' LANGUAGE plpgsql|CREATE TRIGGER t# BEFORE INSERT ON a# FOR EACH ROW EXECUTE FUNCTION f#()" +
                 "|CREATE FUNCTION p#() RETURNS int AS 'SELECT 1' LANGUAGE sql" };
 
@@ -236,6 +236,7 @@ namespace DatabaseManager.Tests
             {
                 U.Call(frame, "miProcManager_Click", frame, EventArgs.Empty);
                 var m = U.Manager<ProcedureManagerControl>(frame);
+                Assert.StartsWith(kind == "pg" ? "" : "IN n int", U.Row(m, "p#")[2]);
                 U.Select(m, "p#");
                 U.Click(m, "Run");
                 U.Click(m, "Edit");

@@ -258,8 +258,12 @@ namespace DatabaseManager.Tests
             Assert.Contains(cd, ProjectTestUtil.Current.SubItems);
             t.Select(node);
             Assert.Same(cd, ((PropertyGrid)ProjectTestUtil.Field(pc, "propertyGrid")).SelectedObject);
-            ProjectTestUtil.Answer(() => ProjectTestUtil.Click(pc, "editConnectionToolStripMenuItem_Click"), ProjectTestUtil.Fill("OK", null, "localhost"));
+            t.Frame.SaveProject();
+            ProjectTestUtil.Answer(() => ProjectTestUtil.Click(pc, "editConnectionToolStripMenuItem_Click"), ProjectTestUtil.Fill("OK", "Maria2", "localhost"));
             Assert.Contains("Server=localhost", cd.ConnectionString);
+            Assert.Equal("Maria2", node.Text);
+            Assert.True(ProjectTestUtil.Current.IsChanged);
+            Assert.EndsWith("*", t.Root.Text);
             Assert.Equal(new[] { "Properties" }, ProjectTestUtil.Answer(() => ProjectTestUtil.Click(pc, "viewPropertiesToolStripMenuItem_Click"), ProjectTestUtil.Press("Close")));
             t.Frame.SaveProject();
             ProjectTestUtil.Click(pc, "removeConnectionToolStripMenuItem_Click");

@@ -171,7 +171,7 @@ namespace DatabaseManager.Tests
         }
 
         [Theory]
-        [InlineData(ProviderType.MySqlMono, typeof(MySQLServerInfoControl), "Variables")]
+        [InlineData(ProviderType.MariaDb, typeof(MySQLServerInfoControl), "Variables")]
         [InlineData(ProviderType.PostgreNpg, typeof(PostgreServerInfoForm), "Settings")]
         public void HostInfoShowsVersionSettingsDatabaseSizesAndConnections(ProviderType pt, Type type, string settings)
         {
@@ -202,7 +202,7 @@ namespace DatabaseManager.Tests
         }
 
         [Theory]
-        [InlineData(ProviderType.MySqlMono, "CHECK|OPTIMIZE|ANALYZE|REPAIR", "Table", "Op", "Msg_text")]
+        [InlineData(ProviderType.MariaDb, "CHECK|OPTIMIZE|ANALYZE|REPAIR", "Table", "Op", "Msg_text")]
         [InlineData(ProviderType.PostgreNpg, "VACUUM|ANALYZE|REINDEX", "table", "command", "message")]
         public void MaintenanceRunsEachCommandOnTheCheckedTablesAndShowsTheAnswer(ProviderType pt, string commands, string table, string op, string message)
         {

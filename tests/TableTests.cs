@@ -206,6 +206,7 @@ namespace DatabaseManager.Tests
             var t = TableTestUtil.Start();
             try
             {
+                TableTestUtil.Sql("CREATE VIEW v AS SELECT name FROM customers");
                 var item = TableTestUtil.Select(t, "customers");
                 TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnEdit_Click"), f => {
                     var g = TestUtil.Find<DataGridView>(f).First();
@@ -221,6 +222,7 @@ namespace DatabaseManager.Tests
                 Assert.Equal("Rome", TableTestUtil.Sql("SELECT town FROM clients WHERE name = 'Bob'"));
                 Assert.Equal(0L, TableTestUtil.Sql("SELECT score FROM clients WHERE id = 1"));
                 Assert.Equal("ix_name", TableTestUtil.Sql("SELECT name FROM sqlite_master WHERE type = 'index' AND tbl_name = 'clients'"));
+                Assert.Equal(3L, TableTestUtil.Sql("SELECT COUNT(*) FROM v"));
 
                 TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnEdit_Click"), f => {
                     TestUtil.Find<DataGridView>(f).First().Rows.RemoveAt(2);

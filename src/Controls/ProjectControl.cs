@@ -635,6 +635,21 @@ namespace Cymevio.Database.Main.Controls
         }
 
         /// <summary>
+        /// Shows the edited connection's name on its node and marks the project changed.
+        /// </summary>
+        public void ConnectionEdited(ConnectionData data)
+        {
+            foreach (Node node in connNode.Nodes)
+            {
+                if (node.Tag == data)
+                {
+                    node.Text = data.IsConnected ? data.ConnectionName + connected : data.ConnectionName;
+                }
+            }
+            ProjectStatusChanged();
+        }
+
+        /// <summary>
         /// This overload adds the connection in three places: the tree, the project's SubItems and
         /// the service's current project Connections. The three must be kept in step when a
         /// connection is removed.

@@ -691,42 +691,48 @@ namespace Cymevio.Database.Main.Controls
 
                 foreach (DbObject dbobj in dbobjs)
                 {
-                    Node node = new Node(dbobj.Name);
-                    node.Tag = dbobj;
-                    node.Name = dbobj.Name;
-                    node.Text = dbobj.DisplayText;
-                    node.Image = dbobj.Image;
-                    if (dbobj is DbTable)
-                    {
-                        node.ContextMenu = cmsTable;
-                    }
-                    else
-                    {
-                        node.ContextMenu = cmsCommon;
-                    }
-                    // The expand arrow is shown only when the object reports child items. Leaf
-                    // objects therefore never trigger BeforeExpand.
-                    node.ExpandVisibility = dbobj.HasChildItems ? eNodeExpandVisibility.Visible : eNodeExpandVisibility.Hidden;
-                    treenode.Nodes.Add(node);
-
-                    // Sub-items are added one level deep without any further recursion. Their own
-                    // children load when they are expanded.
-                    foreach (DbObject dchildbobj in dbobj.SubItems)
-                    {
-                        Node childnode = new Node(dchildbobj.Name);
-                        childnode.Name = dchildbobj.Name;
-                        childnode.ImageIndex = 4;
-                        childnode.ImageIndex = 4;
-                        childnode.Tag = dchildbobj;
-                        childnode.ContextMenu = cmsCommon;
-                        childnode.ExpandVisibility = eNodeExpandVisibility.Visible;
-                        node.Nodes.Add(childnode);
-
-                    }
-
+                    treenode.Nodes.Add(CreateNode(dbobj));
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Creates the tree node of a database object, with its sub-items one level deep.
+        /// </summary>
+        private Node CreateNode(DbObject dbobj)
+        {
+            Node node = new Node(dbobj.Name);
+            node.Tag = dbobj;
+            node.Name = dbobj.Name;
+            node.Text = dbobj.DisplayText;
+            node.Image = dbobj.Image;
+            if (dbobj is DbTable)
+            {
+                node.ContextMenu = cmsTable;
+            }
+            else
+            {
+                node.ContextMenu = cmsCommon;
+            }
+            // The expand arrow is shown only when the object reports child items. Leaf
+            // objects therefore never trigger BeforeExpand.
+            node.ExpandVisibility = dbobj.HasChildItems ? eNodeExpandVisibility.Visible : eNodeExpandVisibility.Hidden;
+
+            // Sub-items are added one level deep without any further recursion. Their own
+            // children load when they are expanded.
+            foreach (DbObject dchildbobj in dbobj.SubItems)
+            {
+                Node childnode = new Node(dchildbobj.Name);
+                childnode.Name = dchildbobj.Name;
+                childnode.ImageIndex = 4;
+                childnode.ImageIndex = 4;
+                childnode.Tag = dchildbobj;
+                childnode.ContextMenu = cmsCommon;
+                childnode.ExpandVisibility = eNodeExpandVisibility.Visible;
+                node.Nodes.Add(childnode);
+            }
+            return node;
         }
 
         /// <summary>
@@ -788,6 +794,11 @@ namespace Cymevio.Database.Main.Controls
                 parentNode.Nodes.Clear();
                 foreach (DbObject obj in objs)
                 {
+                    if (folderData.DbObjectType != DbObjectType.ProjectFolder)
+                    {
+                        parentNode.Nodes.Add(CreateNode(obj));
+                        continue;
+                    }
                     Node node = new Node();
                     node.Name = obj.Name;
                     node.Text = obj.Name;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cymevio.Database.Provider;
 using Cymevio.Database.Provider.Data;
+using Cymevio.Database.Provider.SQLite;
 using Cymevio.Framework.Services;
 
 namespace Cymevio.Database.Core.Database.Table
@@ -63,8 +64,8 @@ namespace Cymevio.Database.Core.Database.Table
         }
 
         // Columns keep their database name in OldName; a column without one is new, a database column missing is dropped.
-        // Where the provider cannot alter columns (SQLite), the table is rebuilt under its old column names and its rows
-        // copied over; its indexes and triggers are made again, then columns and table are renamed.
+        // Where the provider cannot alter columns (SQLite), the provider rebuilds the table under its old column names with its
+        // rows copied over and its indexes and triggers made again; then columns and table are renamed.
         public bool AlterTable(DbTable table, string newName, List<ColumnDef> columns)
         {
             var old = provider.GetColumnDefs(table.Name);
@@ -79,16 +80,16 @@ namespace Cymevio.Database.Core.Database.Table
             var sql = new List<string>();
             if (!provider.SupportAlterColumn && (dropped.Count > 0 || changed.Count > 0 || keyChanged || added.Any(c => !c.Nullable && c.Default.Length == 0)))
             {
-                var extras = new[] { DbObjectType.Index, DbObjectType.Trigger }.SelectMany(t => provider.GetDbObjects(new DbObjectCategory("", t, null), table)).ToList();
-                string tmp = table.Name + "_rebuild", from = string.Join(", ", kept.Select(c => Q(c.OldName)));
-                sql.Add(CreateSql(tmp, columns.Select(c => c.OldName == null ? c : c.As(c.OldName)).ToList()));
-                sql.Add("INSERT INTO " + Q(tmp) + " (" + from + ") SELECT " + from + " FROM " + Q(table.Name));
-                sql.Add("DROP TABLE " + Q(table.Name));
-                sql.Add("ALTER TABLE " + Q(tmp) + " RENAME TO " + Q(table.Name));
-                if (!Run(sql.ToArray()))
+                string from = string.Join(", ", kept.Select(c => Q(c.OldName)));
+                try
+                {
+                    ((SQLiteProvider)provider).Rebuild(table.Name, CreateSql(table.Name + "_rebuild", columns.Select(c => c.OldName == null ? c : c.As(c.OldName)).ToList()), from);
+                }
+                catch (Exception ex)
+                {
+                    ims.ShowErrorDialog(ex);
                     return false;
-                foreach (var o in extras)
-                    try { provider.ExecuteCommand(Convert.ToString(o.Properties.Data["definition"])); } catch (Exception) { }
+                }
                 sql = renames;
             }
             else

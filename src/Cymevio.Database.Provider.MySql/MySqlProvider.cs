@@ -86,8 +86,10 @@ namespace Cymevio.Database.Provider.MySql
         {
             get
             {
-                return "SELECT ROUTINE_NAME AS name, ROUTINE_TYPE AS type, CREATED AS created, LAST_ALTERED AS altered, DEFINER AS definer " +
-                    "FROM information_schema.ROUTINES WHERE ROUTINE_SCHEMA = DATABASE() ORDER BY ROUTINE_NAME";
+                return "SELECT ROUTINE_NAME AS name, ROUTINE_TYPE AS type, CREATED AS created, LAST_ALTERED AS altered, DEFINER AS definer, " +
+                    "(SELECT GROUP_CONCAT(CONCAT_WS(' ', p.PARAMETER_MODE, p.PARAMETER_NAME, p.DTD_IDENTIFIER) ORDER BY p.ORDINAL_POSITION SEPARATOR ', ') " +
+                    "FROM information_schema.PARAMETERS p WHERE p.SPECIFIC_SCHEMA = r.ROUTINE_SCHEMA AND p.SPECIFIC_NAME = r.SPECIFIC_NAME AND p.ORDINAL_POSITION > 0) AS arguments " +
+                    "FROM information_schema.ROUTINES r WHERE ROUTINE_SCHEMA = DATABASE() ORDER BY ROUTINE_NAME";
             }
         }
         protected override string TriggersSql

@@ -154,22 +154,37 @@ namespace Cymevio.Database.Provider.SQLite
             return parts;
         }
 
-        // Indexes and triggers are made again; foreign keys are not checked and views not renamed while the table is replaced.
+        // The table is made again from its CREATE TABLE parts as change leaves them, with all its columns.
         private void Rebuild(string table, Action<List<string>> change)
         {
+            string sql = Convert.ToString(ExecuteScalar("SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @p0", table));
+            int a = sql.IndexOf('('), b = sql.LastIndexOf(')');
+            var parts = Split(sql.Substring(a + 1, b - a - 1));
+            change(parts);
+            Rebuild(table, "CREATE TABLE " + Quote(table + "_rebuild") + " (" + string.Join(",", parts) + ")" + sql.Substring(b + 1), "*");
+        }
+
+        // Replaces the table by the one create makes under the name table + "_rebuild", into which the columns cols ("*": all)
+        // are copied. Its indexes and triggers are made again, where they still can be; foreign keys are not checked and views
+        // not renamed while the table is replaced.
+        public void Rebuild(string table, string create, string cols)
+        {
             Run(c => {
-                string sql = Convert.ToString(ExecuteScalar("SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @p0", table));
-                int a = sql.IndexOf('('), b = sql.LastIndexOf(')');
-                var parts = Split(sql.Substring(a + 1, b - a - 1));
-                change(parts);
                 string tmp = Quote(table + "_rebuild");
-                var steps = new List<string> { "CREATE TABLE " + tmp + " (" + string.Join(",", parts) + ")" + sql.Substring(b + 1),
-                    "INSERT INTO " + tmp + " SELECT * FROM " + Quote(table), "DROP TABLE " + Quote(table), "ALTER TABLE " + tmp + " RENAME TO " + Quote(table) };
-                steps.AddRange(ExecuteQuery("SELECT sql FROM sqlite_master WHERE tbl_name = @p0 AND type IN ('index', 'trigger') AND sql IS NOT NULL", table).Rows.Cast<DataRow>().Select(r => Convert.ToString(r[0])));
+                var steps = new List<string> { create, "INSERT INTO " + tmp + (cols == "*" ? "" : " (" + cols + ")") + " SELECT " + cols + " FROM " + Quote(table),
+                    "DROP TABLE " + Quote(table), "ALTER TABLE " + tmp + " RENAME TO " + Quote(table) };
+                var extras = ExecuteQuery("SELECT sql FROM sqlite_master WHERE tbl_name = @p0 AND type IN ('index', 'trigger') AND sql IS NOT NULL", table).Rows.Cast<DataRow>().Select(r => Convert.ToString(r[0])).ToList();
                 object fk = ExecuteScalar("PRAGMA foreign_keys");
                 ExecuteCommand("PRAGMA foreign_keys = OFF");
                 ExecuteCommand("PRAGMA legacy_alter_table = ON");
-                try { ExecuteBatch(steps); }
+                try
+                {
+                    ExecuteBatch(steps);
+                    foreach (string extra in extras)
+                    {
+                        try { ExecuteCommand(extra); } catch (SqliteException) { }
+                    }
+                }
                 finally { ExecuteCommand("PRAGMA legacy_alter_table = OFF"); ExecuteCommand("PRAGMA foreign_keys = " + fk); }
                 return 0;
             });

@@ -17,6 +17,11 @@ namespace Cymevio.Database.Query.Editor
             get { return ".cs"; }
         }
 
+        protected override string ProjectExt
+        {
+            get { return ".ldscs"; }
+        }
+
         protected override string Execute(string script)
         {
             var frame = (MainFrame)parentForm;
@@ -37,6 +42,11 @@ namespace Cymevio.Database.Query.Editor
         {
             get { return ".csLMonscript"; }
         }
+
+        protected override string ProjectExt
+        {
+            get { return ".lmoncs"; }
+        }
     }
 
     // No Entity Framework provider can be had for the databases served here: scripts edit and save, but do not run.
@@ -50,6 +60,11 @@ namespace Cymevio.Database.Query.Editor
         protected override string FileExt
         {
             get { return ".csLEFscript"; }
+        }
+
+        protected override string ProjectExt
+        {
+            get { return ".lefcs"; }
         }
 
         protected override string Execute(string script)

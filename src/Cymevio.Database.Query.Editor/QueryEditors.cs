@@ -32,6 +32,12 @@ namespace Cymevio.Database.Query.Editor
             get { return ".sql"; }
         }
 
+        // The extension under which the project stores the script; the project reads LINQ scripts by their own.
+        protected virtual string ProjectExt
+        {
+            get { return FileExt; }
+        }
+
         public override void Init(Form parent, DatabaseProvider provider, DockContainerItem docItem, IFrameworkServiceProvider ifsp, string filePath, string content)
         {
             base.Init(parent, provider, docItem, ifsp, filePath, content);
@@ -137,7 +143,7 @@ namespace Cymevio.Database.Query.Editor
             }
             if (dir.Length == 0 || dir.StartsWith(".."))
             {
-                string name = dir.Length == 0 ? Path.GetFileNameWithoutExtension(CurrentFile) + FileExt : file;
+                string name = dir.Length == 0 ? Path.GetFileNameWithoutExtension(CurrentFile) + ProjectExt : file;
                 using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(editor.Text)))
                 {
                     file = ifsp.GetService<IFileSystem>().Save(ModuleName ?? "Scripts", name, filter, ms).Replace('\\', '/');

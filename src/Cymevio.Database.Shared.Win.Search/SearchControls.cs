@@ -232,6 +232,11 @@ namespace Cymevio.Database.Shared.Win.Search
 
         private void Find()
         {
+            if (Table == null || Cols.Count == 0)
+            {
+                ims.ShowWarningDialog("Check the tables or columns to search.");
+                return;
+            }
             rows = Find(Table, "*", Cols, Like(valueBox.Text, modeBox.SelectedIndex));
             resultGrid.DataSource = rows;
         }

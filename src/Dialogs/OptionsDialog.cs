@@ -24,16 +24,18 @@ namespace Cymevio.Database.Main.Dialogs
             Num("Tables to load schema", nameof(GeneralSettings.NumberOfTablesToLoadSchema));
             Bind("Template folder", nameof(GeneralSettings.TemplateFolder), new TextBox());
             Bind("Code template folder", nameof(GeneralSettings.CodeTemplateFolder), new TextBox());
-            Bind("Application style", nameof(GeneralSettings.AppStyle), Choice(Enum.GetNames(typeof(eStyle))));
+            ComboBox style = Choice(Enum.GetNames(typeof(eStyle)));
+            Bind("Application style", nameof(GeneralSettings.AppStyle), style);
+            style.SelectedItem = StyleManager.Style.ToString();
             Bind("Explorer side", nameof(GeneralSettings.DockStyle), Choice("Left", "Right"));
             Num("Explorer width", nameof(GeneralSettings.ExplorerWidth));
             Num("Data view dock width", nameof(GeneralSettings.SuperDataViewDockWidth));
             Bind("Update address", nameof(GeneralSettings.UpdateUrl), new TextBox());
             Bind("SMTP host", nameof(GeneralSettings.SmtpHost), new TextBox());
             Num("SMTP port", nameof(GeneralSettings.SmtpPort));
-            copies = new[] { Clone(app.EditorSettings), Clone(app.SqlExportSettings), Clone(app.PackageExportSettings) };
+            copies = new[] { Clone(app.SqlExportSettings), Clone(app.PackageExportSettings) };
             var tabs = Fill(new TabControl());
-            string[] titles = { "Editor", "SQL export", "Package export" };
+            string[] titles = { "SQL export", "Package export" };
             for (int i = 0; i < copies.Length; i++)
             {
                 var page = new TabPage(titles[i]);
@@ -87,7 +89,7 @@ namespace Cymevio.Database.Main.Dialogs
                 string text = n != null ? ((int)n.Value).ToString() : c.Text;
                 p.SetValue(g, p.PropertyType.IsEnum ? Enum.Parse(p.PropertyType, text) : Convert.ChangeType(text, p.PropertyType));
             }
-            object[] live = { app.EditorSettings, app.SqlExportSettings, app.PackageExportSettings };
+            object[] live = { app.SqlExportSettings, app.PackageExportSettings };
             for (int i = 0; i < live.Length; i++)
                 foreach (var p in live[i].GetType().GetProperties())
                     if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0) p.SetValue(live[i], p.GetValue(copies[i]));

@@ -139,17 +139,12 @@ namespace Cymevio.Database.Main.Logic
                         // Drops the folder part of the entry path, keeping the text after the
                         // first '/'.
                         string fileNameExt = item.Substring(item.IndexOf('/') + 1);
-                        int ind = fileNameExt.IndexOf('_');
-                        // Entries without the '_' separator were not written by StoreFile and are
-                        // skipped.
-                        if (ind == -1) continue;
-
-                        string fullName = FileUtility.RemoveInvalidChars(fileNameExt.Substring(0, ind));
-                        string visibleName = fileNameExt.Substring(fileNameExt.IndexOf('_') + 1);
-                        // Only files whose prefix matches the current connection and database are
-                        // listed; the visible name is everything after the first '_'.
-                        if (fullName.Equals(uniqueName))
+                        string prefix = uniqueName + "_";
+                        // Only files that StoreFile wrote for the current connection and database
+                        // start with its prefix; the visible name is what follows the prefix.
+                        if (fileNameExt.StartsWith(prefix, StringComparison.Ordinal))
                         {
+                            string visibleName = fileNameExt.Substring(prefix.Length);
                             DbObject dbo = new DbObject();
                             dbo.Image = dbon.Image;
                             dbo.Name = visibleName;
@@ -218,13 +213,11 @@ namespace Cymevio.Database.Main.Logic
                     try
                     {
                         string fileNameExt = item.Substring(item.IndexOf('/') + 1);
-                        // An entry without '_' makes Substring throw, and the catch below skips
-                        // it.
-                        var fullName = FileUtility.RemoveInvalidChars(fileNameExt.Substring(0, fileNameExt.IndexOf('_')));
-                        var visibleName = fileNameExt.Substring(fileNameExt.IndexOf('_') + 1);
-                        if (fullName.Equals(uniqueName))
+                        // As above: the prefix StoreFile writes, then the visible name.
+                        string prefix = uniqueName + "_";
+                        if (fileNameExt.StartsWith(prefix, StringComparison.Ordinal))
                         {
-                            nameList.Add(visibleName);
+                            nameList.Add(fileNameExt.Substring(prefix.Length));
                         }
                     }
                     catch (Exception)
