@@ -538,12 +538,14 @@ namespace Cymevio.Database.Main
     }
 
     /// <summary>
-    /// Open editors are closed because they were built against the previous database.
+    /// Open editors are closed because they were built against the previous database, and the
+    /// project files listed for it are forgotten.
     /// </summary>
     public void ChangeDatabase(string dbName)    
     {      
       Program.Connection.Provider.ChangeDatabase(dbName);
       workbenchManager.CloseAllItemsOnDatabaseChange();
+      projectManager.CleanFiles();
       SetDatabaseStatus(dbName);
     }
 

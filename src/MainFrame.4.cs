@@ -364,13 +364,19 @@ namespace Cymevio.Database.Main
                 {
                     var bitem = item.Control;
                     // BeginInvoke defers the focus until the Enter event has finished. The control
-                    // must have at least one child, or Controls[0] throws.
+                    // must have at least one child, or Controls[0] throws. Focus that has left the
+                    // control in the meantime is not pulled back, or two such controls would pull it
+                    // back and forth for ever.
                     EventHandler retFocusHandler = (sender2, e2) => item2.BeginInvoke(new Action<UserControl>(p =>
                                                               {
-                                                                  p.Controls[0].Focus();
+                                                                  if (p.ContainsFocus)
+                                                                  {
+                                                                      p.Controls[0].Focus();
+                                                                  }
                                                               }), item2);
 
-                    // A new handler is added on every tab change to this tab.
+                    // A new handler is added on every tab change to this tab; each queues one more
+                    // focus call on Enter.
                     bitem.Enter += retFocusHandler;
                     item2.SelectFirstItem();
                 }

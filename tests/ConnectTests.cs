@@ -99,6 +99,19 @@ namespace DatabaseManager.Tests
 
         public static void Connect(MainFrame frame, ConnectionData cd) => Run(frame, () => frame.Connect(cd));
 
+        // Whether focus comes to rest once the queued events have run. Focus pulled back and forth for ever keeps DoEvents from
+        // returning: the thousandth entry into a control ends it with an exception.
+        public static bool Settles(MainFrame frame)
+        {
+            int entered = 0;
+            EventHandler count = delegate { if (++entered > 1000) throw new InvalidOperationException("Focus moves without end."); };
+            var controls = TestUtil.Find<Control>(frame).ToList();
+            foreach (Control c in controls) c.Enter += count;
+            for (int i = 0; i < 200; i++) Application.DoEvents();
+            foreach (Control c in controls) c.Enter -= count;
+            return entered <= 1000;
+        }
+
         public static AdvTree Tree(MainFrame frame) => (AdvTree)F(frame.serverControl, "mainTreeView");
         public static Node Find(MainFrame frame, params string[] path)
         {
@@ -151,6 +164,14 @@ namespace DatabaseManager.Tests
                 Assert.Equal("Local Connected:", projectTree.Nodes[0].Nodes[0].Nodes[0].Text.Trim());
                 Assert.True(U.Enabled(frame, "btnTables") && U.Enabled(frame, "miMaintenance") && U.Enabled(frame, "btnViews"));
                 Assert.False(U.Enabled(frame, "btnProcedures"));
+
+                // The explorer's Project tab, its Server tab, then the [+] of Scripts: focus settles and is not pulled back and forth.
+                var explorer = (DevComponents.DotNetBar.Bar)U.F(frame, "bar3");
+                explorer.SelectedDockTab = 1;
+                explorer.SelectedDockTab = 0;
+                U.Tree(frame).Focus();
+                U.Find(frame, host.Text, "Databases", "main", "Scripts").Expand();
+                Assert.True(U.Settles(frame));
             }
             finally { U.Stop(frame); }
         }
@@ -287,8 +308,19 @@ namespace DatabaseManager.Tests
                 var databases = U.Find(frame, U.Tree(frame).Nodes[0].Text, "Databases");
                 U.Click(frame, "miViewManager_Click");
                 Assert.True(U.Tab(frame, "Views"));
+                frame.StoreFileToProject("Scripts", "a.sql", new MemoryStream(new byte[] { 65 }));
+                var scripts = databases.Nodes.First(n => n.Text == "dmtest").Nodes.First(n => n.Text == "Scripts");
+                scripts.Expand();
+                var stale = scripts.Nodes.Single(n => n.Text == "a.sql");
                 var other = databases.Nodes.First(n => n.Text == "sys");
                 U.DoubleClick(frame, other);
+                // The project lists the new database's files alone; one of the old database's is not found and opens nothing.
+                var otherScripts = other.Nodes.First(n => n.Text == "Scripts");
+                otherScripts.Expand();
+                Assert.Empty(otherScripts.Nodes);
+                var errors = new List<string>();
+                U.Run(frame, () => U.Call(frame.serverControl, "mainTreeView_NodeDoubleClick", U.Tree(frame), new TreeNodeMouseEventArgs(stale)), f => errors.Add(f.Text), () => true);
+                Assert.Single(errors);
                 Assert.Equal("sys", Program.Connection.Provider.CurrentDatabaseName);
                 Assert.Same(other, frame.serverControl.CurrentTreeNode);
                 Assert.Empty(databases.Nodes.First(n => n.Text == "dmtest").Nodes);

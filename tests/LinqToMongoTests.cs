@@ -52,6 +52,19 @@ namespace DatabaseManager.Tests
             QueryEditorTestUtil.Call(frame.serverControl, "mainTreeView_NodeDoubleClick", tree, new DevComponents.AdvTree.TreeNodeMouseEventArgs(scripts.Nodes.Single()));
             Assert.Equal(QueryEditorTestUtil.Editor(linq).Text, QueryEditorTestUtil.Editor(QueryEditorTestUtil.Last<LinqToMongoDBControl>(frame)).Text);
             Assert.Equal(2, TestUtil.Find<LinqToMongoDBControl>(frame).Count());
+
+            // Saved to disk, the file dialog proposes the editor's own extension, the one that the editors open.
+            TestUtil.Modal(() => QueryEditorTestUtil.Call(linq, "Save", true), f => {
+                TableTestUtil.Press(f, "Browse...");
+                TableTestUtil.Press(f, "OK");
+            }, f => {
+                var name = TestUtil.Find<System.Windows.Forms.ComboBox>(f).Single(c => c.Text.StartsWith("LINQtoMongoDB"));
+                name.Text = Path.Combine(Path.GetTempPath(), name.Text);
+                TableTestUtil.Press(f, "Save");
+            });
+            Assert.Matches("^LINQtoMongoDB\\d+\\.csLMonscript$", Path.GetFileName(linq.CurrentFile));
+            Assert.Equal(QueryEditorTestUtil.Editor(linq).Text, File.ReadAllText(linq.CurrentFile));
+            File.Delete(linq.CurrentFile);
         }
 
         [Fact]

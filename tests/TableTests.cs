@@ -207,6 +207,8 @@ namespace DatabaseManager.Tests
             try
             {
                 TableTestUtil.Sql("CREATE VIEW v AS SELECT name FROM customers");
+                TableTestUtil.Sql("CREATE TABLE cities (name TEXT PRIMARY KEY)");
+                Program.Connection.Provider.AddForeignKey("fk_city", "customers", new[] { "city" }, "cities", new[] { "name" });
                 var item = TableTestUtil.Select(t, "customers");
                 TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnEdit_Click"), f => {
                     var g = TestUtil.Find<DataGridView>(f).First();
@@ -223,6 +225,8 @@ namespace DatabaseManager.Tests
                 Assert.Equal(0L, TableTestUtil.Sql("SELECT score FROM clients WHERE id = 1"));
                 Assert.Equal("ix_name", TableTestUtil.Sql("SELECT name FROM sqlite_master WHERE type = 'index' AND tbl_name = 'clients'"));
                 Assert.Equal(3L, TableTestUtil.Sql("SELECT COUNT(*) FROM v"));
+                // The foreign key stays, on the column's new name; with the column dropped it goes too.
+                Assert.Equal("town cities name", TableTestUtil.Sql("SELECT \"from\" || ' ' || \"table\" || ' ' || \"to\" FROM pragma_foreign_key_list('clients')"));
 
                 TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnEdit_Click"), f => {
                     TestUtil.Find<DataGridView>(f).First().Rows.RemoveAt(2);
@@ -230,6 +234,7 @@ namespace DatabaseManager.Tests
                 });
                 Assert.Equal(3L, TableTestUtil.Count("clients"));
                 Assert.Equal(0L, TableTestUtil.Sql("SELECT COUNT(*) FROM pragma_table_info('clients') WHERE name = 'town'"));
+                Assert.Equal(0L, TableTestUtil.Sql("SELECT COUNT(*) FROM pragma_foreign_key_list('clients')"));
 
                 TableTestUtil.Click(t, "btnSqlEditor_Click");
                 Assert.Contains("\"score\" INTEGER NOT NULL DEFAULT 0", TableTestUtil.Editor());

@@ -521,6 +521,10 @@ namespace Cymevio.Database.Main.Controls
             {
                 DbObjectCategory folderData = (DbObjectCategory)e.Node.Parent.Tag;
                 Stream st = projectService.LoadFileFromProject(folderData.Name, dbdata.Name);
+                if (st == null)
+                {
+                    return;
+                }
                 // The path is built relative to the project folder, for example folder "Queries"
                 // and file "a.sql" give "../Queries/a.sql".
                 string filename = "../" + folderData.Name + "/" + dbdata.Name;

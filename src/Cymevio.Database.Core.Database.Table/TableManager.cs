@@ -65,7 +65,7 @@ namespace Cymevio.Database.Core.Database.Table
 
         // Columns keep their database name in OldName; a column without one is new, a database column missing is dropped.
         // Where the provider cannot alter columns (SQLite), the provider rebuilds the table under its old column names with its
-        // rows copied over and its indexes and triggers made again; then columns and table are renamed.
+        // rows copied over, the foreign keys on kept columns and its indexes and triggers made again; then columns and table are renamed.
         public bool AlterTable(DbTable table, string newName, List<ColumnDef> columns)
         {
             var old = provider.GetColumnDefs(table.Name);
@@ -81,9 +81,18 @@ namespace Cymevio.Database.Core.Database.Table
             if (!provider.SupportAlterColumn && (dropped.Count > 0 || changed.Count > 0 || keyChanged || added.Any(c => !c.Nullable && c.Default.Length == 0)))
             {
                 string from = string.Join(", ", kept.Select(c => Q(c.OldName)));
+                // Each foreign key whose columns the table keeps is made again; the renames below carry it to their new names.
+                var fks = new List<string>();
+                foreach (DbObject k in provider.GetForeignKeys(table.Name))
+                {
+                    string cols = DatabaseProvider.Prop(k, "columns"), refCols = DatabaseProvider.Prop(k, "ref_columns");
+                    if (DatabaseProvider.Prop(k, "tbl_name") == table.Name && cols.Split(',').All(f => kept.Any(c => c.OldName == f)))
+                        fks.Add("FOREIGN KEY (" + Cols(cols) + ") REFERENCES " + Q(DatabaseProvider.Prop(k, "ref_table")) + (refCols.Length > 0 ? " (" + Cols(refCols) + ")" : "")
+                            + " ON UPDATE " + DatabaseProvider.Prop(k, "on_update") + " ON DELETE " + DatabaseProvider.Prop(k, "on_delete"));
+                }
                 try
                 {
-                    ((SQLiteProvider)provider).Rebuild(table.Name, CreateSql(table.Name + "_rebuild", columns.Select(c => c.OldName == null ? c : c.As(c.OldName)).ToList()), from);
+                    ((SQLiteProvider)provider).Rebuild(table.Name, CreateSql(table.Name + "_rebuild", columns.Select(c => c.OldName == null ? c : c.As(c.OldName)).ToList(), fks.ToArray()), from);
                 }
                 catch (Exception ex)
                 {
@@ -114,13 +123,21 @@ namespace Cymevio.Database.Core.Database.Table
             return true;
         }
 
-        private string CreateSql(string name, List<ColumnDef> columns)
+        // constraints: table constraints put after the columns and the primary key.
+        private string CreateSql(string name, List<ColumnDef> columns, params string[] constraints)
         {
             var parts = columns.Select(c => c.Sql(provider)).ToList();
             var keys = columns.Where(c => c.PrimaryKey).Select(c => Q(c.Name)).ToList();
             if (keys.Count > 0)
                 parts.Add("PRIMARY KEY (" + string.Join(", ", keys) + ")");
+            parts.AddRange(constraints);
             return "CREATE TABLE " + Q(name) + " (\n  " + string.Join(",\n  ", parts) + "\n)";
+        }
+
+        // A comma-separated list of column names, each quoted.
+        private string Cols(string names)
+        {
+            return string.Join(", ", names.Split(',').Select(Q));
         }
 
         // Reloads the list (keeping its objects) and announces the new table through OnItemAdded.

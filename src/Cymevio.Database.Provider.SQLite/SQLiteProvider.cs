@@ -106,7 +106,7 @@ namespace Cymevio.Database.Provider.SQLite
             get
             {
                 return "SELECT m.name || '_fk' || f.id AS name, m.name AS tbl_name, group_concat(f.\"from\") AS columns, f.\"table\" AS ref_table, " +
-                    "group_concat(f.\"to\") AS ref_columns FROM sqlite_master m, pragma_foreign_key_list(m.name) f WHERE m.type = 'table' AND (@p0 IS NULL OR m.name = @p0 OR f.\"table\" = @p0) " +
+                    "group_concat(f.\"to\") AS ref_columns, f.on_update, f.on_delete FROM sqlite_master m, pragma_foreign_key_list(m.name) f WHERE m.type = 'table' AND (@p0 IS NULL OR m.name = @p0 OR f.\"table\" = @p0) " +
                     "GROUP BY m.name, f.id ORDER BY 1";
             }
         }

@@ -157,9 +157,11 @@ namespace Cymevio.Database.Main.Dialogs
             name = Edit("File name", fileName);
             toDisk = Field("", new RadioButton { Text = "Save to disk", AutoSize = true });
             path = Edit("Path", "");
+            // On disk the name takes the filter's extension, which may differ from the one the project stores it under.
+            string diskExt = filter.Substring(filter.LastIndexOf("*.") + 1);
             AddButton("Browse...", DialogResult.None, (s, e) =>
             {
-                using (var sfd = new SaveFileDialog { Filter = filter, DefaultExt = ext, FileName = name.Text })
+                using (var sfd = new SaveFileDialog { Filter = filter, DefaultExt = diskExt, FileName = Path.ChangeExtension(name.Text, diskExt) })
                 {
                     if (sfd.ShowDialog(this) == DialogResult.OK) { path.Text = sfd.FileName; toDisk.Checked = true; }
                 }
