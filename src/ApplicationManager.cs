@@ -117,17 +117,13 @@ namespace Cymevio.Database.Main
                 Directory.CreateDirectory(BackupPath);
             }
 
-            // The folder is reset when its name is empty or when the folder no longer exists on
-            // disk. A null value throws on Length.
+            // The folder is reset to AppPath plus "Scripts" when its name is empty or when the
+            // folder no longer exists on disk; a folder set in the settings stays. A null value
+            // throws on Length. GetSnippetPath depends on this value.
             if (appSettings.GeneralSettings.TemplateFolder.Length == 0 || !Directory.Exists(appSettings.GeneralSettings.TemplateFolder))
             {
                 appSettings.GeneralSettings.TemplateFolder = Path.Combine(AppPath, Scripts);
             }
-
-            // This unconditional assignment runs after the check above, so TemplateFolder always
-            // ends up as AppPath plus "Scripts", whatever the settings held. GetSnippetPath
-            // depends on this value.
-            appSettings.GeneralSettings.TemplateFolder = Path.Combine(AppPath, Scripts);
 
             if (appSettings.GeneralSettings.CodeTemplateFolder.Length == 0 || !Directory.Exists(appSettings.GeneralSettings.CodeTemplateFolder))
             {
@@ -328,10 +324,6 @@ namespace Cymevio.Database.Main
 
             connectionWorker.ReportProgress(30, "Connection to '" + cd.DefaultDatabase + "' database was successfully.");
 
-            // This is set only after Connect returns without throwing, but before the database
-            // list has loaded. If a later step fails, the flag stays true.
-            cd.IsConnected = true;
-
             provider.ForceOpenConnection();
 
             connectionWorker.ReportProgress(50, "Retrieving database information. Please wait...");
@@ -340,6 +332,10 @@ namespace Cymevio.Database.Main
             // ReportProgress and the completed handler raise OnConnect back on the thread that
             // called ConnectToHost.
             provider.LoadDatabaseList(true);
+
+            // This is set only after the connect and the database list have both succeeded, so a
+            // failed step leaves the flag false.
+            cd.IsConnected = true;
 
             return true;
         }

@@ -1083,7 +1083,7 @@ namespace Cymevio.Database.Main {
       // 
       // buttonStyleMetro
       // 
-      this.buttonStyleMetro.Command = this.RibbonStateCommand;
+      this.buttonStyleMetro.Command = this.AppCommandTheme;
       resources.ApplyResources(this.buttonStyleMetro, "buttonStyleMetro");
       this.buttonStyleMetro.Name = "buttonStyleMetro";
       this.buttonStyleMetro.OptionGroup = "style";

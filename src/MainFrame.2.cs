@@ -904,9 +904,11 @@ namespace Cymevio.Database.Main
     {
       if (update)
       {
-        UpdateInfoForm uif = new UpdateInfoForm();
-        uif.SetInfo(currentVer, newVer);
-        uif.ShowDialog(this);
+        using (UpdateInfoForm uif = new UpdateInfoForm())
+        {
+          uif.SetInfo(currentVer, newVer);
+          uif.ShowDialog(this);
+        }
       }
     }
     #region IMainService Members

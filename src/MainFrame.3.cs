@@ -362,9 +362,9 @@ namespace Cymevio.Database.Main
                 projectManager.SaveProject(pathFile);
                 lbProject.Text = pathFile;
                 Cursor.Current = Cursors.Default;
+                // Only a path chosen in the dialog saves the project.
+                projectControl.ProjectSaved();
             }
-            // Runs whether or not a path was chosen in the dialog.
-            projectControl.ProjectSaved();
         }
 
         public void SaveProject()
@@ -767,9 +767,9 @@ namespace Cymevio.Database.Main
 
             btnMonitor.Enabled = isEnabled;
 
-            // Without a provider the Mongo tab and the Tables/LINQ captions keep whatever values
-            // they had last.
-            if (Program.Connection.Provider == null)
+            // Without a connection or provider the Mongo tab and the Tables/LINQ captions keep
+            // whatever values they had last.
+            if (Program.Connection == null || Program.Connection.Provider == null)
             {
                 return;
             }

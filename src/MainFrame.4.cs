@@ -363,24 +363,32 @@ namespace Cymevio.Database.Main
                 if (item2 != null)
                 {
                     var bitem = item.Control;
-                    // BeginInvoke defers the focus until the Enter event has finished. The control
-                    // must have at least one child, or Controls[0] throws. Focus that has left the
-                    // control in the meantime is not pulled back, or two such controls would pull it
-                    // back and forth for ever.
-                    EventHandler retFocusHandler = (sender2, e2) => item2.BeginInvoke(new Action<UserControl>(p =>
-                                                              {
-                                                                  if (p.ContainsFocus)
-                                                                  {
-                                                                      p.Controls[0].Focus();
-                                                                  }
-                                                              }), item2);
+                    EventHandler retFocusHandler = new EventHandler(WorkControl_Enter);
 
-                    // A new handler is added on every tab change to this tab; each queues one more
-                    // focus call on Enter.
+                    // The handler is removed before it is added, so a control keeps one handler
+                    // however often its tab is chosen.
+                    bitem.Enter -= retFocusHandler;
                     bitem.Enter += retFocusHandler;
                     item2.SelectFirstItem();
                 }
             }
+        }
+
+        /// <summary>
+        /// BeginInvoke defers the focus until the Enter event has finished. The control must have
+        /// at least one child, or Controls[0] throws. Focus that has left the control in the
+        /// meantime is not pulled back, or two such controls would pull it back and forth for ever.
+        /// </summary>
+        private void WorkControl_Enter(object sender, EventArgs e)
+        {
+            UserControl item2 = (UserControl)sender;
+            item2.BeginInvoke(new Action<UserControl>(p =>
+                                  {
+                                      if (p.ContainsFocus)
+                                      {
+                                          p.Controls[0].Focus();
+                                      }
+                                  }), item2);
         }
 
         private void btnBackupManager_Click(object sender, EventArgs e)

@@ -139,6 +139,9 @@ namespace DatabaseManager.Tests
                 AppTestUtil.Click(AppTestUtil.Get<BaseItem>(frame, "buttonStyleOffice2007Blue"));
                 Assert.Equal(eStyle.Office2007Blue, StyleManager.Style);
                 Assert.False(AppTestUtil.Get<Office2007StartButton>(frame, "buttonFile").BackstageTabEnabled);
+                AppTestUtil.Click(AppTestUtil.Get<BaseItem>(frame, "buttonStyleMetro"));
+                Assert.Equal(eStyle.Metro, StyleManager.Style);
+                Assert.True(AppTestUtil.Get<RibbonControl>(frame, "ribbonControl1").Expanded);
                 AppTestUtil.Click(AppTestUtil.Get<BaseItem>(frame, "buttonVS2012Light"));
                 Assert.Equal(eStyle.VisualStudio2012Light, StyleManager.Style);
 

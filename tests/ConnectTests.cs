@@ -265,6 +265,8 @@ namespace DatabaseManager.Tests
             {
                 U.Connect(frame, cd);
                 string host = U.Tree(frame).Nodes[0].Text;
+                // The host node holds the connection data: a double-click on it opens nothing.
+                U.DoubleClick(frame, U.Tree(frame).Nodes[0]);
                 var tables = U.Find(frame, host, "Databases", "main", "Tables");
                 tables.Expand();
                 tables.Expand();

@@ -188,6 +188,11 @@ namespace DatabaseManager.Tests
             Assert.False(t.Root.Text.EndsWith("*"));
             Assert.False(ProjectTestUtil.Current.IsChanged);
             string copy = t.Path_("copy.dmproj");
+            // Save As cancelled saves nothing, and the project stays marked changed.
+            t.Select(t.Root);
+            ProjectTestUtil.Click(t.Frame.projectControl, "addFolderToolStripMenuItem_Click");
+            ProjectTestUtil.Answer(() => ProjectTestUtil.Click(t.Frame, "btnSaveAsProject_Click"), ProjectTestUtil.Press("Cancel"));
+            Assert.EndsWith("*", t.Root.Text);
             ProjectTestUtil.Answer(() => ProjectTestUtil.Click(t.Frame, "btnSaveAsProject_Click"), ProjectTestUtil.Pick(copy, "Save"));
             Assert.Equal(copy, t.Status);
             Assert.True(t.Frame.OpenProject(ProjectManager.DefaultProjectFile));
@@ -308,6 +313,11 @@ namespace DatabaseManager.Tests
             ProjectTestUtil.Click(pc, "projectTreeView1_DragDrop", t.Tree, new DragEventArgs(null, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
             Assert.Same(t.Root, file.Parent);
             Assert.EndsWith("*", t.Root.Text);
+            // Dropped onto empty space, it stays where it was, in the tree and in the project.
+            ProjectTestUtil.Click(pc, "projectTreeView1_NodeDragStart", file);
+            at = tv.PointToScreen(new System.Drawing.Point(b.X + 2, b.Y + 5000));
+            ProjectTestUtil.Click(pc, "projectTreeView1_DragDrop", t.Tree, new DragEventArgs(null, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
+            Assert.Same(t.Root, file.Parent);
 
             t.Select(f2);
             ProjectTestUtil.Answer(() => ProjectTestUtil.Click(pc, "deleteFolderToolStripMenuItem_Click"), ProjectTestUtil.Press("Yes"));
@@ -370,14 +380,14 @@ namespace DatabaseManager.Tests
             try
             {
                 void Use(string conn, string db) { var p = new SQLiteProvider(); p.ChangeDatabase(db); Program.Connection = new ConnectionData { ConnectionName = conn, Provider = p }; }
-                Use("c1", "db1");
+                Use("c_1", "db1");
                 t.Frame.Save("Scripts", "d1.sql", new MemoryStream(new byte[] { 65 }));
                 t.Frame.SaveProject();
                 Assert.Equal(new[] { "d1.sql" }, t.Frame.GetFiles("Scripts", ".sql"));
                 Assert.Equal("d2.sql", ((ProjectManager)ProjectTestUtil.Field(t.Frame, "projectManager")).GetUniqueFileName("d", "Scripts", ".sql"));
                 Use("c2", "db1");
                 Assert.Empty(t.Frame.GetFiles("Scripts", ".sql"));
-                Use("c1", "db2");
+                Use("c_1", "db2");
                 Assert.Empty(t.Frame.GetFiles("Scripts", ".sql"));
             }
             finally { Program.Connection = saved; }

@@ -179,11 +179,34 @@ namespace DatabaseManager.Tests
                 QueryEditorTestUtil.Editor(QueryEditorTestUtil.Last<SqlQueryControl>(frame)).Text = "changed";
                 frame.Disconnect();
                 Assert.Null(json.provider);
+                // The new script: Yes, then no file chosen, keeps it open and changed.
+                var fresh = TestUtil.Find<SqlQueryControl>(frame).Single(c => c.CurrentFile.StartsWith("SQL Query"));
+                QueryEditorTestUtil.Editor(fresh).Text = "SELECT 5";
+                bar.SelectedDockContainerItem = bar.Items.OfType<DockContainerItem>().Single(i => i.Control == fresh);
+                TableTestUtil.Modal(() => QueryEditorTestUtil.Call(frame, "btnTabClose_Click"), f => TableTestUtil.Press(f, "Yes"), f => TableTestUtil.Press(f, "Cancel"));
+                Assert.Contains(bar.Items.OfType<DockContainerItem>(), i => i.Control == fresh);
+                Assert.True(fresh.ContentChanged);
+                TableTestUtil.Modal(() => QueryEditorTestUtil.Call(frame, "btnTabClose_Click"), f => TableTestUtil.Press(f, "No"));
 
                 var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
                 TableTestUtil.Modal(() => QueryEditorTestUtil.Call(frame, "MainFrame_Closing", frame, closing), f => TableTestUtil.Press(f, "Cancel"));
                 Assert.True(closing.Cancel);
                 Assert.Equal(new[] { file }, Program.appSettings.LastUsedFiles);
+                // A save that fails is shown, and the program stays open.
+                string dir = Path.Combine(Path.GetTempPath(), "qe-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(dir);
+                File.WriteAllText(Path.Combine(dir, "gone.sql"), "SELECT 3");
+                QueryEditorTestUtil.Call(frame, "AddQueryEditor", Path.Combine(dir, "gone.sql"));
+                var gone = TestUtil.Find<SqlQueryControl>(frame).Single(c => c.CurrentFile.EndsWith("gone.sql"));
+                QueryEditorTestUtil.Editor(gone).Text = "SELECT 4";
+                Directory.Delete(dir, true);
+                string error = null;
+                closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                TableTestUtil.Modal(() => QueryEditorTestUtil.Call(frame, "MainFrame_Closing", frame, closing), f => TableTestUtil.Press(f, "No"), f => TableTestUtil.Press(f, "Yes"),
+                    f => { error = string.Join(" ", TestUtil.Find<Control>(f).Select(c => c.Text)); f.Close(); });
+                Assert.Contains("gone.sql", error);
+                Assert.True(closing.Cancel);
+                Assert.Contains(bar.Items.OfType<DockContainerItem>(), i => i.Control == gone);
                 closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
                 TableTestUtil.Modal(() => QueryEditorTestUtil.Call(frame, "MainFrame_Closing", frame, closing), f => TableTestUtil.Press(f, "No"));
                 Assert.False(closing.Cancel);

@@ -179,6 +179,13 @@ namespace DatabaseManager.Tests
                 Assert.Contains("people", TableTestUtil.Names(t));
                 // The Tables folder, not yet expanded, loads the others with the new table.
                 Assert.True(TableTestUtil.InTree("people") && TableTestUtil.InTree("customers"));
+                // Once loaded, it is given the next new table.
+                TableTestUtil.Modal(() => TableTestUtil.Click(t, "btnNew_Click"), f => {
+                    TestUtil.Find<TextBox>(f).First().Text = "pets";
+                    TestUtil.Find<DataGridView>(f).First().Rows.Add("id", "INTEGER", "", false, true, "");
+                    TableTestUtil.Press(f, "OK");
+                });
+                Assert.True(TableTestUtil.InTree("pets"));
             }
             finally { TestUtil.Close(TableTestUtil.Frame); }
         }

@@ -708,6 +708,7 @@ namespace Cymevio.Database.Main.Controls
 
             RemoveConn(projectNode, data);
             projectService.ProjectCurrent.Connections.Remove(data);
+            projectService.ProjectCurrent.SubItems.Remove(data);
         }
 
         /// <summary>
@@ -1208,9 +1209,8 @@ namespace Cymevio.Database.Main.Controls
 
         private void addFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // The name is checked against the children of selectedNode, which may be a node chosen
-            // by an earlier action rather than the node the folder is added to.
-            string folderName = GetName(selectedNode, "NewFolder", 1);
+            // The name is checked against the children of the node the folder is added to.
+            string folderName = GetName(projectTreeView.SelectedNode, "NewFolder", 1);
             Node parentNode = projectTreeView.SelectedNode;
 
             FolderData folderData = parentNode.Tag as FolderData;
@@ -1315,7 +1315,16 @@ namespace Cymevio.Database.Main.Controls
             Node node = t.GetNodeAt(p);
 
             // e.X and e.Y are screen coordinates, which is why they are converted to client
-            // coordinates above. GetNodeAt returns null when the drop lands on empty space.
+            // coordinates above. GetNodeAt returns null when the drop lands on empty space: the
+            // item then goes back to the parent it was dragged from, and the project node stays.
+            if (node == null)
+            {
+                node = this.nodeToMove.Parent;
+                if (node == null)
+                {
+                    return;
+                }
+            }
             FolderData folderData = node.Tag as FolderData;
             if (folderData != null)
             {

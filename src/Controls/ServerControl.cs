@@ -515,9 +515,10 @@ namespace Cymevio.Database.Main.Controls
         /// </summary>
         private void mainTreeView_NodeDoubleClick(object sender, TreeNodeMouseEventArgs e)
         {
-            DbObject dbdata = (DbObject)e.Node.Tag;
+            // The host node carries its connection data, or nothing after a failed connect.
+            DbObject dbdata = e.Node.Tag as DbObject;
 
-            if (dbdata.EditorType != null && e.Node.Parent != null)
+            if (dbdata != null && dbdata.EditorType != null && e.Node.Parent != null)
             {
                 DbObjectCategory folderData = (DbObjectCategory)e.Node.Parent.Tag;
                 Stream st = projectService.LoadFileFromProject(folderData.Name, dbdata.Name);
@@ -1224,15 +1225,16 @@ namespace Cymevio.Database.Main.Controls
             this.mainTreeView.Nodes.Add(node);
         }
         /// <summary>
-        /// Each host is expected to hold a direct child with the database's name. FindNode only
-        /// looks one level down and returns null on no match.
+        /// The database nodes sit in the category folders under each host. FindNode only looks
+        /// one level down and returns null on no match.
         /// </summary>
         public void DeleteDatabaseNode(DatabaseData dbData)
         {
-            foreach (Node rootNode in mainTreeView.Nodes)
+            foreach (Node host in mainTreeView.Nodes) foreach (Node rootNode in host.Nodes)
             {
                 Node dbNode = this.FindNode(rootNode, dbData.Name);
-                dbNode.Remove();
+                if (dbNode != null)
+                    dbNode.Remove();
             }
         }
 

@@ -30,6 +30,7 @@ namespace Cymevio.Database.Main.Controls
         #region Declerations
 
         private TableManager tableManager;
+        private Cymevio.Database.Provider.Data.DbObjectCollection<DbObject> tables;
         bool initEditorShield;
         private ListViewItem editItem;
         private IContainer components;
@@ -162,22 +163,42 @@ namespace Cymevio.Database.Main.Controls
             Enabler();
 
             // From here on, added or removed tables in the current database update this list
-            // without a full reload. The handlers stay attached for as long as the database
-            // collection holds them.
+            // without a full reload. The handlers stay attached until the control is disposed or
+            // set up again.
             initEditorShield = false;
 
             // subscribe to changed events so we know when we have to update
-            provider.CurrentDatabase[DbObjectType.Table].OnItemAdded += new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemAdded);
-            provider.CurrentDatabase[DbObjectType.Table].OnItemRemoved += new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemRemoved);
+            ReleaseTables();
+            tables = provider.CurrentDatabase[DbObjectType.Table];
+            tables.OnItemAdded += new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemAdded);
+            tables.OnItemRemoved += new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemRemoved);
+        }
+
+        // Leaves the table list's events, so a closed control is neither told of changes nor kept alive.
+        private void ReleaseTables()
+        {
+            if (tables != null)
+            {
+                tables.OnItemAdded -= new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemAdded);
+                tables.OnItemRemoved -= new Cymevio.Database.Provider.Data.ChangedEventHandler<DbObject>(TableManagerControl_OnItemRemoved);
+                tables = null;
+            }
         }
 
         /// <summary>
-        /// This runs when the database's table collection raises OnItemRemoved. It routes back into
-        /// RemoveItem(DbObject), which calls DropDbObject on the table again.
+        /// This runs when the database's table collection raises OnItemRemoved. The table is gone
+        /// already, so only its row is removed, selected or not.
         /// </summary>
         void TableManagerControl_OnItemRemoved(object sender, Cymevio.Database.Provider.Data.BaseCollectionEventArgs<DbObject> e)
         {
-            RemoveItem(e.Item);
+            foreach (ListViewItem item in listView.Items)
+            {
+                if (item.Tag == e.Item)
+                {
+                    listView.Items.Remove(item);
+                    break;
+                }
+            }
         }
 
         void TableManagerControl_OnItemAdded(object sender, Cymevio.Database.Provider.Data.BaseCollectionEventArgs<DbObject> e)
@@ -328,8 +349,8 @@ namespace Cymevio.Database.Main.Controls
                 return;
 
             // With no selection, every action that needs a table is disabled. Any selection,
-            // including several items, enables them all. Handlers that need exactly one table
-            // still check for it themselves.
+            // including several items, enables them all, but for those the provider does not
+            // support. Handlers that need exactly one table still check for it themselves.
             if (listView.SelectedItems.Count == 0)
             {
                 btnDelete.Enabled = false;
@@ -343,12 +364,12 @@ namespace Cymevio.Database.Main.Controls
             }
 
             
-            btnDelete.Enabled = true;
+            btnDelete.Enabled = provider.SupportDropTable;
             btnEdit.Enabled = true;
             btnDataView.Enabled = true;
             btnColumnManager.Enabled = true;
-            btnIndexes.Enabled = true;
-            btnTriggers.Enabled = true;
+            btnIndexes.Enabled = provider.SupportIndexes;
+            btnTriggers.Enabled = provider.SupportTriggers;
             btnExport.Enabled = true;
         }
 
@@ -940,9 +961,9 @@ namespace Cymevio.Database.Main.Controls
 
         private void listView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            // Column 0 is compared as numeric and columns 1 and 2 as text. Columns 1 and 2 share
-            // the isRowsAscending flag, so clicking one reverses the direction the next click on
-            // the other uses.
+            // isNumericColumn is passed as the comparer's alphabetic flag: column 0 is compared as
+            // text and columns 1 and 2 by number. Columns 1 and 2 share the isRowsAscending flag,
+            // so clicking one reverses the direction the next click on the other uses.
             bool isAscending = true;
             bool isNumericColumn = true;
 
@@ -1029,6 +1050,10 @@ namespace Cymevio.Database.Main.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ReleaseTables();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

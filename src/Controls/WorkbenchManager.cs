@@ -361,9 +361,9 @@ namespace Cymevio.Database.Main.Controls
         }
 
         /// <summary>
-        /// Returns true only when the user picks Cancel, meaning the close must stop. Yes with no
-        /// file chosen returns false, so the tab closes without saving. No clears the changed flag
-        /// so later prompts are skipped.
+        /// Returns true when the user picks Cancel, or Yes without the script being saved (no file
+        /// chosen), meaning the close must stop. No clears the changed flag so later prompts are
+        /// skipped.
         /// </summary>
         public bool SaveQueryDocument(DockContainerItem item, string editorName)
         {
@@ -397,14 +397,19 @@ namespace Cymevio.Database.Main.Controls
                         }
                         if (file.Length > 0)
                         {
-                            // The editor saves to its own current file. The path returned by the
-                            // dialog is only used to check that one was chosen.
+                            // The editor saves to its current file, which is the path chosen in
+                            // the dialog. A save it cancels leaves the content changed.
+                            queryEditor.CurrentFile = file;
                             queryEditor.SaveEditor();
+                            if (queryEditor.ContentChanged)
+                            {
+                                return true;
+                            }
                             queryEditor.ContentChanged = false;
                         }
                         else
                         {
-                            return false;
+                            return true;
                         }
                     }
                     else if (res == DialogResult.No)
@@ -575,8 +580,9 @@ namespace Cymevio.Database.Main.Controls
         }
 
         /// <summary>
-        /// Prompts for each editor in turn. The first Cancel stops the loop and returns true,
-        /// leaving the rest open. A snapshot is used because closing changes mainBar.Items.
+        /// Prompts for each editor in turn. The first Cancel, or a save that fails, stops the loop
+        /// and returns true, leaving the rest open. A snapshot is used because closing changes
+        /// mainBar.Items.
         /// </summary>
         bool CloseAllSQLItems()
         {
@@ -591,7 +597,11 @@ namespace Cymevio.Database.Main.Controls
                         return cancel;
                     mainBar.CloseDockTab(item);
                 }
-                catch (Exception) { }
+                catch (Exception ex)
+                {
+                    messageService.ShowErrorDialog(ex);
+                    return true;
+                }
             }           
             return false;
         }

@@ -30,7 +30,7 @@ namespace Cymevio.Database.Core.Database.Table
             return provider.Quote(name);
         }
 
-        // The cached list forgets the table without raising OnItemRemoved, which would drop it again.
+        // The cached list forgets the table without raising OnItemRemoved: the list that dropped it removes its own row.
         public bool DropDbObject(DbTable table)
         {
             if (table == null || !Run("DROP TABLE " + Q(table.Name)))

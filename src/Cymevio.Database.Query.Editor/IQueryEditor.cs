@@ -3,7 +3,7 @@ namespace Cymevio.Database.Query.Editor
     public interface IQueryEditor
     {
         bool ContentChanged { get; set; }
-        string CurrentFile { get; }
+        string CurrentFile { get; set; }
         void SaveEditor();
     }
 }

@@ -25,7 +25,7 @@ namespace Cymevio.Database.Query.Editor
 
         public bool ContentChanged { get; set; }
 
-        public string CurrentFile { get; protected set; } = "";
+        public string CurrentFile { get; set; } = "";
 
         protected virtual string FileExt
         {

@@ -311,7 +311,7 @@ namespace Cymevio.Database.Main.Logic
             else
             {
                 ims.ShowWarningDialog("Coould not find the project file:" + projectFile);
-                return false;
+                result = false;
             }
             mainFrame.projectControl.projectOpenShield = false;
             return result;
