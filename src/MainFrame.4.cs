@@ -363,12 +363,10 @@ namespace Cymevio.Database.Main
                 if (item2 != null)
                 {
                     var bitem = item.Control;
-                    EventHandler retFocusHandler = new EventHandler(WorkControl_Enter);
-
                     // The handler is removed before it is added, so a control keeps one handler
                     // however often its tab is chosen.
-                    bitem.Enter -= retFocusHandler;
-                    bitem.Enter += retFocusHandler;
+                    bitem.Enter -= new EventHandler(WorkControl_Enter);
+                    bitem.Enter += new EventHandler(WorkControl_Enter);
                     item2.SelectFirstItem();
                 }
             }

@@ -405,7 +405,6 @@ namespace Cymevio.Database.Main.Controls
                             {
                                 return true;
                             }
-                            queryEditor.ContentChanged = false;
                         }
                         else
                         {
