@@ -42,9 +42,6 @@ using Cymevio.Common.IO;
 using Cymevio.Common.Gui;
 using Cymevio.Database.Main.Data;
 using Cymevio.Database.Provider.Mongo.Data;
-using Cymevio.Scripting.Engine;
-using IExecute2 = Cymevio.Scripting.Engine.IExecute2 ;
-using ExecutionHelper = Cymevio.Scripting.Engine.ExecutionHelper ;
 
 namespace Cymevio.Database.Main
 {
@@ -375,7 +372,7 @@ namespace Cymevio.Database.Main
       // dropped in the database.
       if (dbobj.DbObjectType == DbObjectType.File)
       {
-        projectManager.DropFile(dbobj.ParentObjectName.Name, dbobj.Name);
+        projectManager.DropFile(dbobj.ParentCategory.Name, dbobj.Name);
       }
       else
       {
@@ -533,7 +530,7 @@ namespace Cymevio.Database.Main
 
     public void SelectProcedure(string procedureName)
     {
-      string sqlcmd = Program.Connection.Provider.GetProcedureCallSnytax(procedureName); 
+      string sqlcmd = Program.Connection.Provider.GetProcedureCallSyntax(procedureName); 
       AddSqlQueryEditor(sqlcmd);
     }
 

@@ -222,12 +222,12 @@ namespace Cymevio.Database.Main
                     this.ribbonControl1.RibbonStripFont = new Font("Segoe UI", 9.25f, FontStyle.Regular, GraphicsUnit.Point, (byte)(0));
                     if (style == eStyle.Office2016Black)
                     {
-                        StyleManager.MetroColorGeneratorParameters = ColorTables.MetroColorGeneratorParameters.DarkBlue;
+                        StyleManager.MetroColorGeneratorParameters = MetroColorGeneratorParameters.DarkBlue;
                     }
                     this.switchButtonItem1.SwitchWidth = 12;
                     this.switchButtonItem1.ButtonWidth = 42;
                     this.switchButtonItem1.ButtonHeight = 19;
-                    StyleManager.MetroColorGeneratorParameters = ColorTables.MetroColorGeneratorParameters.DarkBlue;
+                    StyleManager.MetroColorGeneratorParameters = MetroColorGeneratorParameters.DarkBlue;
                     StyleManager.Style = eStyle.Office2016Black;
                 }
                 else
@@ -297,7 +297,7 @@ namespace Cymevio.Database.Main
                     {
                         // Metro reverts to the default colours, not to a custom colour chosen
                         // earlier.
-                        StyleManager.MetroColorGeneratorParameters = ColorTables.MetroColorGeneratorParameters.Default;
+                        StyleManager.MetroColorGeneratorParameters = MetroColorGeneratorParameters.Default;
                     }
                     else
                         StyleManager.ChangeStyle(m_BaseStyle, Color.Empty);

@@ -107,7 +107,7 @@ namespace Cymevio.Database.Main.Controls
         // A project file opens in the editor its EditorType names, as in the server explorer; other objects show their properties.
         protected virtual void Open(DbObject o)
         {
-            DbObjectCategory folder = o.ParentObjectName ?? category;
+            DbObjectCategory folder = o.ParentCategory ?? category;
             if (o.EditorType == null || folder == null)
             {
                 ShowProperties(o);

@@ -1414,7 +1414,7 @@ namespace Cymevio.Database.Main.Controls
             {
                 return;
             }
-            this.CopytoClipboard(node.Text);
+            this.CopyToClipboard(node.Text);
         }
 
         private void expandToolStripMenuItem_Click(object sender, EventArgs e)

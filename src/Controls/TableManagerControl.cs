@@ -836,7 +836,7 @@ namespace Cymevio.Database.Main.Controls
             try
             {
                 string s = SqlCreatorFactory.GetTableSql(provider, stmt, table);
-                CopytoClipboard(s);
+                CopyToClipboard(s);
             }
             catch (Exception ex)
             {
@@ -853,7 +853,7 @@ namespace Cymevio.Database.Main.Controls
             try
             {
                 string s = provider.GetTableDefinition(table);
-                CopytoClipboard(s);
+                CopyToClipboard(s);
             }
             catch (Exception ex)
             {

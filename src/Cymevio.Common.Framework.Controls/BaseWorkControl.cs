@@ -73,7 +73,7 @@ namespace Cymevio.Common.Framework.Controls
             listView.Sort();
         }
 
-        protected void CopytoClipboard(string text)
+        protected void CopyToClipboard(string text)
         {
             if (!string.IsNullOrEmpty(text))
             {
@@ -81,7 +81,6 @@ namespace Cymevio.Common.Framework.Controls
             }
         }
 
-        // Adds the control that fills the tab; the first one added becomes Controls[0], which MainFrame focuses.
         // Runs action; an error shows in the program's error dialog.
         protected void Try(Action action)
         {
@@ -89,6 +88,7 @@ namespace Cymevio.Common.Framework.Controls
             catch (Exception ex) { ims.ShowErrorDialog(ex); }
         }
 
+        // Adds the control that fills the tab; the first one added becomes Controls[0], which MainFrame focuses.
         protected T AddChild<T>(T control) where T : Control
         {
             control.Dock = DockStyle.Fill;

@@ -45,7 +45,7 @@ namespace Cymevio.Database.Logic.Report
             else
             {
                 var database = provider.CurrentDatabase;
-                objects = database == null ? null : (IEnumerable<DbObject>)database[ObjectType];
+                objects = database == null ? null : database[ObjectType];
             }
             DbObject obj = objects == null ? null : objects.FirstOrDefault(o => o.Name == name);
             var ds = new DataSet(name);

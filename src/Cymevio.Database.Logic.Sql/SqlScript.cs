@@ -174,9 +174,8 @@ namespace Cymevio.Database.Logic.Sql
             if (t == typeof(object) || t.IsInstanceOfType(v)) return v;
             try
             {
-                string b = v as string;
                 return t == typeof(string) ? DataFile.Text(v) : t == typeof(Guid) ? Guid.Parse(v.ToString()) : t == typeof(byte[]) ? System.Convert.FromBase64String(v.ToString())
-                    : t == typeof(bool) && b != null && (b == "0" || b == "1") ? b == "1" : System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
+                    : t == typeof(bool) && s != null && (s == "0" || s == "1") ? s == "1" : System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
             }
             catch (Exception) { return v; }
         }

@@ -47,7 +47,7 @@ namespace Cymevio.Database.Logic.Win
             }
             public override PropertyDescriptorCollection GetProperties(Attribute[] a)
             {
-                return new PropertyDescriptorCollection(TypeDescriptor.GetProperties(o, a).Cast<PropertyDescriptor>().Select(p => (PropertyDescriptor)new Ro(p, o)).ToArray());
+                return new PropertyDescriptorCollection(TypeDescriptor.GetProperties(o, a).Cast<PropertyDescriptor>().Select(p => (PropertyDescriptor)new ReadOnlyDescriptor(p, o)).ToArray());
             }
             public override object GetPropertyOwner(PropertyDescriptor pd)
             {
@@ -55,11 +55,11 @@ namespace Cymevio.Database.Logic.Win
             }
         }
 
-        private sealed class Ro : PropertyDescriptor
+        private sealed class ReadOnlyDescriptor : PropertyDescriptor
         {
             private readonly PropertyDescriptor p;
             private readonly object o;
-            public Ro(PropertyDescriptor p, object o) : base(p) { this.p = p; this.o = o; }
+            public ReadOnlyDescriptor(PropertyDescriptor p, object o) : base(p) { this.p = p; this.o = o; }
             public override bool IsReadOnly
             {
                 get { return true; }

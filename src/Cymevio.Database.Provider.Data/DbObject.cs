@@ -21,7 +21,7 @@ namespace Cymevio.Database.Provider.Data
         public Image Image { get; set; }
         public DbObjectType DbObjectType { get; set; }
         public Type EditorType { get; set; }
-        public DbObjectCategory ParentObjectName { get; set; }
+        public DbObjectCategory ParentCategory { get; set; }
         public string Catalog { get; set; }
         public DbObject ParentData { get; set; }
         public DbProperties Properties { get; set; }

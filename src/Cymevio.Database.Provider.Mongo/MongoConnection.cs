@@ -112,8 +112,7 @@ namespace Cymevio.Database.Provider.Mongo
 
         public override int ExecuteNonQuery()
         {
-            var conn = (MongoConnection)Connection;
-            var r = conn.Db.RunCommand<BsonDocument>(CommandText);
+            var r = ((MongoConnection)Connection).Db.RunCommand<BsonDocument>(CommandText);
             return r.Contains("n") ? r["n"].ToInt32() : -1;
         }
 
@@ -209,7 +208,7 @@ namespace Cymevio.Database.Provider.Mongo
 
         private class JsonArray : BsonArray
         {
-            public JsonArray(BsonArray a) : base((IEnumerable<BsonValue>)a) { }
+            public JsonArray(BsonArray a) : base(a) { }
             protected override string IConvertibleToStringImplementation(IFormatProvider provider)
             {
                 return ToString();
@@ -231,7 +230,7 @@ namespace Cymevio.Database.Provider.Mongo
             public IBsonSerializer GetSerializer(Type type)
             {
                 return type == typeof(JsonDocument) ? new PlainSerializer<JsonDocument>(d => new BsonDocument((IEnumerable<BsonElement>)d))
-                    : type == typeof(JsonArray) ? new PlainSerializer<JsonArray>(a => new BsonArray((IEnumerable<BsonValue>)a)) : (IBsonSerializer)null;
+                    : type == typeof(JsonArray) ? new PlainSerializer<JsonArray>(a => new BsonArray(a)) : (IBsonSerializer)null;
             }
         }
 

@@ -52,10 +52,6 @@ namespace Cymevio.Database.Provider.Mongo
         {
             return Collection(name).AsQueryable();
         }
-        private static string Json(BsonDocument command)
-        {
-            return command.ToJson();
-        }
 
         public override void ChangeDatabase(string dbName)
         {
@@ -76,7 +72,7 @@ namespace Cymevio.Database.Provider.Mongo
                 return new List<DbObject>(CurrentDatabase[DbObjectType.Collection]);
             }
             if (item is DbObjectCategory && item.DbObjectType == DbObjectType.Index)
-                return parent == null ? new List<DbObject>() : ExecuteQuery(Json(new BsonDocument("listIndexes", parent.Name))).Rows.Cast<DataRow>().Select(r => new DbObject {
+                return parent == null ? new List<DbObject>() : ExecuteQuery(new BsonDocument("listIndexes", parent.Name).ToJson()).Rows.Cast<DataRow>().Select(r => new DbObject {
                     Name = Str(r, "name"), DbObjectType = DbObjectType.Index, Image = Resources.indexes16, Properties = new DbProperties(r), Catalog = CurrentDatabaseName
                 }).ToList();
             return base.GetDbObjects(item, parent, refresh);
@@ -96,7 +92,7 @@ namespace Cymevio.Database.Provider.Mongo
                 c.Properties = new DbProperties(r);
                 if (c.CollectionType != CollectionType.View)
                 {
-                    var stats = ExecuteQuery(Json(new BsonDocument("collStats", name))).Rows[0];
+                    var stats = ExecuteQuery(new BsonDocument("collStats", name).ToJson()).Rows[0];
                     c.CountAsNumber = Convert.ToInt64(stats["count"]);
                     c.StorageSize = new DbTable { Size = Convert.ToInt64(stats["storageSize"]) }.DataSize;
                     c.Properties = new DbProperties(stats);
@@ -158,7 +154,7 @@ namespace Cymevio.Database.Provider.Mongo
         #region Data
         public override string GetSelectCmd(string name, DbObject obj)
         {
-            return Json(new BsonDocument("find", name));
+            return new BsonDocument("find", name).ToJson();
         }
 
         // A page in _id order unless the command sorts, so that the pages hold each document once.
@@ -168,13 +164,13 @@ namespace Cymevio.Database.Provider.Mongo
             if (!c.Contains("sort")) c["sort"] = new BsonDocument("_id", 1);
             c["skip"] = offset;
             c["limit"] = limit;
-            return Json(c);
+            return c.ToJson();
         }
 
         public override long CountData(string sql)
         {
             var c = BsonDocument.Parse(sql);
-            return Convert.ToInt64(ExecuteScalar(Json(new BsonDocument { { "count", c["find"] }, { "query", c.GetValue("filter", new BsonDocument()) } })));
+            return Convert.ToInt64(ExecuteScalar(new BsonDocument { { "count", c["find"] }, { "query", c.GetValue("filter", new BsonDocument()) } }.ToJson()));
         }
 
         // New rows are inserted, deleted rows deleted, and changed fields set (or unset when cleared), by the row's _id.

@@ -63,7 +63,7 @@ namespace Cymevio.Database.Provider.Postgre
             var t = obj as DbTable;
             return t != null && t.Schema.Length > 0 ? Quote(t.Schema) + "." + Quote(t.Name) : Quote(obj.Name);
         }
-        public override string GetProcedureCallSnytax(string procName)
+        public override string GetProcedureCallSyntax(string procName)
         {
             return "SELECT * FROM " + Quote(procName) + "()";
         }
@@ -159,7 +159,7 @@ namespace Cymevio.Database.Provider.Postgre
             NpgsqlConnection.ClearAllPools();
             base.DropDatabase(name);
         }
-        private string SchemaName(DbObject o)
+        private string QualifiedName(DbObject o)
         {
             return (Prop(o, "schema").Length > 0 ? Quote(Prop(o, "schema")) + "." : "") + Quote(o.Name);
         }
@@ -167,8 +167,8 @@ namespace Cymevio.Database.Provider.Postgre
         public override string GetDropSql(DbObject o)
         {
             return o.DbObjectType == DbObjectType.Trigger ? base.GetDropSql(o) + " ON " + Quote(Prop(o, "tbl_name"))
-                : o.DbObjectType == DbObjectType.Procedure ? "DROP ROUTINE " + SchemaName(o) + "(" + Prop(o, "arguments") + ")"
-                : "DROP " + o.DbObjectType.ToString().ToUpperInvariant() + " " + SchemaName(o);
+                : o.DbObjectType == DbObjectType.Procedure ? "DROP ROUTINE " + QualifiedName(o) + "(" + Prop(o, "arguments") + ")"
+                : "DROP " + o.DbObjectType.ToString().ToUpperInvariant() + " " + QualifiedName(o);
         }
         public override string GetDefinition(DbObject o)
         {

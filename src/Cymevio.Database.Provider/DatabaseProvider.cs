@@ -492,7 +492,7 @@ namespace Cymevio.Database.Provider
             return GetTableColumnInfo(table).Rows.Cast<DataRow>().Select(r => new DbObject {
                 Name = Str(r, "name"), DisplayText = Str(r, "name") + " (" + Str(r, "type") + ")", DbObjectType = DbObjectType.ColumnList,
                 Image = IsKey(r) ? Resources.key_yellow : Resources.Column_16, Properties = new DbProperties(r), Catalog = CurrentDatabaseName
-            }).ToList<DbObject>();
+            }).ToList();
         }
 
         public DataTable GetTableColumnInfo(string table)
@@ -542,7 +542,7 @@ namespace Cymevio.Database.Provider
             return found != null && found.Definition.Length > 0 ? found.Definition : view.Definition;
         }
 
-        public virtual string GetProcedureCallSnytax(string procName)
+        public virtual string GetProcedureCallSyntax(string procName)
         {
             return "CALL " + Quote(procName) + "()";
         }

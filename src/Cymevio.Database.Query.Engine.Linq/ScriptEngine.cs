@@ -63,8 +63,7 @@ namespace Cymevio.Database.Query.Engine.Linq
                     + "\n#line default\n" + (body ? "" : ");") + "\n}\n}\n");
                 var refs = new List<string> { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.DataSetExtensions.dll", "System.Xml.dll" };
                 refs.AddRange(types.Select(t => t.Assembly.Location).Distinct().Where(f => !refs.Contains(System.IO.Path.GetFileName(f))));
-                var options = new CompilerParameters(refs.ToArray()) { GenerateInMemory = true };
-                var result = compiler.CompileAssemblyFromSource(options, src.ToString());
+                var result = compiler.CompileAssemblyFromSource(new CompilerParameters(refs.ToArray()) { GenerateInMemory = true }, src.ToString());
                 var errors = result.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).ToList();
                 if (errors.Count > 0)
                     throw new ScriptException(string.Join(Environment.NewLine, errors.Select(e => "Line " + e.Line + ", column " + e.Column + ": " + e.ErrorText)));
@@ -127,8 +126,7 @@ namespace Cymevio.Database.Query.Engine.Linq
                 DataTable dt;
                 if (!loaded.TryGetValue(name, out dt))
                 {
-                    var t = tables.First(x => x.Name == name);
-                    loaded[name] = dt = Provider.ExecuteQuery(Provider.GetSelectCmd(name, t));
+                    loaded[name] = dt = Provider.ExecuteQuery(Provider.GetSelectCmd(name, tables.First(x => x.Name == name)));
                     dt.TableName = name;
                 }
                 return dt;

@@ -27,7 +27,7 @@ namespace Cymevio.Framework.Compress
         }
 
         // Returns the entry's content in a MemoryStream at position 0; a missing entry throws.
-        public Stream ExractFile(string zipPath, string entryPath, string password)
+        public Stream ExtractFile(string zipPath, string entryPath, string password)
         {
             using (var zip = ZipFile.Read(zipPath))
             {

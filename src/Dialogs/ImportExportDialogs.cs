@@ -112,7 +112,7 @@ namespace Cymevio.Database.Main.Dialogs
         protected static DataSet ReadPackage(string file)
         {
             var ds = new DataSet();
-            using (var s = new IonicZip().ExractFile(file, "package.xml", "")) ds.ReadXml(s, XmlReadMode.ReadSchema);
+            using (var s = new IonicZip().ExtractFile(file, "package.xml", "")) ds.ReadXml(s, XmlReadMode.ReadSchema);
             return ds;
         }
 

@@ -89,7 +89,7 @@ namespace Cymevio.Database.Main.Logic
             {
                 // The stream is returned after the zip helper is disposed, so it must not depend
                 // on the helper staying open.
-                var memStream = ic.ExractFile(CurrentProject.ProjectFullPath, dirName + "/" + fileNameExt, string.Empty);
+                var memStream = ic.ExtractFile(CurrentProject.ProjectFullPath, dirName + "/" + fileNameExt, string.Empty);
                 return memStream;
             }
         }
@@ -187,7 +187,7 @@ namespace Cymevio.Database.Main.Logic
                                 }
                             }
 
-                            dbo.ParentObjectName = dbon;
+                            dbo.ParentCategory = dbon;
                             dbo.DbObjectType = dbon.DbObjectType;
                             dbo.Catalog = Program.Connection.Provider.CurrentDatabaseName;
                             dlist.Add(dbo);
@@ -284,7 +284,7 @@ namespace Cymevio.Database.Main.Logic
                 {
                     using (IonicZip ic = new IonicZip())
                     {
-                        var memStream = ic.ExractFile(projectFile, "data", string.Empty);
+                        var memStream = ic.ExtractFile(projectFile, "data", string.Empty);
                         // Settings are stored encrypted in the "data" entry of the archive and
                         // read back with the same key used by SaveProject.
                         CurrentProject = encHelper.DeserializeAndDecryptFile<ProjectData>(memStream, sfr);

@@ -53,14 +53,14 @@ namespace DevComponents.AdvTree {
             Owner?.DropDummy();
             base.InsertItem(index, node);
             node.Coll = this;
-            tree.Insert(index, node.T);
+            tree.Insert(index, node.TreeNode);
             node.Attach();
         }
         protected override void RemoveItem(int index) {
             var n = this[index];
             base.RemoveItem(index);
             n.Coll = null;
-            n.T.Remove();
+            n.TreeNode.Remove();
             Owner?.CheckDummy();
         }
         protected override void ClearItems() {
@@ -72,51 +72,51 @@ namespace DevComponents.AdvTree {
     }
 
     public class Node {
-        internal readonly TreeNode T = new TreeNode();
+        internal readonly TreeNode TreeNode = new TreeNode();
         internal NodeCollection Coll;
         TreeNode dummy;
         Image image;
         eNodeExpandVisibility expandVisibility;
-        public Node() { T.Tag = this; Nodes = new NodeCollection(this, T.Nodes); }
+        public Node() { TreeNode.Tag = this; Nodes = new NodeCollection(this, TreeNode.Nodes); }
         public Node(string text) : this() { Text = text; }
-        public string Text { get => T.Text; set => T.Text = value; }
-        public string Name { get => T.Name; set => T.Name = value; }
+        public string Text { get => TreeNode.Text; set => TreeNode.Text = value; }
+        public string Name { get => TreeNode.Name; set => TreeNode.Name = value; }
         public object Tag { get; set; }
         public NodeCollection Nodes { get; }
         public Node Parent => Coll?.Owner;
         public Image Image { get => image; set { image = value; Attach(); } }
-        public int ImageIndex { get => T.ImageIndex; set { T.ImageIndex = value; T.SelectedImageIndex = value; } }
+        public int ImageIndex { get => TreeNode.ImageIndex; set { TreeNode.ImageIndex = value; TreeNode.SelectedImageIndex = value; } }
         public int ImageExpandedIndex { get; set; } = -1;
         public eNodeExpandVisibility ExpandVisibility { get => expandVisibility; set { expandVisibility = value; CheckDummy(); } }
         public object ContextMenu { get; set; }
-        public bool IsEditing => T.IsEditing;
+        public bool IsEditing => TreeNode.IsEditing;
         public event EventHandler NodeDoubleClick;
-        public void Expand() => T.Expand();
-        public void Collapse() => T.Collapse();
-        public void ExpandAll() => T.ExpandAll();
-        public void CollapseAll() => T.Collapse(false);
+        public void Expand() => TreeNode.Expand();
+        public void Collapse() => TreeNode.Collapse();
+        public void ExpandAll() => TreeNode.ExpandAll();
+        public void CollapseAll() => TreeNode.Collapse(false);
         public void Remove() => Coll?.Remove(this);
         public void BeginEdit() {
-            if (T.TreeView == null) return;
-            T.TreeView.LabelEdit = true;
-            T.BeginEdit();
+            if (TreeNode.TreeView == null) return;
+            TreeNode.TreeView.LabelEdit = true;
+            TreeNode.BeginEdit();
         }
         internal void OnDoubleClick() => NodeDoubleClick?.Invoke(this, EventArgs.Empty);
         // An empty child stands in for children not loaded yet, so the tree shows an expand glyph.
         internal void DropDummy() { dummy?.Remove(); dummy = null; }
         internal void CheckDummy() {
-            if (expandVisibility == eNodeExpandVisibility.Visible && Nodes.Count == 0) { if (dummy == null) T.Nodes.Add(dummy = new TreeNode()); }
+            if (expandVisibility == eNodeExpandVisibility.Visible && Nodes.Count == 0) { if (dummy == null) TreeNode.Nodes.Add(dummy = new TreeNode()); }
             else DropDummy();
         }
         // Puts Image into the tree's ImageList once the node is in a tree.
         internal void Attach() {
-            var tv = T.TreeView;
+            var tv = TreeNode.TreeView;
             if (tv == null) return;
             if (image != null) {
                 var il = tv.ImageList ?? (tv.ImageList = new ImageList());
                 string key = "img" + image.GetHashCode();
                 if (!il.Images.ContainsKey(key)) il.Images.Add(key, image);
-                T.ImageKey = T.SelectedImageKey = key;
+                TreeNode.ImageKey = TreeNode.SelectedImageKey = key;
             }
             foreach (var n in Nodes) n.Attach();
         }
@@ -125,7 +125,7 @@ namespace DevComponents.AdvTree {
     public class AdvTree : TreeView, ISupportInitialize {
         public AdvTree() { Nodes = new NodeCollection(null, base.Nodes); HideSelection = false; }
         public new NodeCollection Nodes { get; }
-        public new Node SelectedNode { get => base.SelectedNode?.Tag as Node; set => base.SelectedNode = value?.T; }
+        public new Node SelectedNode { get => base.SelectedNode?.Tag as Node; set => base.SelectedNode = value?.TreeNode; }
         public new Node GetNodeAt(Point p) => base.GetNodeAt(p)?.Tag as Node;
         public new Node GetNodeAt(int x, int y) => base.GetNodeAt(x, y)?.Tag as Node;
         public List<ElementStyle> Styles { get; } = new List<ElementStyle>();

@@ -34,14 +34,6 @@ namespace DevComponents.DotNetBar {
         public static bool IsMetro(eStyle style) => style >= eStyle.Metro;
     }
 
-    // Gives MainFrame's "ColorTables.MetroColorGeneratorParameters.DarkBlue" something to resolve to.
-    public static class ColorTables {
-        public static class MetroColorGeneratorParameters {
-            public static Metro.ColorTables.MetroColorGeneratorParameters DarkBlue => Metro.ColorTables.MetroColorGeneratorParameters.DarkBlue;
-            public static Metro.ColorTables.MetroColorGeneratorParameters Default => Metro.ColorTables.MetroColorGeneratorParameters.Default;
-        }
-    }
-
     public static class MessageBoxEx {
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption, buttons, icon);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption, buttons, icon);
@@ -68,22 +60,22 @@ namespace DevComponents.DotNetBar {
         public DotNetBarManager() { }
         public DotNetBarManager(IContainer container) { container?.Add(this); }
         public List<eShortcut> AutoDispatchShortcuts { get; } = new List<eShortcut>();
-        public DockSite TopDockSite { get => top; set => top = Site(value, DockStyle.Top); }
-        public DockSite BottomDockSite { get => bottom; set => bottom = Site(value, DockStyle.Bottom); }
-        public DockSite LeftDockSite { get => left; set => left = Site(value, DockStyle.Left); }
-        public DockSite RightDockSite { get => right; set => right = Site(value, DockStyle.Right); }
-        public DockSite FillDockSite { get => fill; set => fill = Site(value, DockStyle.Fill); }
-        public DockSite ToolbarTopDockSite { get => ttop; set => ttop = Site(value, DockStyle.Top); }
-        public DockSite ToolbarBottomDockSite { get => tbottom; set => tbottom = Site(value, DockStyle.Bottom); }
-        public DockSite ToolbarLeftDockSite { get => tleft; set => tleft = Site(value, DockStyle.Left); }
-        public DockSite ToolbarRightDockSite { get => tright; set => tright = Site(value, DockStyle.Right); }
+        public DockSite TopDockSite { get => top; set => top = Attach(value, DockStyle.Top); }
+        public DockSite BottomDockSite { get => bottom; set => bottom = Attach(value, DockStyle.Bottom); }
+        public DockSite LeftDockSite { get => left; set => left = Attach(value, DockStyle.Left); }
+        public DockSite RightDockSite { get => right; set => right = Attach(value, DockStyle.Right); }
+        public DockSite FillDockSite { get => fill; set => fill = Attach(value, DockStyle.Fill); }
+        public DockSite ToolbarTopDockSite { get => ttop; set => ttop = Attach(value, DockStyle.Top); }
+        public DockSite ToolbarBottomDockSite { get => tbottom; set => tbottom = Attach(value, DockStyle.Bottom); }
+        public DockSite ToolbarLeftDockSite { get => tleft; set => tleft = Attach(value, DockStyle.Left); }
+        public DockSite ToolbarRightDockSite { get => tright; set => tright = Attach(value, DockStyle.Right); }
         public bool EnableFullSizeDock { get; set; }
         public string LicenseKey { get; set; }
         public Form ParentForm { get; set; }
         public eDotNetBarStyle Style { get; set; }
         public event DockTabChangeEventHandler DockTabChange;
         public event BarClosingEventHandler BarClosing;
-        DockSite Site(DockSite s, DockStyle dock) {
+        DockSite Attach(DockSite s, DockStyle dock) {
             if (s != null) { s.Manager = this; s.Dock = dock; }
             return s;
         }
