@@ -494,9 +494,9 @@ namespace Cymevio.Database.Main.Controls
             NewCollectionItem();
         }
 
-        private void tableSetup_OnAddTable(CollectionData CollectionData)
+        private void tableSetup_OnAddTable(CollectionData collectionData)
         {
-            AddItem(CollectionData);
+            AddItem(collectionData);
         }
 
         protected void listView_MouseDoubleClick(object sender, MouseEventArgs e)
@@ -698,8 +698,7 @@ namespace Cymevio.Database.Main.Controls
             {
                 // The string returned by the provider is shown as-is in the info dialog. Any
                 // exception from the server is shown as an error dialog and not rethrown.
-                string tableName = mongoProvider.DropAllIndexes(tableData);
-                ims.ShowInfoDialog(tableName);
+                ims.ShowInfoDialog(mongoProvider.DropAllIndexes(tableData));
             }
             catch (Exception ex)
             {
@@ -718,8 +717,7 @@ namespace Cymevio.Database.Main.Controls
             {
                 // The same pattern applies here: the provider's returned text is shown as info,
                 // and any failure is shown as an error and not rethrown.
-                string tableName = mongoProvider.ReIndex(tableData);
-                ims.ShowInfoDialog(tableName);
+                ims.ShowInfoDialog(mongoProvider.ReIndex(tableData));
             }
             catch (Exception ex)
             {
@@ -778,8 +776,7 @@ namespace Cymevio.Database.Main.Controls
                 return null;
             // Returns null when the Tag is not a CollectionData, and callers treat that the same
             // as no selection.
-            CollectionData cdata = item.Tag as CollectionData;
-            return cdata;
+            return item.Tag as CollectionData;
         }
 
         public void ClearItems()
@@ -807,9 +804,9 @@ namespace Cymevio.Database.Main.Controls
             // An empty filter lists every collection. A null filter would throw here, but the
             // callers shown pass either "" or the filter box text.
             bool filtered = filter.Length > 0;
-            // The collection list is cast to List<DbObject> and each element to CollectionData.
+            // Each element of the collection list is cast to CollectionData.
             // Any other object type in that list would throw an invalid cast here.
-            foreach (CollectionData table in (System.Collections.Generic.List<DbObject>)provider.CurrentDatabase[DbObjectType.Collection])
+            foreach (CollectionData table in provider.CurrentDatabase[DbObjectType.Collection])
             {
                 if (filtered)
                 {

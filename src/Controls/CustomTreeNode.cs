@@ -9,7 +9,7 @@ namespace Cymevio.Database.Main.Controls
 
         public CustomTreeNode(string text, NodeType type) : base(text)
         {
-            TreeNodeType2 = type;
+            ExplorerNodeType = type;
         }
 
         public CustomTreeNode(string text, DbObjectType type) : base(text)
@@ -17,7 +17,7 @@ namespace Cymevio.Database.Main.Controls
             TreeNodeType = type;
         }
 
-        public NodeType TreeNodeType2 { get; set; }
+        public NodeType ExplorerNodeType { get; set; }
 
         public DbObjectType TreeNodeType { get; set; }
     }

@@ -750,7 +750,7 @@ namespace Cymevio.Database.Main.Controls
 
         public void SetConnectedNode(ConnectionData data)
         {
-            GetNode(projectNode, data);
+            UpdateConnectionNode(projectNode, data);
         }
 
         /// <summary>
@@ -759,13 +759,13 @@ namespace Cymevio.Database.Main.Controls
         /// trimmed, and disconnecting swaps the suffix for a single space, so switching back and
         /// forth keeps the text stable.
         /// </summary>
-        private void GetNode(Node parentNode, ConnectionData data)
+        private void UpdateConnectionNode(Node parentNode, ConnectionData data)
         {
             foreach (Node node in parentNode.Nodes)
             {
                 if (!(node.Tag is ConnectionData))
                 {
-                    GetNode(node, data);
+                    UpdateConnectionNode(node, data);
                 }
 
                 if (node.Tag == data)
@@ -822,7 +822,7 @@ namespace Cymevio.Database.Main.Controls
                 if (item.ItemType == ProjectItemType.Folder)
                 {
                     CustomTreeNode folderNode = AddFolderNode(projectNode, item);
-                    PopulateSubProjecItems(folderNode, item as FolderData);
+                    PopulateSubProjectItems(folderNode, item as FolderData);
                 }
                 else if (item.ItemType == ProjectItemType.File)
                 {
@@ -839,7 +839,7 @@ namespace Cymevio.Database.Main.Controls
             }
         }
 
-        public void PopulateSubProjecItems(Node parentNode, FolderData itemData)
+        public void PopulateSubProjectItems(Node parentNode, FolderData itemData)
         {
 
             foreach (BaseProjectItem item in itemData.SubItems)
@@ -847,7 +847,7 @@ namespace Cymevio.Database.Main.Controls
                 if (item.ItemType == ProjectItemType.Folder)
                 {
                     CustomTreeNode folderNode = AddFolderNode(parentNode, item);
-                    PopulateSubProjecItems(folderNode, item as FolderData);
+                    PopulateSubProjectItems(folderNode, item as FolderData);
                 }
                 else if (item.ItemType == ProjectItemType.File)
                 {
@@ -971,8 +971,8 @@ namespace Cymevio.Database.Main.Controls
         {
             CustomTreeNode node = projectTreeView.SelectedNode as CustomTreeNode;
 
-            if (node.TreeNodeType2 == CustomTreeNode.NodeType.SQLFile ||
-                node.TreeNodeType2 == CustomTreeNode.NodeType.CustomFile)
+            if (node.ExplorerNodeType == CustomTreeNode.NodeType.SQLFile ||
+                node.ExplorerNodeType == CustomTreeNode.NodeType.CustomFile)
             {
                 FolderData p = node.Parent.Tag as FolderData;
                 SQLFileData file = node.Tag as SQLFileData;

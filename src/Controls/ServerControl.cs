@@ -45,7 +45,7 @@ namespace Cymevio.Database.Main.Controls
         private DevComponents.DotNetBar.ButtonItem btnDisconnect;
         private ContextMenuStrip cmsCommon;
         private ToolStripMenuItem refreshItemsToolStripMenuItem;
-        private ToolStripMenuItem expanAllToolStripMenuItem;
+        private ToolStripMenuItem expandAllToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private ContextMenuStrip cmsTable;
         private ToolStripMenuItem copyToolStripMenuItem;
@@ -92,7 +92,7 @@ namespace Cymevio.Database.Main.Controls
             this.toolStripSeparator6 = new System.Windows.Forms.ToolStripSeparator();
             this.collapseToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.expanAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.expandAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem6 = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
@@ -160,7 +160,7 @@ namespace Cymevio.Database.Main.Controls
             // 
             this.collapseAllToolStripMenuItem.Name = "collapseAllToolStripMenuItem";
             resources.ApplyResources(this.collapseAllToolStripMenuItem, "collapseAllToolStripMenuItem");
-            this.collapseAllToolStripMenuItem.Click += new System.EventHandler(this.btnCollpaseAll_Click);
+            this.collapseAllToolStripMenuItem.Click += new System.EventHandler(this.btnCollapseAll_Click);
             // 
             // imageList
             // 
@@ -206,7 +206,7 @@ namespace Cymevio.Database.Main.Controls
             this.toolStripSeparator6,
             this.collapseToolStripMenuItem,
             this.toolStripSeparator1,
-            this.expanAllToolStripMenuItem,
+            this.expandAllToolStripMenuItem,
             this.toolStripMenuItem6});
             this.cmsDatabase.Name = "cmsDatabase";
             resources.ApplyResources(this.cmsDatabase, "cmsDatabase");
@@ -234,11 +234,11 @@ namespace Cymevio.Database.Main.Controls
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             resources.ApplyResources(this.toolStripSeparator1, "toolStripSeparator1");
             // 
-            // expanAllToolStripMenuItem
+            // expandAllToolStripMenuItem
             // 
-            this.expanAllToolStripMenuItem.Name = "expanAllToolStripMenuItem";
-            resources.ApplyResources(this.expanAllToolStripMenuItem, "expanAllToolStripMenuItem");
-            this.expanAllToolStripMenuItem.Click += new System.EventHandler(this.expanAllToolStripMenuItem_Click);
+            this.expandAllToolStripMenuItem.Name = "expandAllToolStripMenuItem";
+            resources.ApplyResources(this.expandAllToolStripMenuItem, "expandAllToolStripMenuItem");
+            this.expandAllToolStripMenuItem.Click += new System.EventHandler(this.expandAllToolStripMenuItem_Click);
             // 
             // toolStripMenuItem6
             // 
@@ -587,7 +587,7 @@ namespace Cymevio.Database.Main.Controls
                 }
             }
         }
-        private void btnCollpaseAll_Click(object sender, EventArgs e)
+        private void btnCollapseAll_Click(object sender, EventArgs e)
         {
             if (currentTreeNode != null)
                 currentTreeNode.Collapse();
@@ -610,7 +610,7 @@ namespace Cymevio.Database.Main.Controls
             }
             node.CollapseAll();
         }
-        private void expanAllToolStripMenuItem_Click(object sender, EventArgs e)
+        private void expandAllToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Node node = this.mainTreeView.SelectedNode;
             if (node == null)
@@ -726,13 +726,13 @@ namespace Cymevio.Database.Main.Controls
 
             // Sub-items are added one level deep without any further recursion. Their own
             // children load when they are expanded.
-            foreach (DbObject dchildbobj in dbobj.SubItems)
+            foreach (DbObject childObj in dbobj.SubItems)
             {
-                Node childnode = new Node(dchildbobj.Name);
-                childnode.Name = dchildbobj.Name;
+                Node childnode = new Node(childObj.Name);
+                childnode.Name = childObj.Name;
                 childnode.ImageIndex = 4;
                 childnode.ImageIndex = 4;
-                childnode.Tag = dchildbobj;
+                childnode.Tag = childObj;
                 childnode.ContextMenu = cmsCommon;
                 childnode.ExpandVisibility = eNodeExpandVisibility.Visible;
                 node.Nodes.Add(childnode);
@@ -875,7 +875,7 @@ namespace Cymevio.Database.Main.Controls
                 // The first category returned by GetServerObjects is taken as the folder that
                 // holds the databases. The code that follows relies on that order, and it throws
                 // if the provider returns no categories.
-                CustomTreeNode databaseRootNode = (CustomTreeNode)(object)conn.Nodes[0];
+                CustomTreeNode databaseRootNode = (CustomTreeNode)conn.Nodes[0];
 
                 this.PopulateDatabases(databaseRootNode, this.provider.Databases);
 
@@ -887,26 +887,26 @@ namespace Cymevio.Database.Main.Controls
                 {
                     currentDBName = this.provider.CurrentDatabaseName;
                 }
-                CustomTreeNode node1 = FindNode(databaseRootNode, currentDBName) as CustomTreeNode;
-                if (node1 == null)
-                    node1 = databaseRootNode.Nodes[0] as CustomTreeNode;
+                CustomTreeNode currentDatabaseNode = FindNode(databaseRootNode, currentDBName) as CustomTreeNode;
+                if (currentDatabaseNode == null)
+                    currentDatabaseNode = databaseRootNode.Nodes[0] as CustomTreeNode;
                 // Image 15 marks the database node that becomes current at connect time.
-                node1.ImageIndex = 15;
-                node1.ImageExpandedIndex = 15;
-                this.CurrentTreeNode = node1;
-                this.currentDbName = node1.Text;
+                currentDatabaseNode.ImageIndex = 15;
+                currentDatabaseNode.ImageExpandedIndex = 15;
+                this.CurrentTreeNode = currentDatabaseNode;
+                this.currentDbName = currentDatabaseNode.Text;
 
-                this.PopulateDatabaseObjectNames(node1);
+                this.PopulateDatabaseObjectNames(currentDatabaseNode);
                 // MongoDB exposes collections instead of tables, so the project service is primed
                 // with the matching folder type.
                 if (Program.Connection.Provider.ProviderType == ProviderType.MongoDB)
                 {
-                    this.projectService.PopulateDbObjects(new DbObjectCategory("Collections", DbObjectType.Collection, Resources.Collection), node1.Tag as DbObject, false);
+                    this.projectService.PopulateDbObjects(new DbObjectCategory("Collections", DbObjectType.Collection, Resources.Collection), currentDatabaseNode.Tag as DbObject, false);
                 }
                 else
                 {
                     DbObjectCategory tableFolderData = new DbObjectCategory("Tables", DbObjectType.Table, Resources.table16);
-                    this.projectService.PopulateDbObjects(tableFolderData, node1.Tag as DbObject, false);
+                    this.projectService.PopulateDbObjects(tableFolderData, currentDatabaseNode.Tag as DbObject, false);
                 }
 
                 conn.Expand();

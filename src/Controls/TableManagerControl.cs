@@ -27,7 +27,7 @@ namespace Cymevio.Database.Main.Controls
 {
     public class TableManagerControl : BaseWorkControl
     {
-        #region Declerations
+        #region Declarations
 
         private TableManager tableManager;
         private Cymevio.Database.Provider.Data.DbObjectCollection<DbObject> tables;
@@ -89,7 +89,7 @@ namespace Cymevio.Database.Main.Controls
         private ToolStripMenuItem columnManagerToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator3;
         private ToolStripMenuItem indexManagerToolStripMenuItem;
-        private ColumnHeader chSchema;
+        private ColumnHeader chSize;
         private ColumnHeader chCatalog;
         private DevComponents.DotNetBar.TextBoxItem tbFilter;
         private DevComponents.DotNetBar.ButtonItem btnEditWithEditor;
@@ -231,8 +231,7 @@ namespace Cymevio.Database.Main.Controls
             if (lvi == null)
                 return null;
 
-            DbTable tableData = lvi.Tag as DbTable;
-            return tableData;
+            return lvi.Tag as DbTable;
         }
 
         public void AddItem(ListViewItem item)
@@ -399,20 +398,15 @@ namespace Cymevio.Database.Main.Controls
             if (listView.SelectedItems.Count == 0)
                 return;
 
-            DialogResult iIsConfirmed;
-
-            iIsConfirmed = ims.ShowQuestionDialog("Do you really want to delete selected tables?");
-            if (iIsConfirmed == DialogResult.Yes)
+            if (ims.ShowQuestionDialog("Do you really want to delete selected tables?") == DialogResult.Yes)
             {
                 listView.BeginUpdate();
-                DbTable dtd;
                 // The loop enumerates SelectedItems while RemoveItem(DbObject) takes items out of
                 // the list. It also runs with the list suspended by BeginUpdate, and the list is
                 // repopulated through RefreshTableList afterwards.
                 foreach (ListViewItem item in listView.SelectedItems)
                 {
-                    dtd = item.Tag as DbTable;
-                    RemoveItem(dtd);
+                    RemoveItem(item.Tag as DbTable);
                 }
                 listView.EndUpdate();
 
@@ -741,7 +735,7 @@ namespace Cymevio.Database.Main.Controls
         {
             switch (e.KeyChar)
             {
-                case (char)13:
+                case (char)Keys.Enter:
                     DbView(DataViewType.UseExisting);
                     break;
             }
@@ -863,8 +857,7 @@ namespace Cymevio.Database.Main.Controls
 
         private void btnItemFromTemplate_Click(object sender, EventArgs e)
         {            
-            var manager = tableManager;
-            string tbl =  TemplateManager.ShowSnippetManager(this.ifsp, provider, ims, manager, this, 
+            string tbl =  TemplateManager.ShowSnippetManager(this.ifsp, provider, ims, tableManager, this, 
                 ApplicationManager.GetSnippetPath(Framework.Query.QueryType.SQL, "Table"), "*.sql", DbObjectType.Table);
 
             // An empty result from the snippet manager means nothing was chosen, and no query tab
@@ -926,8 +919,7 @@ namespace Cymevio.Database.Main.Controls
             if (listView.SelectedItems.Count == 0)
                 return;
 
-            var item = listView.SelectedItems[0];
-            var selectedTable = item.Tag as DbTable;
+            var selectedTable = listView.SelectedItems[0].Tag as DbTable;
 
 
             Cursor.Current = Cursors.WaitCursor;
@@ -941,8 +933,7 @@ namespace Cymevio.Database.Main.Controls
 
         private void tbFilter_TextChanged(object sender, EventArgs e)
         {
-            var txt = tbFilter.Text;
-            AddItems(txt);
+            AddItems(tbFilter.Text);
         }
 
         private void btnSqlEditor_Click(object sender, EventArgs e)
@@ -961,11 +952,11 @@ namespace Cymevio.Database.Main.Controls
 
         private void listView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            // isNumericColumn is passed as the comparer's alphabetic flag: column 0 is compared as
+            // isAlphabetic is passed as the comparer's alphabetic flag: column 0 is compared as
             // text and columns 1 and 2 by number. Columns 1 and 2 share the isRowsAscending flag,
             // so clicking one reverses the direction the next click on the other uses.
             bool isAscending = true;
-            bool isNumericColumn = true;
+            bool isAlphabetic = true;
 
             switch (e.Column)
             {
@@ -978,10 +969,10 @@ namespace Cymevio.Database.Main.Controls
                 case 1:
                     TableManagerComparer.isRowsAscending = !TableManagerComparer.isRowsAscending;
                     isAscending = TableManagerComparer.isRowsAscending;
-                    isNumericColumn = false;
+                    isAlphabetic = false;
                     break;
                 case 2:
-                    isNumericColumn = false;
+                    isAlphabetic = false;
                     TableManagerComparer.isRowsAscending = !TableManagerComparer.isRowsAscending;
                     isAscending = TableManagerComparer.isRowsAscending;
                     break;
@@ -999,7 +990,7 @@ namespace Cymevio.Database.Main.Controls
             // that the ItemComparer will be triggered to compare 
             // the items. It's a new reference on the comparer in all cases.
             // i.e. it's equal to new ListViewItemComparer(...);
-            ((ListView) sender).ListViewItemSorter = new TableManagerComparer(e.Column, isAscending, isNumericColumn);
+            ((ListView) sender).ListViewItemSorter = new TableManagerComparer(e.Column, isAscending, isAlphabetic);
 
 
             ((ListView) sender).Sort();
@@ -1069,7 +1060,7 @@ namespace Cymevio.Database.Main.Controls
             this.listView = new DevComponents.DotNetBar.Controls.ListViewEx();
             this.chName = new System.Windows.Forms.ColumnHeader();
             this.colCount = new System.Windows.Forms.ColumnHeader();
-            this.chSchema = new System.Windows.Forms.ColumnHeader();
+            this.chSize = new System.Windows.Forms.ColumnHeader();
             this.chCatalog = new System.Windows.Forms.ColumnHeader();
             this.contextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.viewDataToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -1150,7 +1141,7 @@ namespace Cymevio.Database.Main.Controls
             this.listView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.chName,
             this.colCount,
-            this.chSchema,
+            this.chSize,
             this.chCatalog});
             this.listView.ContextMenuStrip = this.contextMenu;
             this.listView.DisabledBackColor = System.Drawing.Color.Empty;
@@ -1174,9 +1165,9 @@ namespace Cymevio.Database.Main.Controls
             // 
             resources.ApplyResources(this.colCount, "colCount");
             // 
-            // chSchema
+            // chSize
             // 
-            resources.ApplyResources(this.chSchema, "chSchema");
+            resources.ApplyResources(this.chSize, "chSize");
             // 
             // chCatalog
             // 

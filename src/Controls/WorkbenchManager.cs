@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using we = DevComponents.DotNetBar;
-
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Validator;
 
@@ -81,8 +79,7 @@ namespace Cymevio.Database.Main.Controls
         /// </summary>
         Cymevio.Common.Framework.Controls.BaseWorkControl CreateEditor(Type type, Form parentForm, object hint)
         {
-            var ctrl = Activator.CreateInstance(type);
-            Cymevio.Common.Framework.Controls.BaseWorkControl baseEditor = ctrl as Cymevio.Common.Framework.Controls.BaseWorkControl;
+            Cymevio.Common.Framework.Controls.BaseWorkControl baseEditor = Activator.CreateInstance(type) as Cymevio.Common.Framework.Controls.BaseWorkControl;
             baseEditor.InitEditor(Program.Connection.Provider, parentForm, ifsp, hint);
             return baseEditor;
         }
@@ -299,14 +296,14 @@ namespace Cymevio.Database.Main.Controls
             }
             else if (viewType == DataViewType.TreeSuperDataView || viewType == DataViewType.TreeDataView)
             {
-                object data1 = null;
+                object rawData = null;
                 if (data is DataSelectResult)
                 {
-                    data1 = ((DataSelectResult)data).Data;
+                    rawData = ((DataSelectResult)data).Data;
                 }
                 else if (data is DataTable)
                 {
-                    data1 = data;
+                    rawData = data;
                 }
 
                 // Tree views take the raw data object, not a DataTable. The title passed to them
@@ -314,14 +311,14 @@ namespace Cymevio.Database.Main.Controls
                 if (viewType == DataViewType.TreeSuperDataView)
                 {
                     TreeAdvancedDataView advData = new TreeAdvancedDataView(Program.Connection.Provider, ifsp, supportsPaging, !LicenseManager.TrialVersion);
-                    advData.PopulateData(data1, name, dataEdit, 1, pagingCount);
+                    advData.PopulateData(rawData, name, dataEdit, 1, pagingCount);
 
                     view = advData;
                 }
                 else
                 {
                     TreeDataView treeData = new TreeDataView(Program.Connection.Provider, ifsp, supportsPaging, !LicenseManager.TrialVersion);
-                    treeData.PopulateData(data1, name, dataEdit, 1, pagingCount);
+                    treeData.PopulateData(rawData, name, dataEdit, 1, pagingCount);
                     view = treeData;
                 }
             }
@@ -491,7 +488,7 @@ namespace Cymevio.Database.Main.Controls
         /// </summary>
         public void CloseAllItemsOnDatabaseChange()
         {
-            DockContainerItem excel = null;
+            DockContainerItem tablesItem = null;
             foreach (DockContainerItem item in this.dockItems)
             {
                 try
@@ -502,15 +499,15 @@ namespace Cymevio.Database.Main.Controls
                     }
                     else
                     {
-                        excel = item;
+                        tablesItem = item;
                     }
                 }
                 catch (Exception) { }
             }
             dockItems.Clear();
-            if (excel != null)
+            if (tablesItem != null)
             {
-                dockItems.Add(excel);
+                dockItems.Add(tablesItem);
             }
         }
 
@@ -675,7 +672,6 @@ namespace Cymevio.Database.Main.Controls
         {
             get
             {
-                System.Console.WriteLine("Hello World");
                 return MainFrame.AppGuiStyle;
             }
         }
