@@ -69,7 +69,7 @@ namespace Cymevio.Database.Main
         public WorkbenchManager editorManager = null;
         public AnimationHelper AnimaHelper = null;
 
-        private string prodcutWorkSpace = "";
+        private string productWorkSpace = "";
 
         #region Workers
 
@@ -104,12 +104,12 @@ namespace Cymevio.Database.Main
 
             // Both folders sit under the user's Documents folder. CreateDirectory also builds the
             // missing "Database Manager" parent folder.
-            prodcutWorkSpace = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Database Manager\\WorkSpace");
+            productWorkSpace = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Database Manager\\WorkSpace");
             BackupPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Database Manager\\Backup");
 
-            if (!Directory.Exists(prodcutWorkSpace))
+            if (!Directory.Exists(productWorkSpace))
             {
-                Directory.CreateDirectory(prodcutWorkSpace);
+                Directory.CreateDirectory(productWorkSpace);
             }
 
             if (!Directory.Exists(BackupPath))
@@ -248,9 +248,7 @@ namespace Cymevio.Database.Main
         #region ConnectionWorker doWorks
         private void backWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            WorkItem wi = e.Argument as WorkItem;
-
-            DoConnect(wi, e);
+            DoConnect(e.Argument as WorkItem, e);
         }
 
         private void backWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -310,8 +308,7 @@ namespace Cymevio.Database.Main
                 connectionWorker.ReportProgress(10, "Connection to  SSH host: " + cd.SSHConnectionString.Substring(0, cd.SSHConnectionString.IndexOf('|')));
                 // The SSH result only changes the progress text. A failed tunnel does not stop the
                 // run, and the database connect below still goes ahead.
-                var sshConn = provider.SSHConnect(cd.SSHConnectionString, cd.HostName);
-                if (sshConn) { 
+                if (provider.SSHConnect(cd.SSHConnectionString, cd.HostName)) { 
                     connectionWorker.ReportProgress(20, "Connection to SSH host was successfully."); }
                 else {
                     connectionWorker.ReportProgress(20, "Connection to SSH host failed.");
@@ -647,8 +644,7 @@ namespace Cymevio.Database.Main
         #region UpdateCheck
         public void UpdateCheck()
         {
-            Version version = new Version(Application.ProductVersion);
-            using (UpdateCheckForm ucf = new UpdateCheckForm(version))
+            using (UpdateCheckForm ucf = new UpdateCheckForm(new Version(Application.ProductVersion)))
             {
                 ucf.ShowDialog(mainFrame);
             }
@@ -773,10 +769,8 @@ namespace Cymevio.Database.Main
                     repManager = new ReportManager(ConfigManager.reportSettingsPath);
 
                 BaseReport report = Cymevio.Database.Reporting.ReportFactory.CreateReport(typeof(FlatTableReport));
-               
-                DataSet ds2 = dataSetConverter.ConvertDataSet(Program.Connection.Provider, ds);
 
-                repManager.ViewReport(report, ds2, mainFrame, "");
+                repManager.ViewReport(report, dataSetConverter.ConvertDataSet(Program.Connection.Provider, ds), mainFrame, "");
             }
             catch (Exception exp)
             {
@@ -866,10 +860,8 @@ namespace Cymevio.Database.Main
         public void ShowQueryBuilder(IFrameworkServiceProvider ifsp)
         {
             Cursor.Current = Cursors.WaitCursor;
-            
-            DatabaseProvider dp = Program.Connection.Provider;
 
-            using (QueryBuilderForm qbf = new QueryBuilderForm(ifsp, dp, "SELECT "))
+            using (QueryBuilderForm qbf = new QueryBuilderForm(ifsp, Program.Connection.Provider, "SELECT "))
             {
                 if (qbf.ShowDialog(mainFrame) == DialogResult.OK)
                 {
@@ -920,7 +912,7 @@ namespace Cymevio.Database.Main
                 selectedFile = fileNames[0];
             }
 
-            using (DataImportDialog2 dif = new DataImportDialog2(Program.Connection.Provider, selectedFile, this,this))
+            using (TableImportDialog dif = new TableImportDialog(Program.Connection.Provider, selectedFile, this,this))
             {
                 dif.ShowDialog(parent);
             }
@@ -984,7 +976,7 @@ namespace Cymevio.Database.Main
         {
             get
             {
-                return prodcutWorkSpace;
+                return productWorkSpace;
             }
         }
 

@@ -206,8 +206,7 @@ namespace Cymevio.Database.Main
 
     public void ShowReport(object obj,object hintobj) {
       // Any object that is not ReportData reaches AppManager.ShowReport as null.
-      ReportData repData = obj as ReportData;
-      AppManager.ShowReport(repData,hintobj);
+      AppManager.ShowReport(obj as ReportData,hintobj);
     }
     public DatabaseProvider Provider{
       get {
@@ -235,7 +234,7 @@ namespace Cymevio.Database.Main
       }
       else 
       { 
-        return (T)(this as T);
+        return this as T;
       }
     }
 
@@ -271,7 +270,7 @@ namespace Cymevio.Database.Main
       Cursor.Current = Cursors.WaitCursor;
       using (PropertyForm pf = new PropertyForm())  {
         pf.SetObject(obj);
-        pf.ShowDialog(this); ;
+        pf.ShowDialog(this);
       }
       Cursor.Current = Cursors.Default; 
     }
@@ -298,7 +297,7 @@ namespace Cymevio.Database.Main
       using (PropertyForm pf = new PropertyForm())
       {
         pf.SetObject(pc);
-        pf.ShowDialog(this); ;
+        pf.ShowDialog(this);
       }
       Cursor.Current = Cursors.Default; 
     }
@@ -378,8 +377,7 @@ namespace Cymevio.Database.Main
       {
         try
         {
-          string sqlcmd = "DROP " + dbobj.DbObjectType + " " + dbobj.Name;
-          Program.Connection.Provider.ExecuteCommand(sqlcmd);          
+          Program.Connection.Provider.ExecuteCommand("DROP " + dbobj.DbObjectType + " " + dbobj.Name);
         }
         catch (Exception) {            
         }
@@ -530,8 +528,7 @@ namespace Cymevio.Database.Main
 
     public void SelectProcedure(string procedureName)
     {
-      string sqlcmd = Program.Connection.Provider.GetProcedureCallSyntax(procedureName); 
-      AddSqlQueryEditor(sqlcmd);
+      AddSqlQueryEditor(Program.Connection.Provider.GetProcedureCallSyntax(procedureName));
     }
 
     /// <summary>
@@ -840,8 +837,7 @@ namespace Cymevio.Database.Main
         return;
       }
       isExit = true;
-      DialogResult res = projectManager.CheckProjectStatus();
-      if (res == DialogResult.Cancel) {
+      if (projectManager.CheckProjectStatus() == DialogResult.Cancel) {
         e.Cancel = true;
         isExit = false;
         return;
@@ -850,16 +846,14 @@ namespace Cymevio.Database.Main
       AppManager.Disconnect();
       ///Clear a recent file list
       Program.appSettings.LastUsedFiles.Clear();
-      List<string> fileList = this.workbenchManager.GetAllFileItems();
-      foreach (string file in fileList)
+      foreach (string file in this.workbenchManager.GetAllFileItems())
       {
         if(File.Exists(file)){
           Program.appSettings.LastUsedFiles.Add(file);
         }
       }
 
-      bool bcancel = workbenchManager.CloseAllItemsOnAppClosing();
-      if (bcancel)
+      if (workbenchManager.CloseAllItemsOnAppClosing())
       {
         e.Cancel = true;
         isExit = false;
@@ -929,8 +923,7 @@ namespace Cymevio.Database.Main
 
     private void btnHost_Click(object sender, EventArgs e)
     {
-      BaseHostInfoControl h = AppManager.ShowHostInfo();
-      workbenchManager.AddControl(h, this, Resources.server_16x16, "Datasource", "Datasource", false);
+      workbenchManager.AddControl(AppManager.ShowHostInfo(), this, Resources.server_16x16, "Datasource", "Datasource", false);
     }
   }
 }

@@ -47,18 +47,18 @@ namespace Cymevio.Database.Main
         /// </summary>
         public virtual void InitScriptEngine(ScriptEngineType engineType, ScriptLanguage lang, bool initQueryEngine)
         {
-            lingEngine = LinqEngineFactory.CreateEngine(engineType, lang);
-            InitScriptEngine(lingEngine, lang, initQueryEngine);
+            linqEngine = LinqEngineFactory.CreateEngine(engineType, lang);
+            InitScriptEngine(linqEngine, lang, initQueryEngine);
         }
 
         /// <summary>
         /// The parameter shadows the field of the same name, hence this. The field is set before
         /// the language manager is built around it.
         /// </summary>
-        public virtual void InitScriptEngine(Cymevio.Database.Query.Engine.Linq.IScriptEngine lingEngine, ScriptLanguage lang, bool initQueryEngine)
+        public virtual void InitScriptEngine(Cymevio.Database.Query.Engine.Linq.IScriptEngine linqEngine, ScriptLanguage lang, bool initQueryEngine)
         {
-            this.lingEngine = lingEngine;
-            queryEngine = new ScriptLanguageManager(Provider, lingEngine, lang);
+            this.linqEngine = linqEngine;
+            queryEngine = new ScriptLanguageManager(Provider, linqEngine, lang);
             // When false, the manager is created but Init is left for a later call.
             if (initQueryEngine)
             {
@@ -395,19 +395,19 @@ namespace Cymevio.Database.Main
             return projectManager.GetFiles(dbon, refresh);
         }
 
-        public void StoreFileToProject(string dir, string filName, Stream stream)
+        public void StoreFileToProject(string dir, string fileName, Stream stream)
         {
-            projectManager.StoreFile(dir,filName, stream);
+            projectManager.StoreFile(dir,fileName, stream);
         }
 
         /// <summary>
         /// Errors are shown to the user and null is returned, so callers must handle a null stream.
         /// </summary>
-        public Stream LoadFileFromProject(string dir, string filName)
+        public Stream LoadFileFromProject(string dir, string fileName)
         {
             try
             {
-                return projectManager.LoadFile(dir, filName);
+                return projectManager.LoadFile(dir, fileName);
             }
             catch (Exception ex)
             {
@@ -625,8 +625,7 @@ namespace Cymevio.Database.Main
         {
             if (Program.Connection.Provider == null)
             {
-                string message = "Please connect to a database engine.";
-                AppManager.ShowErrorDialog(message);
+                AppManager.ShowErrorDialog("Please connect to a database engine.");
                 return false;
             }
 

@@ -150,9 +150,8 @@ namespace Cymevio.Database.Main
 
         private void btnNewProject_Click_1(object sender, EventArgs e)
         {
-            var success = NewProject();
             // The project view is refreshed only when a new project was actually created.
-            if (success) projectControl.ProjectStatusChanged();
+            if (NewProject()) projectControl.ProjectStatusChanged();
         }
         
         private void biDbManager_Click(object sender, EventArgs e)
@@ -309,8 +308,7 @@ namespace Cymevio.Database.Main
         {
             if (StyleManager.IsMetro(StyleManager.Style))
             {
-                Color parmColor = e.Color;
-                StyleManager.MetroColorGeneratorParameters = new MetroColorGeneratorParameters(Color.White, parmColor);
+                StyleManager.MetroColorGeneratorParameters = new MetroColorGeneratorParameters(Color.White, e.Color);
             }
             else
                 StyleManager.ColorTint = e.Color;
@@ -400,8 +398,7 @@ namespace Cymevio.Database.Main
             {
                 // The monitor must sit beside the application executable. Process.Start throws
                 // when it is missing, and the catch rethrows the exception unchanged.
-                var path = Path.Combine(Application.StartupPath, "DatabaseMonitor.exe");
-                System.Diagnostics.Process.Start(path);
+                System.Diagnostics.Process.Start(Path.Combine(Application.StartupPath, "DatabaseMonitor.exe"));
             }
             catch (Exception)
             {
@@ -449,8 +446,7 @@ namespace Cymevio.Database.Main
         }
         public string Save<T>(string folder, string fileName, string filter, object data)
         {
-            MemoryStream ms = SerializationUtility.SerializeXml<T>(data);
-            return Save(folder, fileName, filter, ms);
+            return Save(folder, fileName, filter, SerializationUtility.SerializeXml<T>(data));
         }
         public string Save(string folder, string fileName, Stream data)
         {

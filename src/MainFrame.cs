@@ -80,13 +80,13 @@ namespace Cymevio.Database.Main {
         public bool isExit = false;
         #endregion
 
-        #region GLobal Query
+        #region Global Query
         public ScriptLanguageManager queryEngine;
 
         #endregion
 
         #region MongoDB
-        public IScriptEngine lingEngine;
+        public IScriptEngine linqEngine;
 
         #endregion
 

@@ -301,7 +301,7 @@ namespace Cymevio.Database.Main.Dialogs
 
     // The tables of a file (or of another connection of the project when the file is ""), each mapped to a new or
     // existing table: the target table and, for each source column, the target column (blank: not imported).
-    public class DataImportDialog2 : TransferDialog
+    public class TableImportDialog : TransferDialog
     {
         private readonly IProgressBarService ips;
         private readonly ComboBox targetTable;
@@ -310,7 +310,7 @@ namespace Cymevio.Database.Main.Dialogs
         private DataTable current;
         private ConnectionData source;
 
-        public DataImportDialog2(DatabaseProvider provider, string selectedFile, IMessageService ims, IProgressBarService ips) : base("Data Import", ims, provider)
+        public TableImportDialog(DatabaseProvider provider, string selectedFile, IMessageService ims, IProgressBarService ips) : base("Data Import", ims, provider)
         {
             this.ips = ips;
             ClientSize = new System.Drawing.Size(720, 460);

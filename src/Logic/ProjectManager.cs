@@ -24,7 +24,7 @@ namespace Cymevio.Database.Main.Logic
         private IMessageService ims;
         private static ProjectData currentProject;
         private bool disposed = false;
-        private string sfr = "<PROJECT_FILE_KEY>";
+        private string projectFileKey = "<PROJECT_FILE_KEY>";
 
         private RijndaelHelper encHelper = RijndaelHelper.Create();
         private Dictionary<string, DbObjectCollection<DbObject>> dboDicList = new Dictionary<string, DbObjectCollection<DbObject>>();
@@ -69,8 +69,7 @@ namespace Cymevio.Database.Main.Logic
         /// </summary>
         private string GetUniqueStorageName()
         {
-            var uniqueName = FileUtility.RemoveInvalidChars(Program.Connection.ConnectionName + Program.Connection.Provider.CurrentDatabaseName);
-            return uniqueName;
+            return FileUtility.RemoveInvalidChars(Program.Connection.ConnectionName + Program.Connection.Provider.CurrentDatabaseName);
         }
 
         public void StoreFile(string dirName, string fileName, System.IO.Stream fileStream)
@@ -89,8 +88,7 @@ namespace Cymevio.Database.Main.Logic
             {
                 // The stream is returned after the zip helper is disposed, so it must not depend
                 // on the helper staying open.
-                var memStream = ic.ExtractFile(CurrentProject.ProjectFullPath, dirName + "/" + fileNameExt, string.Empty);
-                return memStream;
+                return ic.ExtractFile(CurrentProject.ProjectFullPath, dirName + "/" + fileNameExt, string.Empty);
             }
         }
 
@@ -257,8 +255,7 @@ namespace Cymevio.Database.Main.Logic
             // saves it before it is replaced.
             if (currentProject != null && currentProject.IsChanged)
             {
-                DialogResult dlgr = CheckProjectStatus();
-                if (dlgr == DialogResult.Cancel)
+                if (CheckProjectStatus() == DialogResult.Cancel)
                     return;
             }
 
@@ -287,7 +284,7 @@ namespace Cymevio.Database.Main.Logic
                         var memStream = ic.ExtractFile(projectFile, "data", string.Empty);
                         // Settings are stored encrypted in the "data" entry of the archive and
                         // read back with the same key used by SaveProject.
-                        CurrentProject = encHelper.DeserializeAndDecryptFile<ProjectData>(memStream, sfr);
+                        CurrentProject = encHelper.DeserializeAndDecryptFile<ProjectData>(memStream, projectFileKey);
                         CurrentProject.ProjectFullPath = projectFile;
                         // A file is recorded as recent only after it has loaded successfully.
                         Program.appSettings.ProjectSettings.NoteRecentFiles(projectFile);
@@ -326,7 +323,7 @@ namespace Cymevio.Database.Main.Logic
                 {
                     using (MemoryStream memStream = new MemoryStream())
                     {
-                        encHelper.SerializeAndEncryptFile(CurrentProject, memStream, sfr);
+                        encHelper.SerializeAndEncryptFile(CurrentProject, memStream, projectFileKey);
                         // The stream must be rewound after encryption, or the archive would
                         // receive nothing from the current position onward.
                         memStream.Seek(0, SeekOrigin.Begin);
