@@ -390,9 +390,9 @@ namespace Cymevio.Database.Main
         #region Storage manager
 
 
-        public List<DbObject> GetItemsFromProject(DbObjectCategory dbon, bool refresh)
+        public List<DbObject> GetItemsFromProject(DbObjectCategory category, bool refresh)
         {
-            return projectManager.GetFiles(dbon, refresh);
+            return projectManager.GetFiles(category, refresh);
         }
 
         public void StoreFileToProject(string dir, string fileName, Stream stream)

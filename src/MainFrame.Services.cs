@@ -426,15 +426,15 @@ namespace Cymevio.Database.Main
         new DbObjectCategory("Editors", "DbBulkEdit" ,DbObjectType.File , Resources.BulkEdit16)        
       };
     }
-    public void PopulateDbObjects(DbObjectCategory dboName, DbObject parent, bool refresh)
+    public void PopulateDbObjects(DbObjectCategory category, DbObject parent, bool refresh)
     {
       // Folder categories have no list of their own to show.
-      if (dboName.DbObjectType == DbObjectType.Folder) {
+      if (category.DbObjectType == DbObjectType.Folder) {
         return;
       }
       try
       {
-        switch (dboName.DbObjectType)
+        switch (category.DbObjectType)
         {
           // The table list is reloaded, or refreshed when asked, before the manager editor reads
           // it through AddItems.
@@ -492,18 +492,18 @@ namespace Cymevio.Database.Main
                 Resources.columns_16, "Columns", "Columns", false, parent.Name);
             break;
           default:
-            CommonObjectManager rmc = (CommonObjectManager)workbenchManager.CreateEditor(typeof(CommonObjectManager), this, dboName.Image,
-                dboName.Name, dboName.Name, false, null);
+            CommonObjectManager rmc = (CommonObjectManager)workbenchManager.CreateEditor(typeof(CommonObjectManager), this, category.Image,
+                category.Name, category.Name, false, null);
             // File categories list items saved in the project. Every other category lists objects
             // cached on the current database.
-            if (dboName.DbObjectType == DbObjectType.File)
+            if (category.DbObjectType == DbObjectType.File)
             {
-              List<DbObject> lList =  GetItemsFromProject(dboName, false);
-              rmc.AddItems(dboName, lList);           
+              List<DbObject> lList =  GetItemsFromProject(category, false);
+              rmc.AddItems(category, lList);           
             }
             else {
-              List<DbObject> lList = Program.Connection.Provider.CurrentDatabase.DbObjects[dboName.DbObjectType];
-              rmc.AddItems(dboName, lList);
+              List<DbObject> lList = Program.Connection.Provider.CurrentDatabase.DbObjects[category.DbObjectType];
+              rmc.AddItems(category, lList);
             }
             
             break;

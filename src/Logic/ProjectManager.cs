@@ -110,11 +110,11 @@ namespace Cymevio.Database.Main.Logic
         /// Results are cached per category name. An empty cached list is re-read on every call, so
         /// a category with no files always goes back to the archive.
         /// </summary>
-        public List<DbObject> GetFiles(DbObjectCategory dbon, bool refresh)
+        public List<DbObject> GetFiles(DbObjectCategory category, bool refresh)
         {
-            if (!dboDicList.ContainsKey(dbon.Name)) dboDicList.Add(dbon.Name, new DbObjectCollection<DbObject>());
-            if (refresh || dboDicList[dbon.Name].Count == 0) GetFiles(dbon);
-            return dboDicList[dbon.Name];
+            if (!dboDicList.ContainsKey(category.Name)) dboDicList.Add(category.Name, new DbObjectCollection<DbObject>());
+            if (refresh || dboDicList[category.Name].Count == 0) GetFiles(category);
+            return dboDicList[category.Name];
         }
 
         /// <summary>
@@ -122,14 +122,14 @@ namespace Cymevio.Database.Main.Logic
         /// overload adds it first. The cached list is cleared and refilled in place, so callers
         /// holding it see the new contents.
         /// </summary>
-        public List<DbObject> GetFiles(DbObjectCategory dbon)
+        public List<DbObject> GetFiles(DbObjectCategory category)
         {
             var uniqueName = GetUniqueStorageName();
-            var dlist = dboDicList[dbon.Name];
+            var dlist = dboDicList[category.Name];
             dlist.Clear();
             using (var ic = new IonicZip())
             {
-                var fileList = ic.GetFiles(CurrentProject.ProjectFullPath, dbon.Name);
+                var fileList = ic.GetFiles(CurrentProject.ProjectFullPath, category.Name);
                 foreach (var item in fileList)
                 {
                     try
@@ -144,22 +144,22 @@ namespace Cymevio.Database.Main.Logic
                         {
                             string visibleName = fileNameExt.Substring(prefix.Length);
                             DbObject dbo = new DbObject();
-                            dbo.Image = dbon.Image;
+                            dbo.Image = category.Image;
                             dbo.Name = visibleName;
 
-                            if (dbon.TypeName == "DbSearch")
+                            if (category.TypeName == "DbSearch")
                             {
                                 dbo.EditorType = typeof(SearchControl);
                             }
-                            else if (dbon.TypeName == "DbDiagram")
+                            else if (category.TypeName == "DbDiagram")
                             {
                                 dbo.EditorType = typeof(EntityDesigner);
                             }
-                            else if (dbon.TypeName == "DbBulkEdit")
+                            else if (category.TypeName == "DbBulkEdit")
                             {
                                 dbo.EditorType = typeof(BulkEditControl);
                             }
-                            else if (dbon.TypeName == "DbScript")
+                            else if (category.TypeName == "DbScript")
                             {
                                 // Script editors are chosen by file extension, ignoring case. An
                                 // unknown extension leaves EditorType unset.
@@ -185,8 +185,8 @@ namespace Cymevio.Database.Main.Logic
                                 }
                             }
 
-                            dbo.ParentCategory = dbon;
-                            dbo.DbObjectType = dbon.DbObjectType;
+                            dbo.ParentCategory = category;
+                            dbo.DbObjectType = category.DbObjectType;
                             dbo.Catalog = Program.Connection.Provider.CurrentDatabaseName;
                             dlist.Add(dbo);
                         }

@@ -14,7 +14,7 @@ namespace Cymevio.Database.Main.Service
         void ShowProperties(string proType, object obj, string name);
         void ShowReport(object obj, object hintobj);
         void ShowReport(DataTable dt, string title);
-        void PopulateDbObjects(DbObjectCategory dboName, DbObject parent, bool refresh);
+        void PopulateDbObjects(DbObjectCategory category, DbObject parent, bool refresh);
         T AddWorkbenchControl<T>(DatabaseProvider provider, Image img, string name, string title, bool canAddMore, object hint) where T : class;
         BaseWorkControl AddWorkbenchControl(Type editorType, DatabaseProvider provider, Image img, string name, string title, bool canAddMore, object hint);
         void AddQueryControl<T>(Image img, string queryType, string title, string content) where T : class;

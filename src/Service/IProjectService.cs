@@ -21,10 +21,10 @@ namespace Cymevio.Database.Main.Service
         /// <summary>
         /// Populates the database objects of a category.
         /// </summary>
-        /// <param name="dboName"></param>
+        /// <param name="category"></param>
         /// <param name="parent"></param>
         /// <param name="refresh"></param>
-        void PopulateDbObjects(DbObjectCategory dboName, DbObject parent, bool refresh);
+        void PopulateDbObjects(DbObjectCategory category, DbObject parent, bool refresh);
 
         /// <summary>
         /// Changes the current database.
@@ -35,10 +35,10 @@ namespace Cymevio.Database.Main.Service
         /// <summary>
         /// Gets the object items from the project.
         /// </summary>
-        /// <param name="dbon"></param>
+        /// <param name="category"></param>
         /// <param name="refresh"></param>
         /// <returns></returns>
-        List<DbObject> GetItemsFromProject(DbObjectCategory dbon, bool refresh);
+        List<DbObject> GetItemsFromProject(DbObjectCategory category, bool refresh);
 
 
         /// <summary>
