@@ -377,14 +377,14 @@ namespace Cymevio.Database.Main
         /// </summary>
         private void WorkControl_Enter(object sender, EventArgs e)
         {
-            UserControl item2 = (UserControl)sender;
-            item2.BeginInvoke(new Action<UserControl>(p =>
+            UserControl control = (UserControl)sender;
+            control.BeginInvoke(new Action<UserControl>(p =>
                                   {
                                       if (p.ContainsFocus)
                                       {
                                           p.Controls[0].Focus();
                                       }
-                                  }), item2);
+                                  }), control);
         }
 
         private void btnBackupManager_Click(object sender, EventArgs e)
